@@ -1,5 +1,4 @@
 namespace PriviZo.FlyingText3D {
-using PriviZo.Analysis;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System;
 using System.Text;
-using HyperLinkUIEffect;
 using System.Xml.Serialization;
 using Quad = System.Collections.Generic.KeyValuePair<UnityEngine.UIVertex, UnityEngine.UIVertex>;
 namespace PriviZo.FlyingText3D

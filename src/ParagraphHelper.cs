@@ -441,7 +441,7 @@ namespace PriviZo.FlyingText3D
                     paragraph.textNumberInfo.IsShowNumber = false;
                     continue;
                 }
-                if (paragraph.textNumberInfo.NumberType != TextNumberType.NoneNumber)
+                if (paragraph.textNumberInfo.NumberType != TextNumberType.None)
                 {
                     paragraph.textNumberInfo.IsShowNumber = true;
                     while (true)
@@ -501,7 +501,7 @@ namespace PriviZo.FlyingText3D
                             }
                         }
                     }//while (true)
-                }//(paragraph.textNumberInfo.NumberType != TextNumberType.NoneNumber)
+                }//(paragraph.textNumberInfo.NumberType != TextNumberType.None)
             }//for
         }
 

@@ -1,5 +1,3 @@
-using ComponentBase.RichText;
-using PriviZo.FlyingText3D.ComponentModel;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
