@@ -360,11 +360,28 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         byte[] m_Data;
+        Color[] m_Pixels;
 
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (m_Pixels == null) m_Pixels = new Color[width * height];
+            m_Pixels[y * width + x] = color;
+        }
+
+        // Pixels never set (or only loaded from an image, which is not decoded) read as clear.
+        public Color GetPixel(int x, int y)
+        {
+            return m_Pixels == null ? Color.clear : m_Pixels[y * width + x];
+        }
+
+        public void Apply()
+        {
         }
 
         // Takes the size from a PNG or JPEG header and keeps the bytes; the pixels are not
