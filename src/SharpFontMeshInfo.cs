@@ -186,8 +186,10 @@ namespace PriviZo.FlyingText3D {
                         vertices[i + 17].z = baseVertices[i].z + embol_pDepth;
                         edgeVerCount += 12;
                     }
-                    // If both haveEdge and embold are false, edgeVerCount stays 0 and this loop
-                    // never ends whenever edge vertices exist.
+                    // WordArtEffect.GetMeshInfo makes edge vertices only when haveEdge or embold is
+                    // set, always 6 side slots plus 12 with embold, so edgeVerCount is not 0 here;
+                    // embold without haveEdge would step 12 over 18-vertex blocks, so callers pass
+                    // haveEdge whenever embold.
                     i += edgeVerCount;
                 }
             }
