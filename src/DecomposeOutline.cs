@@ -38,7 +38,9 @@ namespace PriviZo.FlyingText3D
 
             try
             {
-                OutlineFuncs funcs = new OutlineFuncs(MoveToFunc, LineToFunc, ConicToFunc, CubicToFunc, 1, 1);
+                // FreeType hands each point on as (p << shift) - delta; with 0 and 0 the points stay
+                // in em, as the glyph metrics and the scaling by size expect.
+                OutlineFuncs funcs = new OutlineFuncs(MoveToFunc, LineToFunc, ConicToFunc, CubicToFunc, 0, 0);
                 outline.Decompose(funcs, System.IntPtr.Zero);
             }
             catch
