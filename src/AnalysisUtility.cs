@@ -467,6 +467,26 @@ namespace PriviZo.FlyingText3D
         }
 
         /// <summary>
+        /// Lays one character out in the default style: its rectFont is the bounding box of the
+        /// font that draws it, at the default size.
+        /// </summary>
+        public static WordInfo ParseChar(char character)
+        {
+            WordInfo wordInfo = new WordInfo();
+            wordInfo.charInfo = new CharInfo();
+            wordInfo.charInfo.charStr = character;
+            SharpFontInfo font = FlyingText.GetCanGenerateFont(character, wordInfo.fontFamilyName);
+            wordInfo.baseScale = 1f / font.unitsPerEM;
+            wordInfo.scaleFactor = wordInfo.baseScale * wordInfo.size;
+            wordInfo.rectFont = new Rect();
+            wordInfo.rectFont.xMin = font.fontXMin * wordInfo.scaleFactor;
+            wordInfo.rectFont.xMax = font.fontXMax * wordInfo.scaleFactor;
+            wordInfo.rectFont.yMin = font.fontYMin * wordInfo.scaleFactor;
+            wordInfo.rectFont.yMax = font.fontYMax * wordInfo.scaleFactor;
+            return wordInfo;
+        }
+
+        /// <summary>
         /// Parse RichText with hyperlink
         /// </summary>
         public static List<ICharInfo> ParseTextWithHyperlink(string text, IHyperlinkData hyperlinkData)

@@ -155,6 +155,20 @@ namespace PriviZo.FlyingText3D
             _colorDictionary.Add("gray", Color.gray);
             _colorDictionary.Add("grey", Color.grey);
 
+            // The shared materials and textures, pooled under the names GenerateText and the
+            // input read them by.
+            foreach (string path in new[] { StringDefine.TEXT_3D_MAINT, StringDefine.EDGE_MAT, StringDefine.ART2_NEON_EDGE_MAT,
+                StringDefine.ART2_NEON_MAIN_MAT, StringDefine.ART_MAGMA_MAT, StringDefine.WORD_ART_MAT, StringDefine.TEXTURE_MAT,
+                StringDefine.BG_MAT, StringDefine.HIGHTLIGHT_MAT, StringDefine.CARET_MAT })
+            {
+                ObjectPool<Material>.Add(path, Resources.Load<Material>(path));
+            }
+            foreach (string path in new[] { StringDefine.TEXTURE_EMOJI, StringDefine.CURSOR_DEFAULT, StringDefine.CURSOR_INPUT_DRAG,
+                StringDefine.CURSOR_FORBID, StringDefine.CURSOR_INPUT_HORIZONTAL, StringDefine.CURSOR_INPUT_VERTICAL })
+            {
+                ObjectPool<Texture2D>.Add(path, Resources.Load<Texture2D>(path));
+            }
+
             _initialized = true;
         }
 
@@ -380,8 +394,8 @@ namespace PriviZo.FlyingText3D
         [Obsolete("Please use FlyingText.GetObject(GameObject textObject, GameObject parent, ITextInfo textInfo, bool update) replace.")]
         public static GameObject GetObject(GameObject textObject, string s, ITextInfo textInfo, bool separateObjects, bool combineCollider, bool update = false)
         {
-            // s, separateObjects and combineCollider are not passed on; the text drawn is
-            // textInfo.text.
+            // The text drawn is s; separateObjects and combineCollider are not passed on.
+            textInfo.text = s;
             return GetObject(textObject, null, textInfo, update);
         }
 
@@ -673,6 +687,9 @@ namespace PriviZo.FlyingText3D
             var height = textInfo.height;
             // Only depth comes from the renderer bounds. Width and height come from textInfo.
             boxCollider.size = new Vector3(width / scaleX, height / scaleY, bounds.size.z / scaleZ);
+            // AdjustCollider moves the center from the text's origin, so a rebuild starts there
+            // again.
+            boxCollider.center = Vector3.zero;
             textTransform.position = vector3;
             textTransform.rotation = quaternion;
 

@@ -943,7 +943,7 @@ public class FlyingText3DInput : MonoBehaviour {
     }
 
     protected virtual bool ParseMousePositionWord(Transform tran, out TextObjectInfo.FindWordInfo clickWordInfo) {
-        clickWordInfo = m_textInfo.GetMouseWord(tran);
+        clickWordInfo = m_textInfo.GetMouseWord(tran, false);
         return clickWordInfo.wordInfo != null;
     }
 
@@ -2480,7 +2480,7 @@ public class FlyingText3DInput : MonoBehaviour {
                 //修正第2行起第一个空段落的问题
                 if (!isMoveUp && isFindNewLine) {
                     //下箭头
-                    originalPosLocalPositon.y -= lastLine.lineHeight;
+                    originalPosLocalPositon.y -= lastLine.height;
                 }
                 break;
             case TextDirection.Vertical:
@@ -2516,7 +2516,7 @@ public class FlyingText3DInput : MonoBehaviour {
         // origin gives a positive ratio. Example: x 50 in a box 200 wide gives 0.25.
         Vector2 textBoxSize = new Vector2(m_textInfo.GetTextBoxWidth(), m_textInfo.GetTextBoxHeight());
         //两个框都是重合的位置, 比较空间正负问题
-        TextObjectInfo.FindWordInfo findWordInfo = m_textInfo.GetWordByRatio(textBoxSize, originalPosLocalPositon.x / textBoxSize.x, -originalPosLocalPositon.y / textBoxSize.y);
+        TextObjectInfo.FindWordInfo findWordInfo = m_textInfo.GetWordByRatio(textBoxSize, originalPosLocalPositon.x / textBoxSize.x, -originalPosLocalPositon.y / textBoxSize.y, false);
 
         if (findWordInfo.wordInfo == null) {
             return -1;
@@ -2743,7 +2743,7 @@ public class FlyingText3DInput : MonoBehaviour {
                 spaceCharInfo.charStr = ' ';
                 spaceCharInfo.richInfo = m_textInfo.richInfo;
                 emptyParagraph.charInfos.Add(spaceCharInfo);
-                Attribute attribute = FlyingText.ParseToAttribute(TextInfo.ParseTextInfo(this), false);
+                Attribute attribute = FlyingText.ParseToAttribute(TextInfo.ParseTextInfo(this), false, true);
                 attribute.paragraphInfo = new List<IParagraph>() { emptyParagraph };
                 TextDataConversionUtility.Conversion(ref attribute);
                 wordInfo = attribute.lineInfos[0].wordInfos[0];
@@ -2831,7 +2831,7 @@ public class FlyingText3DInput : MonoBehaviour {
                                 }
 
                                 emptyParagraph.charInfos.Add(spaceCharInfo);
-                                Attribute attribute = FlyingText.ParseToAttribute(TextInfo.ParseTextInfo(this), false);
+                                Attribute attribute = FlyingText.ParseToAttribute(TextInfo.ParseTextInfo(this), false, true);
                                 attribute.paragraphInfo = new List<IParagraph>();
                                 for (int i = 0; i < ParagraphInfo.Count; i++) {
                                     attribute.paragraphInfo.Add(ParagraphInfo[i]);

@@ -105,8 +105,9 @@ namespace PriviZo.FlyingText3D
 
         /// <summary>
         /// Copies the file into toFolder unless a same-named file already exists there, and never
-        /// overwrites. On failure it returns false; toFilePath may then hold the target path, so
-        /// callers use the source path instead.
+        /// overwrites. Without the folder (off Windows there is no system font folder) or on
+        /// failure it returns false; toFilePath may then hold the target path, so callers use the
+        /// source path instead.
         /// </summary>
         private static bool CopyFileToFolder(string filePath, string toFolder, out string toFilePath)
         {
@@ -114,6 +115,10 @@ namespace PriviZo.FlyingText3D
             FileInfo toFileInfo = new FileInfo(filePath);
             try
             {
+                if (!Directory.Exists(toFolder))
+                {
+                    return false;
+                }
                 toFilePath = System.IO.Path.Combine(toFolder, toFileInfo.Name);
                 if (File.Exists(toFilePath) == false)
                 {

@@ -264,10 +264,10 @@ namespace PriviZo.FlyingText3D
                 case RichTextTagType.OutlineWidth:
                     if (float.TryParse(richTagValue, out float outlineWidth))
                     {
-                        List<ICharInfo> listOutlineCharInfos = ParagraphHelper.GetRangeCharInfos(paragraphInfo, anchorIndex, focusIndex);
-                        for (int i = 0; i < listOutlineCharInfos.Count; i++)
+                        List<ICharInfo> listOutlineWidthCharInfos = ParagraphHelper.GetRangeCharInfos(paragraphInfo, anchorIndex, focusIndex);
+                        for (int i = 0; i < listOutlineWidthCharInfos.Count; i++)
                         {
-                            listOutlineCharInfos[i].richInfo.outlineFilling.expand = outlineWidth;
+                            listOutlineWidthCharInfos[i].richInfo.outlineFilling.expand = outlineWidth;
                         }
                     }
 
@@ -277,12 +277,12 @@ namespace PriviZo.FlyingText3D
                 case RichTextTagType.MinOutlineWidth:
                     if (float.TryParse(richTagValue, out float minOutlineWidth))
                     {
-                        List<ICharInfo> listOutlineCharInfos = ParagraphHelper.GetRangeCharInfos(paragraphInfo, anchorIndex, focusIndex);
-                        for (int i = 0; i < listOutlineCharInfos.Count; i++)
+                        List<ICharInfo> listMinOutlineCharInfos = ParagraphHelper.GetRangeCharInfos(paragraphInfo, anchorIndex, focusIndex);
+                        for (int i = 0; i < listMinOutlineCharInfos.Count; i++)
                         {
-                            if (listOutlineCharInfos[i].richInfo.outlineFilling.expand < minOutlineWidth)
+                            if (listMinOutlineCharInfos[i].richInfo.outlineFilling.expand < minOutlineWidth)
                             {
-                                listOutlineCharInfos[i].richInfo.outlineFilling.expand = minOutlineWidth;
+                                listMinOutlineCharInfos[i].richInfo.outlineFilling.expand = minOutlineWidth;
                             }
                         }
                     }

@@ -31,7 +31,11 @@ namespace PriviZo.FlyingText3D
         public static float LineSpacing = 1;
         public static float TextWidth = 400;
         public static float TextHeight = 200;
-        public static float CharacterSpacing = 0;
+        /// <summary>
+        /// 1 is the font's own spacing; below 1 narrows the characters, above 1 adds the excess
+        /// in em (TextDataConversionUtility.ParseCharacterSpacing).
+        /// </summary>
+        public static float CharacterSpacing = 1;
         public static Justify Justify = Justify.Left;
         public static VerticalAlign VerticalAlign = VerticalAlign.Upper;
         public static float PaddingWidth = 2;

@@ -242,7 +242,7 @@ namespace PriviZo.FlyingText3D
                     else
                     {
                         float width = attribute.textHeight - attribute.padding.Vertical;
-                        if (attribute.textAdaption != TextAdaption.Null && width < attribute.realHeight)
+                        if (attribute.textAdaption != TextAdaption.NoAdaption && width < attribute.realHeight)
                         {
                             attribute.textHeight = attribute.realHeight + attribute.padding.Vertical;
                         }
@@ -282,7 +282,7 @@ namespace PriviZo.FlyingText3D
                     else
                     {
                         float width = attribute.textWidth - attribute.padding.Horizontal;
-                        if (attribute.textAdaption != TextAdaption.Null && width < attribute.realWidth)
+                        if (attribute.textAdaption != TextAdaption.NoAdaption && width < attribute.realWidth)
                         {
                             attribute.textWidth = attribute.realWidth + attribute.padding.Horizontal;
                         }
@@ -837,7 +837,7 @@ namespace PriviZo.FlyingText3D
         public static bool GetGlyphData(ref Attribute attribute, string fontFamilyName, char character, bool haveEdge, float outlineWidth, WordArtType wordArtType, out SharpFontInfo thisFont, out SharpFontGlyph glyphData)
         {
             // Only Magma maps to a glyph type. Every other art type uses a plain glyph.
-            return GetGlyphData(ref attribute, fontFamilyName, character, haveEdge, outlineWidth, wordArtType == WordArtType.Magma ? WordArtGlyphType.InnerMagma : WordArtGlyphType.Null, out thisFont, out glyphData);
+            return GetGlyphData(ref attribute, fontFamilyName, character, haveEdge, outlineWidth, wordArtType == WordArtType.Magma ? WordArtGlyphType.Type1 : WordArtGlyphType.None, out thisFont, out glyphData);
         }
 
         public static bool GetGlyphData(ref Attribute attribute, string fontFamilyName, char character, bool haveEdge, float outlineWidth, WordArtGlyphType wordArtGlyphType, out SharpFontInfo thisFont, out SharpFontGlyph glyphData)

@@ -636,7 +636,7 @@ namespace PriviZo.FlyingText3D.ItemText
             }
 
             // The border is adjusted only when the caller asks for it and adaption is not None.
-            if (adjustToBorder && TextAdaption!=TextAdaption.None)
+            if (adjustToBorder && TextAdaption!=TextAdaption.NoAdaption)
             {
                 FlyingText3DInput.AdjustBorder(textObjectInfo, TransModel, ref fontScale);
             }
@@ -737,7 +737,7 @@ namespace PriviZo.FlyingText3D.ItemText
                     if (tempCharInfo.richInfo.depth > maxDepth)
                     {
                         maxDepth = tempCharInfo.richInfo.depth;
-                        if (tempCharInfo.richInfo.wordArtType != WordArtType.No)
+                        if (tempCharInfo.richInfo.wordArtType != WordArtType.None)
                         {
                             maxDepth += 2.6f;
                         }
