@@ -692,6 +692,7 @@ namespace PriviZo.FlyingText3D
             boxCollider.center = Vector3.zero;
             textTransform.position = vector3;
             textTransform.rotation = quaternion;
+            AdjustCollider(textInfo, boxCollider);
 
             if (textInfo.textAdaption == TextAdaption.NoAdaption)
             {
@@ -778,10 +779,9 @@ namespace PriviZo.FlyingText3D
 
                 //原本是把碰撞盒的0点对应到左下角，能拖动文本颜色分段，这样编辑文字不用计算碰撞盒，但是其他需要碰撞盒的地方都要重新计算，麻烦。
                 //所以只通用化0点来处理、修改碰撞盒拖动文本颜色分段，且碰撞盒0点直接对应字符串0点+padding （这两个碰撞盒0点一样）
-                AdjustCollider(textInfo, extraBoxCollider);
+                // Shifted as the text box was, so both keep the one origin.
+                extraBoxCollider.center += boxCollider.center;
             }
-
-            AdjustCollider(textInfo, boxCollider);
         }
 
         //不知道为什么碰撞盒的0点是左下角，而不是一开始字符串解析的0点（对应left top）

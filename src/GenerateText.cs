@@ -966,7 +966,7 @@ namespace PriviZo.FlyingText3D
             textInfo.textNumberObj = CreateTextNumber(textInfo);
             if (textInfo.textNumberObj != null)
             {
-                textInfo.textNumberObj.transform.SetParent(goParent.transform, false);
+                textInfo.textNumberObj.transform.SetParent(goParent.transform.Find(TextRoot), false);
             }
             PriviZo.FlyingText3D.FlyingText.CalcBoxCollider(textInfo);
             return goParent;
@@ -1138,6 +1138,7 @@ namespace PriviZo.FlyingText3D
                         var charWidth = (numberFont.fontXMax - numberFont.fontXMin) * generateTextNumberInfo.wordInfo.scaleFactor * 0.5f;
                         switch (textInfo.textDirection)
                         {
+                            case TextDirection.Horizontal:
                             case TextDirection.Vertical:
                             case TextDirection.Rotate90:
                             case TextDirection.Rotate270:
@@ -1235,6 +1236,7 @@ namespace PriviZo.FlyingText3D
                         Vector3 offsetPos;
                         switch (textInfo.textDirection)
                         {
+                            case TextDirection.Horizontal:
                             case TextDirection.Vertical:
                             case TextDirection.Rotate90:
                             case TextDirection.Accumulation:

@@ -719,7 +719,7 @@ namespace PriviZo.FlyingText3D
                     else if (prevEnglishWordStartIndex < 0 && !attribute.isInfinityLineWidth && currentWordInfo.charType == CharType.Char)
                     {
                         float wordWidth = GetEnglishPhraseWidth(ref attribute, wordInfoList, lineStartIndex);
-                        if (lineWidth + wordWidth > lineMaxWidth)
+                        if (lineWidth + wordWidth > lineMaxWidth - paddingLeft)
                         {
                             prevEnglishWordStartIndex = lineStartIndex;
                            
