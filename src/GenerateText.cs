@@ -294,7 +294,9 @@ namespace PriviZo.FlyingText3D
 
                                     if (wordInfo.charInfo.richInfo.wordArtType == WordArtType.Filling)
                                     {
-                                        thisTris = GetTrisByMat(thisMat, wordInfo.charInfo.richInfo.textFilling, textInfo, i, false, StringDefine.TEXT_3D_MAINT, ref wordArt, tempMainGradientMat, tempMainTextureMat);
+                                        Material main = GetMatFromList(tempMainMat, StringDefine.TEXT_3D_MAINT);
+                                        thisTris = GetTrisByMat(thisMat, wordInfo.charInfo.richInfo.textFilling, textInfo, i, false, StringDefine.TEXT_3D_MAINT, ref main, tempMainGradientMat, tempMainTextureMat);
+                                        AddMatToList(tempMainMat, main, StringDefine.TEXT_3D_MAINT);
                                     }
                                     else
                                     {

@@ -323,6 +323,8 @@ namespace UnityEngine
         public Texture GetTexture(string name) { Texture t; return m_Textures.TryGetValue(name, out t) ? t : null; }
         public void SetTextureOffset(string name, Vector2 value) { m_Offsets[name] = value; }
         public void SetTextureScale(string name, Vector2 value) { m_Scales[name] = value; }
+        public Vector2 GetTextureOffset(string name) { Vector2 v; return m_Offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
+        public Vector2 GetTextureScale(string name) { Vector2 v; return m_Scales.TryGetValue(name, out v) ? v : Vector2.one; }
 
         internal override Object Clone()
         {
