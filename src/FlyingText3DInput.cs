@@ -1572,6 +1572,7 @@ public class FlyingText3DInput : MonoBehaviour {
 
     public virtual void MoveTextStart(bool shift) {
         int position = 0;
+        m_prevArrowIsUpOrDown = false;
 
         // With Shift only the focus moves, extending the selection from the anchor.
         if (shift) {
@@ -1602,6 +1603,7 @@ public class FlyingText3DInput : MonoBehaviour {
 
     public virtual void MoveTextEnd(bool shift) {
         int position = text.Length;
+        m_prevArrowIsUpOrDown = false;
 
         if (shift) {
             selectionFocusPosition = position;
@@ -2437,11 +2439,11 @@ public class FlyingText3DInput : MonoBehaviour {
                             originalPosLocalPositon.x = wordInfo.positionX + wordInfo.width;
                             break;
                         case TextDirection.Vertical:
-                        case TextDirection.Rotate270:
+                        case TextDirection.Rotate90:
                         case TextDirection.Accumulation:
                             originalPosLocalPositon.y = wordInfo.positionY;
                             break;
-                        case TextDirection.Rotate90:
+                        case TextDirection.Rotate270:
                             originalPosLocalPositon.y = wordInfo.positionY + wordInfo.width;
                             break;
                     }
@@ -2498,7 +2500,7 @@ public class FlyingText3DInput : MonoBehaviour {
                 //修正第2行起第一个空段落的问题
                 if (!isMoveUp && isFindNewLine) {
                     //下箭头
-                    if (textDirection == TextDirection.Rotate90) {
+                    if (textDirection == TextDirection.Rotate270) {
                         originalPosLocalPositon.x += lastLine.height;
                     }
                     else {
@@ -4054,6 +4056,7 @@ public class FlyingText3DInput : MonoBehaviour {
 
                 mouseInSelectWord = true;
                 checkInputArea = true;
+                m_prevMouseIsOverInputArea = false;
             }
         }
 

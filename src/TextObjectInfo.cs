@@ -783,12 +783,12 @@ namespace PriviZo.FlyingText3D {
                     case TextDirection.Accumulation:
                         {
                             switch (verticalAlign) {
-                                case VerticalAlign.Upper:
-                                case VerticalAlign.UpperCenter:
-                                    // With Upper alignment in vertical layouts the block hugs the
-                                    // right side. Ratios past its left-hand limit are pulled back
-                                    // onto it. For example, width 100 and realWidth 60 cap xRatio
-                                    // at 0.6.
+                                case VerticalAlign.Lower:
+                                case VerticalAlign.LowerCenter:
+                                    // Vertical lines start at the right. With Lower alignment the
+                                    // block hugs the left side, and ratios right of it are pulled
+                                    // back onto its right edge. For example, width 100 and
+                                    // realWidth 60 cap xRatio at 0.6.
                                     float rightRatio = 1.0f - (width - realWidth) / width;
                                     if (xRatio > rightRatio) {
                                         xRatio = rightRatio;
