@@ -1368,21 +1368,21 @@ public class FlyingText3DInput : MonoBehaviour {
             // Copy
             case KeyCode.C:
                 if (ctrlOnly) {
-                    clipboard = selectText;
+                    CopySelection();
                     return EditState.Continue;
                 }
                 break;
             // Paste
             case KeyCode.V:
                 if (ctrlOnly) {
-                    Append(clipboard);
+                    DoPaste();
                     return EditState.Continue;
                 }
                 break;
             // Cut
             case KeyCode.X:
                 if (ctrlOnly) {
-                    clipboard = selectText;
+                    CopySelection();
                     Delete();
                     SendOnValueChangedAndUpdateLabel();
                     return EditState.Continue;
@@ -1591,13 +1591,15 @@ public class FlyingText3DInput : MonoBehaviour {
         }
     }
 
-    static string clipboard {
-        get {
-            return GUIUtility.systemCopyBuffer;
-        }
-        set {
-            GUIUtility.systemCopyBuffer = value;
-        }
+    /// <summary>
+    /// Ctrl+C and Ctrl+X: the selection's markup and characters go to TextClipboard, which puts
+    /// the plain text on the system clipboard.
+    /// </summary>
+    void CopySelection() {
+        List<ICharInfo> charInfoList;
+        string selectString;
+        GetSelectedString(out charInfoList, out selectString);
+        TextClipboard.SetClipboard(GetSelectedString(), charInfoList);
     }
 
     public virtual void MoveTextEnd(bool shift) {
@@ -3684,7 +3686,7 @@ public class FlyingText3DInput : MonoBehaviour {
             selectionAnchorPosition, selectionAnchorPosition + 1);
             if (rangeCharInfoList != null && rangeCharInfoList.Count > 0) {
                 if (rangeCharInfoList[0].hasHyperlink) {
-                    if (caretCharInfoList != null && caretCharInfoList.Count > 0) {
+                    if (caretCharInfoList != null && caretCharInfoList.Count > 0 && caretCharInfoList[0].hasHyperlink) {
                         isCanSetHyperlink = 
                         rangeCharInfoList[0].hyperlinkInfo.hyperlinkData.Equals(
                           caretCharInfoList[0].hyperlinkInfo.hyperlinkData);
@@ -3766,7 +3768,7 @@ public class FlyingText3DInput : MonoBehaviour {
             } else if (charInfo.hasHyperlink) {
                 List<ICharInfo> hyperlinkWords = GetChooseHyperlinkCharInfos(charInfo);
                 if (hyperlinkWords != null && hyperlinkWords.Count > 0) {
-                    int first = hyperlinkWords[0].index;
+                    int first = ParagraphHelper.GetRangeCharInfos(paragraphInfoList, 0, this.text.Length).IndexOf(hyperlinkWords[0]);
                     selectionAnchorPosition = first;
                     selectionFocusPosition = first + hyperlinkWords.Count;
                     this.InsertString(text);

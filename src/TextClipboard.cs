@@ -47,7 +47,8 @@ namespace PriviZo.FlyingText3D
             if (Tools.StrToMD5(str) == clipboardMD5)
             {
                 str = clipboard;
-                listChar = clipboardListChar;
+                // Each paste gets characters of its own.
+                listChar = clipboardListChar==null?null:CloneCharInfos(clipboardListChar);
             }
         }
 
