@@ -214,7 +214,7 @@ namespace PriviZo.FlyingText3D
                 backImageData = input.textInfo.backImageData,
                 backgroundImageType = input.textInfo.backgroundImageType,
                 isInfinityLineWidth = input.textInfo.isInfinityLineWidth,
-                localPosition = input.transform.parent == null ? Vector3.zero : input.transform.parent.localPosition,
+                localPosition = input.textInfo.transform.parent == null ? Vector3.zero : input.textInfo.transform.parent.localPosition,
                 splitWord = input.textInfo.splitWord,
                 isInputing = true,
             };
@@ -318,6 +318,7 @@ namespace PriviZo.FlyingText3D
             defaultTextInfo.hasBackColor = Text3DSetting.HasBackColor;
             defaultTextInfo.textWidth = Text3DSetting.TextWidth;
             defaultTextInfo.textHeight = Text3DSetting.TextHeight;
+            defaultTextInfo.textDirection = Text3DSetting.TextDirection;
             Padding padding = new Padding();
             padding.Init();
             defaultTextInfo.padding = padding;
@@ -337,8 +338,8 @@ namespace PriviZo.FlyingText3D
         }
 
         /// <summary>
-        /// Same as DefaultTextInfo except splitWord is left false; assigning through the interface
-        /// boxes the struct, so all writes land on the returned copy.
+        /// Same as DefaultTextInfo; assigning through the interface boxes the struct, so all writes
+        /// land on the returned copy.
         /// </summary>
         public static ITextInfo DefaultITextInfo()
         {
@@ -350,6 +351,7 @@ namespace PriviZo.FlyingText3D
             defaultTextInfo.hasBackColor = Text3DSetting.HasBackColor;
             defaultTextInfo.textWidth = Text3DSetting.TextWidth;
             defaultTextInfo.textHeight = Text3DSetting.TextHeight;
+            defaultTextInfo.textDirection = Text3DSetting.TextDirection;
             Padding padding = new Padding();
             padding.Init();
             defaultTextInfo.padding = padding;
@@ -364,6 +366,7 @@ namespace PriviZo.FlyingText3D
             defaultTextInfo.backImageData = new TextBackImageModel();
             defaultTextInfo.backgroundImageType = ItemTextBackImageType.none;
             defaultTextInfo.isInfinityLineWidth = false;
+            defaultTextInfo.splitWord = Text3DSetting.splitWord;
             return defaultTextInfo;
         }
 

@@ -224,7 +224,8 @@ namespace PriviZo.FlyingText3D.ItemText
             ParagraphExtend = textInfo.paragraphExtend;
             ParagraphInfo = textInfo.paragraphInfo;
             Padding = textInfo.padding;
-            VerticalAlign = textInfo.verticalAlign;
+            ColumnCount = textInfo.columnCount;
+            ColumnInterval = textInfo.columnInterval;
             MaxWidth = textInfo.maxWidth;
             TextAdaption = textInfo.textAdaption;
             MinSize = textInfo.minSize;

@@ -23,10 +23,7 @@ namespace PriviZo.FlyingText3D.ItemText
         /// <returns>原型号字号</returns>
         public static FontSizeEnum GetFontSizeByMsFont(int msSize)
         {
-            // Converts the point size with FontSizeTrans, scales it by 1/0.0035146, then looks up
-            // the enum value for the scaled size.
-            var fontSize = FontSizeTrans.ToSize(msSize);
-            return FontSizeTrans.GetFontSize(fontSize / 0.0035146f);
+            return FontSizeTrans.GetFontSize(msSize);
         }
         private GameObject textBackground;
         
@@ -37,7 +34,7 @@ namespace PriviZo.FlyingText3D.ItemText
         /// <returns>处理后的文本</returns>
         public static string ReplaceSBCCase(string text)
         {
-            return text.Replace("\u3000", "\u3000");
+            return text.Replace("\u3000", " ");
         }
 
         #region 基本属性
@@ -282,11 +279,9 @@ namespace PriviZo.FlyingText3D.ItemText
         /// </summary>
         public float Depth
         {
-            get { return itemDataText.RichInfo.depth; }
+            get { return itemDataText.Depth; }
             set
             {
-                // Depth is stored in both the item data and the rich info, and the getter reads
-                // the rich info copy.
                 itemDataText.Depth = value;
                 itemDataText.RichInfo.depth = value;  
             }
@@ -644,7 +639,7 @@ namespace PriviZo.FlyingText3D.ItemText
             Width = textObjectInfo.width;
             Height = textObjectInfo.height;
             // Depth is taken from the deepest character, not from the object info.
-            Depth = GetTextMaxDepth();
+            itemDataText.Depth = GetTextMaxDepth();
 
             // Runs after every update to release meshes and materials that are no longer
             // referenced.
@@ -719,9 +714,8 @@ namespace PriviZo.FlyingText3D.ItemText
         }
 
         /// <summary>
-        /// Returns the largest character depth, adding 2.6 when the character that sets it is word
-        /// art. The comparison uses the already raised value: word art at depth 1 gives 3.6, and a
-        /// plain 2 after it leaves 3.6. No characters gives 0.
+        /// Returns the largest character depth, a word art character counting 2.6 deeper: word art
+        /// at depth 1 gives 3.6, and a plain 2 after it leaves 3.6. No characters gives 0.
         /// </summary>
         private float GetTextMaxDepth()
         {
@@ -734,13 +728,14 @@ namespace PriviZo.FlyingText3D.ItemText
                 for (int j = 0; j < tempParagraph.charInfos.Count; j++)
                 {
                     tempCharInfo = tempParagraph.charInfos[j];
-                    if (tempCharInfo.richInfo.depth > maxDepth)
+                    float depth = tempCharInfo.richInfo.depth;
+                    if (tempCharInfo.richInfo.wordArtType != WordArtType.None)
                     {
-                        maxDepth = tempCharInfo.richInfo.depth;
-                        if (tempCharInfo.richInfo.wordArtType != WordArtType.None)
-                        {
-                            maxDepth += 2.6f;
-                        }
+                        depth += 2.6f;
+                    }
+                    if (depth > maxDepth)
+                    {
+                        maxDepth = depth;
                     }
                 }
             }
