@@ -1662,7 +1662,7 @@ public class FlyingText3DInput : MonoBehaviour {
             collectRichTextTag.Insert(0, RichTextTagType.Size);
 
             //如果颜色不一样，加入颜色标记
-            orgText.Append(CmdRichText.GetHeadTag(RichTextTagType.Color, MathfHelper.EncodeColor(charInfo.richInfo.color)));
+            orgText.Append(CmdRichText.GetHeadTag(RichTextTagType.Color, MathfHelper.EncodeColor(charInfo.richInfo.textFilling.color)));
             collectRichTextTag.Insert(0, RichTextTagType.Color);
 
             orgText.Append(CmdRichText.GetHeadTag(RichTextTagType.Kerning, charInfo.richInfo.characterSpacing.ToString()));

@@ -862,7 +862,7 @@ namespace PriviZo.FlyingText3D
             Vector3[] oldEffectVerts = null;
             Vector2[] oldEffectUV = null;
 
-            Transform nonCharTransform = goParent.transform.Find(NonCharRoot);
+            Transform nonCharTransform = goParent.transform.Find(TextRoot).Find(NonCharRoot);
             int unAsciiIndex = 0;
             for (int i = 0; i < textInfo.lineInfos.Count; ++i)
             {

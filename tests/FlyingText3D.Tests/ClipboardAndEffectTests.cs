@@ -100,6 +100,21 @@ public class ClipboardAndEffectTests : IDisposable
     }
 
     [Fact]
+    public void Copy_TheMarkupOnTheClipboardCarriesTheFormatOfEachCharacter()
+    {
+        Type("Hi");
+        Select(0, 2);
+        input.SetSelectionRichEffect(RichTextTagType.Color, "#00FF00");
+        input.SetSelectionRichEffect(RichTextTagType.Italic, "True");
+        Ctrl(KeyCode.C);
+        TextClipboard.GetClipboard(out string markup, out _);
+        List<ICharInfo> parsed = AnalysisUtility.ParseText(CmdRichText.DeEncodeUserTag(markup));
+        Assert.Equal("Hi", new string(parsed.Select(c => c.charStr).ToArray()));
+        Assert.All(parsed, c => Assert.Equal("#00FF00", MathfHelper.EncodeColor(c.richInfo.textFilling.color)));
+        Assert.All(parsed, c => Assert.True(c.richInfo.isItalic));
+    }
+
+    [Fact]
     public void CutThenAnotherProgramsText_IsPastedAsPlainText()
     {
         TypeBoldFirstFive("Hello World");

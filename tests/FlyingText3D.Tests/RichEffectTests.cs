@@ -291,4 +291,20 @@ public class RichEffectTests : IDisposable
         Assert.Equal(new Vector2(uv.width, uv.height), material.GetTextureScale("_MainTex"));
         Assert.Equal(new Vector2(uv.x, uv.y), material.GetTextureOffset("_MainTex"));
     }
+
+    [Fact]
+    public void Emoji_MovesWithTheTextWhenItIsLaidOutAgain()
+    {
+        GameObject go = Build("a\U0001F600");
+        MeshFilter quad = go.transform.Find("TextRoot/NonCharRoot").GetChild(0).GetComponent<MeshFilter>();
+        float left = quad.sharedMesh.vertices.Min(v => v.x);
+        float wordLeft = Word(go, 1).positionX;
+
+        // Laid out again right-justified, the emoji's quad goes along with its word.
+        TextInfo right = TextInfo.ParseTextInfo(go.GetComponent<TextObjectInfo>());
+        right.paragraphInfo.ForEach(p => p.paragraphExtend.justify = Justify.Right);
+        FlyingText.GetObject(go, null, right, true);
+        Assert.True(Word(go, 1).positionX - wordLeft > 300);
+        Assert.Equal(Word(go, 1).positionX - wordLeft, quad.sharedMesh.vertices.Min(v => v.x) - left, 3);
+    }
 }
