@@ -109,7 +109,7 @@ namespace PriviZo.FlyingText3D
                 Log.LogError(e);
             }
 
-            if (_fontInfo.Count == 0)
+            if (_fontInfo == null || _fontInfo.Count == 0)
             {
                 _noFontsAvailable = true;
                 _initialized = false;
@@ -857,7 +857,7 @@ namespace PriviZo.FlyingText3D
                     }
                 }
 
-                return null;
+                return _specificCharacterFontInfo.HasFontName(fontFamilyName) ? _specificCharacterFontInfo : null;
             }
 
             //如果存在该字体
@@ -1081,7 +1081,7 @@ namespace PriviZo.FlyingText3D
             }
 
             //是否在OS存在该字体
-            if (OSGetFontList.ContainsKey(fontName))
+            if (OSGetFontList.ContainsKey(fontName) && OSGetFontList[fontName] != null)
             {
                 return OSGetFontList[fontName].displayName;
             }

@@ -39,7 +39,7 @@ namespace PriviZo.FlyingText3D
             float q1 = Bezier(a, c1, t);
             float q2 = Bezier(c1, c2, t);
             float q3 = Bezier(c2, b, t);
-            float r = Bezier(q1, q2, q3, t);
+            float r = Bezier(q1, q3, q2, t);
 
             return r;
         }
@@ -63,7 +63,7 @@ namespace PriviZo.FlyingText3D
             double q1 = Bezier(a, c1, t);
             double q2 = Bezier(c1, c2, t);
             double q3 = Bezier(c2, b, t);
-            double r = Bezier(q1, q2, q3, t);
+            double r = Bezier(q1, q3, q2, t);
 
             return r;
         }

@@ -62,10 +62,11 @@ namespace PriviZo.FlyingText3D
 		
 		public static int GetSpellByOneChar(char onechar) {
 			string str=onechar.ToString();
-			// Ranks a character by its bytes in the default code page: double-byte characters are
+			// Ranks a character by its bytes in code page 936 (GB2312/GBK): double-byte characters are
 			// matched against fixed code ranges and get 200 + a letter index (0 if none matches);
 			// single bytes rank by byte value, with lowercase moved into the uppercase range.
-			byte[] bytes=System.Text.Encoding.Default.GetBytes(str);
+			System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+			byte[] bytes=System.Text.Encoding.GetEncoding(936).GetBytes(str);
 			if(bytes.Length>1)
 			{
 				int area=(short)bytes[0];

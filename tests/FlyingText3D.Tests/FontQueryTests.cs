@@ -1,5 +1,9 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Loader;
 using PriviZo.FlyingText3D;
 using Xunit;
 
@@ -28,6 +32,46 @@ public class FontQueryTests
         Assert.False(FlyingText.HasCharacter('中', Latin));
         Assert.True(FlyingText.HasCharacter('中', Han));
         Assert.False(FlyingText.HasCharacter('A', "No Such Font"));
+    }
+
+    // A FlyingText of its own, whose Initialize runs again; the process-wide one is set up already.
+    static Func<string, object[], object> FreshFlyingText()
+    {
+        Type type = new AssemblyLoadContext(null, true).LoadFromAssemblyPath(typeof(FlyingText).Assembly.Location).GetType(typeof(FlyingText).FullName);
+        return (method, args) => type.GetMethod(method).Invoke(null, args);
+    }
+
+    [Fact]
+    public void Initialize_WithBytesThatAreNotAFont_ReturnsAndTheNextCallLoads()
+    {
+        var call = FreshFlyingText();
+        call("Initialize", new object[] { new List<byte[]> { new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 } } });
+        Assert.Null(call("get_FontInfo", null));
+        call("Initialize", new object[] { null });
+        Assert.Equal(2, ((IDictionary)call("get_FontInfo", null)).Count);
+    }
+
+    [Fact]
+    public void GetFont_WithoutTheDefault_AnswersTheSpecificFontEveryTime()
+    {
+        string folder = InstallFreetype.ProjectSpecificFontFolder;
+        Directory.CreateDirectory(folder);
+        File.Copy("/usr/share/fonts/truetype/dejavu/DejaVuSerif.ttf", Path.Combine(folder, "DejaVuSerif.ttf"));
+        try
+        {
+            var call = FreshFlyingText();
+            call("Initialize", new object[] { null });
+            object serif = call("get_SpecificCharacterFontInfo", null);
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Same(serif, call("GetFont", new object[] { "DejaVu Serif", false }));
+                Assert.Equal(true, call("HasCharacter", new object[] { 'A', "DejaVu Serif" }));
+            }
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
     }
 
     [Fact]
@@ -90,6 +134,9 @@ public class FontQueryTests
         Assert.Equal(Han, FlyingText.ConvertToCurrentLanaguageFontName(Han));
         // A name no lookup has fallen back for comes back as it is.
         Assert.Equal("Unasked Font", FlyingText.ConvertToCurrentLanaguageFontName("Unasked Font"));
+        // Nor does one GetFont found no font for.
+        Assert.Null(FlyingText.GetFont("Unfound Font", false));
+        Assert.Equal("Unfound Font", FlyingText.ConvertToCurrentLanaguageFontName("Unfound Font"));
     }
 
     [Fact]

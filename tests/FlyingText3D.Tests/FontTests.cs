@@ -37,6 +37,23 @@ public class FontTests
         Assert.Equal(new[] { fonts[Text3DSetting.FontName].indexInList }, HistoryFont.histroyFonts);
     }
 
+    [Fact]
+    public void SortFontByName_ListsChineseNamesFirstInPinyinOrder()
+    {
+        string[] names = { "宋体", "Arial", "黑体", "楷体" };
+        List<int> history = HistoryFont.histroyFonts;
+        HistoryFont.histroyFonts = new List<int>();
+        try
+        {
+            var fonts = LoadFont.SortFontByName(names.ToDictionary(n => n, n => new SharpFontInfo()), names.Select(n => new SortByChinese { Name = n }).ToList());
+            Assert.Equal(new[] { "黑体", "楷体", "宋体", "Arial" }, fonts.Keys);
+        }
+        finally
+        {
+            HistoryFont.histroyFonts = history;
+        }
+    }
+
     static SharpFontInfo Font(string name) => LoadFont.Load()[name];
 
     [Fact]

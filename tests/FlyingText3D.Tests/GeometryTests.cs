@@ -135,4 +135,12 @@ public class GeometryTests
         Assert.All(wordMesh.triangles, i => Assert.InRange(i, 0, wordMesh.vertices.Length - 1));
         Assert.Equal(new[] { 3, 1, 2, 1, 3, 5 }, wordMesh.triangles.Take(6));
     }
+
+    [Fact]
+    public void Bezier_Cubic_GivesPointsOnTheCurve()
+    {
+        // From 0 to 6 with controls 0 and 6: 3 at the middle.
+        Assert.Equal(3f, FontMath.Bezier(0f, 6f, 0f, 6f, 0.5f));
+        Assert.Equal(3d, FontMath.Bezier(0d, 6d, 0d, 6d, 0.5d));
+    }
 }
