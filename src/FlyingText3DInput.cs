@@ -1254,8 +1254,10 @@ public class FlyingText3DInput : MonoBehaviour {
         //c < ' '说明是转义符.
         //c = ' ' 空格比较特殊, 带WW的是系统扔过来的
         if (c < ' ') {
-            // Same batching as in KeyPressed: control characters go in at once, printable ones
-            // wait for the end of the frame.
+            // Same batching as in KeyPressed: control characters go in at once, after the
+            // printable ones still waiting for the end of the frame.
+            Append(m_waitAppendString.ToString());
+            m_waitAppendString.Clear();
             Append(c);
         }
         else {
@@ -1474,8 +1476,11 @@ public class FlyingText3DInput : MonoBehaviour {
             //c < ' '说明是转义符.
             //c = ' ' 空格比较特殊, 带WW的是系统扔过来的
             if (c < ' ') {
-                // Characters below space go in at once. Printable characters are buffered and
+                // Characters below space go in at once, after the printable characters still
+                // buffered, so the typed order stays. Printable characters are buffered and
                 // appended together at the end of the frame, so one rebuild covers all of them.
+                Append(m_waitAppendString.ToString());
+                m_waitAppendString.Clear();
                 Append(c);
             }
             else {
@@ -2380,9 +2385,18 @@ public class FlyingText3DInput : MonoBehaviour {
         }
 
         Vector2 originalPosLocalPositon;
-        // The first up or down press starts from the drawn caret. Later presses in a row start
-        // from the point the previous press aimed at, so the column is kept across short lines.
+        // The first up or down press starts from the caret at originalPos. When the caret word is
+        // elsewhere, as at a selection's anchor, the caret is placed at originalPos first. Later
+        // presses in a row start from the point the previous press aimed at, so the column is
+        // kept across short lines.
         if (!m_prevArrowIsUpOrDown) {
+            if (m_caretWordInfo.wordInfo.index + (m_caretWordInfo.isWordRight ? 1 : 0) != originalPos) {
+                int anchorPosition = m_CaretPosition;
+                m_CaretPosition = originalPos;
+                ParseCaretLineIndex();
+                UpdateCaret(true, false);
+                m_CaretPosition = anchorPosition;
+            }
             originalPosLocalPositon = m_caretPosition;
         }
         else {
@@ -2890,6 +2904,9 @@ public class FlyingText3DInput : MonoBehaviour {
 
                             if (lineInfo.wordInfos.Count > 0) {
                                 WordInfo firstWordInfo = lineInfo.wordInfos[0];
+                                // The bar is built from the new line's word, not from the line
+                                // break before it.
+                                wordInfo = firstWordInfo;
                                 m_caretPosition.x = firstWordInfo.positionX + firstWordInfo.meshOffset.x;
                                 m_caretPosition.y = firstWordInfo.positionY + firstWordInfo.meshOffset.y;
                                 if (textDirection == TextDirection.Vertical) {

@@ -107,6 +107,9 @@ public class InputMouseTests : InputScene
         // Moving without the button down selects nothing more.
         MoveTo(On(6, 0.75f));
         Assert.Equal("b", input.selectText);
+        // Shift+Down starts from the focus, below which lies position 6.
+        Key(KeyCode.DownArrow, EventModifiers.Shift);
+        Assert.Equal("bc\nde", input.selectText);
     }
 
     [Fact]

@@ -171,6 +171,30 @@ public class InputTests : InputScene
     }
 
     [Fact]
+    public void Typing_AnEnterAmongCharactersInOneFrame_KeepsTheOrderTyped()
+    {
+        Enable();
+        Type("ab\rcd");
+        Assert.Equal("ab\ncd", input.text);
+        input.InsertChar('x');
+        input.InsertChar('\n');
+        input.InsertChar('y');
+        Engine.Step();
+        Assert.Equal("ab\ncdx\ny", input.text);
+    }
+
+    [Fact]
+    public void TheCaretAfterAFinalEnter_IsOnTheNewLine()
+    {
+        Enable();
+        Type("Hello\r");
+        Vector3 afterEnter = CaretPoint;
+        Type("x");
+        Key(KeyCode.LeftArrow);
+        Assert.Equal(CaretPoint.y, afterEnter.y, 1);
+    }
+
+    [Fact]
     public void InsertCharInsertStringAppendAndReplaceAll_EditAtTheCaret()
     {
         Enable();
@@ -274,6 +298,25 @@ public class InputTests : InputScene
         Assert.Equal(new[] { 0, 1, 2, 3, 4, 7, 12, 7, 4, 0, 5, 12, 7, 6, 0, 12 }, moves);
         Assert.Equal(12, input.caretPosition);
         Assert.False(input.hasSelection);
+    }
+
+    [Fact]
+    public void LineMoves_FromASelection_StartAtTheFocusOrTheEndItCollapsesTo()
+    {
+        Enable();
+        input.Append("Hello\nWorld");
+        void Select(int anchor, int focus, KeyCode key, EventModifiers modifiers)
+        {
+            SetCaret(anchor);
+            for (int p = anchor; p < focus; p++) Key(KeyCode.RightArrow, EventModifiers.Shift);
+            Key(key, modifiers);
+        }
+        Select(1, 4, KeyCode.DownArrow, EventModifiers.Shift);
+        Assert.Equal("ello\nWor", input.selectText);
+        Select(1, 4, KeyCode.DownArrow, EventModifiers.None);
+        Assert.Equal((9, false), (input.caretPosition, input.hasSelection));
+        Select(7, 10, KeyCode.UpArrow, EventModifiers.Shift);
+        Assert.Equal((7, 5), (input.selectionAnchorPosition, input.selectionFocusPosition));
     }
 
     // The directions in which a line runs and in which the lines follow one another.
