@@ -1299,8 +1299,8 @@ public class FlyingText3DInput : MonoBehaviour {
             }
             //如果链接都是空，判断是否能粘贴进来
             if (!haveHyperlink) {
-                // When no pasted character has a link, all of them take the caret character's link
-                // if typing there could join it, and none otherwise.
+                // When no pasted character has a link, each of them takes a copy of the caret
+                // character's link if typing there could join it, and none otherwise.
                 bool canSetHyperlink = IsCanSetHyperlink();
                 ICharHyperlinkInfo hyperlinkInfo = null;
                 if (canSetHyperlink) {
@@ -1311,16 +1311,19 @@ public class FlyingText3DInput : MonoBehaviour {
                 }
 
                 for (int i = 0; i < copyCharInfoList.Count; i++) {
-                    copyCharInfoList[i].hyperlinkInfo = hyperlinkInfo;
+                    copyCharInfoList[i].hyperlinkInfo = hyperlinkInfo == null ? hyperlinkInfo : hyperlinkInfo.Clone() as ICharHyperlinkInfo;
                 }
             }
 
-            Append(copyCharInfoList);
+            DoPaste(copyCharInfoList);
         }
 
     }
 
     public void DoPaste(List<ICharInfo> charInfoList) {
+        // The selection is deleted before the input tags are cleared, so the tags Delete takes
+        // from the replaced text do not reach the pasted characters.
+        Delete();
         ClearInputRichTagEffect();
         Append(charInfoList);
     }

@@ -289,6 +289,7 @@ namespace PriviZo.FlyingText3D
             textObjectInfo.richInfo = textInfo.richInfo;
             textObjectInfo.backColor = textInfo.backColor;
             textObjectInfo.hasBackColor = textInfo.hasBackColor;
+            textObjectInfo.minSize = textInfo.minSize;
             textObjectInfo.width = textInfo.textWidth;
             textObjectInfo.height = textInfo.textHeight;
             textObjectInfo.textDirection = textInfo.textDirection;
@@ -298,7 +299,6 @@ namespace PriviZo.FlyingText3D
             textObjectInfo.verticalAlign = textInfo.verticalAlign;
             textObjectInfo.maxWidth = textInfo.maxWidth;
             textObjectInfo.textAdaption = textInfo.textAdaption;
-            textObjectInfo.minSize = textInfo.minSize;
             textObjectInfo.columnCount = textInfo.columnCount;
             textObjectInfo.columnInterval = textInfo.columnInterval;
             textObjectInfo.backImageData = textInfo.backImageData;

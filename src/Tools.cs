@@ -25,7 +25,7 @@ namespace PriviZo.FlyingText3D
 					{
 						continue;
 					}
-					resultTrs = FindDeepChild(trs.gameObject, _childName);
+					resultTrs = FindDeepChild(trs.gameObject, _childName, includeInactive);
 					if (resultTrs != null)
 						return resultTrs;
 				}
@@ -34,7 +34,7 @@ namespace PriviZo.FlyingText3D
 		}
 		public static T FindDeepChildComp<T> (GameObject _target, string _childName, bool includeInactive=true) where T:Component
         {
-			Transform resultTrs = FindDeepChild(_target, _childName);
+			Transform resultTrs = FindDeepChild(_target, _childName, includeInactive);
 			if (resultTrs != null)
 				return resultTrs.gameObject.GetComponent<T>();
 			return null;

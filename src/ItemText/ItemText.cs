@@ -191,7 +191,7 @@ namespace PriviZo.FlyingText3D.ItemText
         public Color32 TextColor
         {
             get { return itemDataText.RichInfo.color; }
-            set { itemDataText.RichInfo.color = value;}
+            set { itemDataText.RichInfo.color = value; itemDataText.RichInfo.textFilling.color = value;}
         }
         /// <summary>
         /// 背景颜色。

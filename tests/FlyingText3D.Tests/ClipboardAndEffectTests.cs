@@ -100,6 +100,18 @@ public class ClipboardAndEffectTests : IDisposable
     }
 
     [Fact]
+    public void PasteOverASelection_KeepsTheFormatOfThePastedCharacters()
+    {
+        TypeBoldFirstFive("Hello World");
+        Select(6, 11);
+        Ctrl(KeyCode.C);
+        Select(0, 5);
+        Ctrl(KeyCode.V);
+        Assert.Equal("World World", input.text);
+        Assert.Equal("-----------", Bold());
+    }
+
+    [Fact]
     public void Copy_TheMarkupOnTheClipboardCarriesTheFormatOfEachCharacter()
     {
         Type("Hi");
@@ -303,5 +315,33 @@ public class ClipboardAndEffectTests : IDisposable
         Ctrl(KeyCode.V);
         Assert.Equal("Go heXreX now", input.text);
         Assert.Equal("---aaaaa-----", Links());
+    }
+
+    [Fact]
+    public void PastedCharactersJoiningALink_EachGetTheirOwn()
+    {
+        Type("website do");
+        Select(0, 7);
+        input.SetHyperlinkData(new Link("a"), "website");
+        Select(8, 10);
+        Ctrl(KeyCode.C);
+        Select(3, 3);
+        Ctrl(KeyCode.V);
+        Select(3, 4);
+        input.CancelHyperlink();
+        Assert.Equal("webdosite do", input.text);
+        Assert.Equal("aaa-aaaaa---", Links());
+    }
+
+    [Fact]
+    public void SetTextObjectInfo_ClampsTheSizeToTheNewMinimum()
+    {
+        TextInfo textInfo = TextInfo.ParseTextInfo(input.textInfo);
+        (textInfo.textWidth, textInfo.textHeight, textInfo.minSize) = (100, 60, new Vector2(500, 300));
+        input.SetTextObjectInfo(textInfo, false);
+        Assert.Equal((500f, 300f), (input.textInfo.width, input.textInfo.height));
+        (textInfo.textWidth, textInfo.textHeight, textInfo.minSize) = (150, 70, new Vector2(60, 30));
+        input.SetTextObjectInfo(textInfo, false);
+        Assert.Equal((150f, 70f), (input.textInfo.width, input.textInfo.height));
     }
 }

@@ -82,6 +82,16 @@ public class ItemTextTests
     }
 
     [Fact]
+    public void TextColor_ColoursTheText()
+    {
+        ItemText item = NewItem("Hello");
+        item.TextColor = new Color32(200, 10, 10, 255);
+        Transform holder = item.ParseTo(null);
+        Assert.All(CharMesh(holder).colors32, c => Assert.Equal(new Color32(200, 10, 10, 255), c));
+        Object.DestroyImmediate(holder.gameObject);
+    }
+
+    [Fact]
     public void UpdateText_WithAdjustToBorder_FitsTheHolderToTheText()
     {
         ItemText item = NewItem("Hi");
@@ -289,5 +299,20 @@ public class ItemTextTests
             (Text3DSetting.TextWidth, Text3DSetting.TextHeight, Text3DSetting.BackColor, Text3DSetting.HasBackColor,
                 Text3DSetting.VerticalAlign, Text3DSetting.TextAdaption, Text3DSetting.TextDirection, Text3DSetting.splitWord, Text3DSetting.FontSize) = saved;
         }
+    }
+
+    [Fact]
+    public void FindDeepChild_WithoutInactive_FindsNothingBelowAnInactiveObject()
+    {
+        var root = new GameObject("root");
+        Transform a = new GameObject("a").transform, b = new GameObject("b").transform;
+        a.SetParent(root.transform);
+        b.SetParent(a);
+        new GameObject("c").transform.SetParent(b);
+        b.gameObject.SetActive(false);
+        Assert.NotNull(Tools.FindDeepChild(root, "c"));
+        Assert.Null(Tools.FindDeepChild(root, "c", false));
+        Assert.Null(Tools.FindDeepChildComp<Transform>(root, "c", false));
+        Object.DestroyImmediate(root);
     }
 }
