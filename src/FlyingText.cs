@@ -351,7 +351,8 @@ namespace PriviZo.FlyingText3D
 
         /// <summary>
         /// Null becomes empty and NUL characters are removed before parsing. Each split paragraph
-        /// copies justify, lineSpacing and numberType from the object's settings. Nothing happens
+        /// copies justify, lineSpacing, lineSpacingFormat and numberType from the object's
+        /// settings, and the paragraphs are numbered. Nothing happens
         /// if no TextObjectInfo is found in the children.
         /// </summary>
         public static void ReplaceText(GameObject textObject, string text)
@@ -377,10 +378,12 @@ namespace PriviZo.FlyingText3D
                         textParagraphInfo.index = i;
                         textParagraphInfo.paragraphExtend.justify = textInfo.paragraphExtend.justify;
                         textParagraphInfo.paragraphExtend.lineSpacing = textInfo.paragraphExtend.lineSpacing;
+                        textParagraphInfo.paragraphExtend.lineSpacingFormat = textInfo.paragraphExtend.lineSpacingFormat;
                         textParagraphInfo.textNumberInfo.NumberType = textInfo.paragraphExtend.numberType;
                         textParagraphInfo.InsertCharInfo(paragraphContentCharInfos[i], 0);
                         textParagraphInfos.Add(textParagraphInfo);
                     }
+                    ParagraphHelper.UpdateTextNumber(textParagraphInfos);
 
                     textInfo.text = text;
                     textInfo.paragraphInfo = textParagraphInfos;

@@ -152,7 +152,6 @@ namespace PriviZo.FlyingText3D
                 int currentMeshVertCount = 65536;
                 int[] tris;
                 Vector3[] thisVerts = null;
-                Vector2 v22 = Vector2.zero;
                 Vector3 v33 = Vector3.zero;
                 List<int> thisTris;
                 float curLinePos = 0;
@@ -359,15 +358,6 @@ namespace PriviZo.FlyingText3D
                             }
                             //解决上下标渲染大小问题！
                             float wordSizeScale = wordInfo.isSub || wordInfo.isSup ? 0.618f : 1f;
-                            //获取文字区域的 长 和 宽
-                            float textWidth = textInfo.realWidth;
-                            float textHeight = textInfo.realHeight;
-                            //获取 文字的深度
-                            float textDepth = wordInfo.depth;
-                            //求一个 倒数
-                            float reciprocalTextwidth = textWidth == 0 ? 1 : 1 / textWidth;
-                            float reciprocalTextHeight = textHeight == 0 ? 1 : 1 / textHeight;
-                            float reciprocalTextDepth = textDepth == 0 ? 1 : 1 / textDepth;
                             // In Accumulation layout each glyph is centred across a slot 1.25
                             // times the tallest glyph's font height. Example: height 10 and glyph
                             // width 6 give (12.5 - 6) * 0.5 = 3.25.
@@ -390,22 +380,11 @@ namespace PriviZo.FlyingText3D
                                 v33.y = y - addPos.y;
                                 v33.z = thisVerts[j].z - addPos.z;
                                 v3.Add(v33);
-                                // Face vertices get planar UVs across the text box. Edge vertices
-                                // get U from depth (z / depth + 0.5, so a side centred on z = 0
-                                // maps to 0..1) and V from height.
                                 if (j < edgeVertIndex)
                                 {
                                     v4.Add(color);
-                                    v22.x = x * reciprocalTextwidth;
-                                    v22.y = y * reciprocalTextHeight;
                                 }
-                                else
-                                {
-                                    //边缘
-                                    v22.x = (thisVerts[j].z * reciprocalTextDepth) + 0.5f;
-                                    v22.y = y * reciprocalTextHeight;
-                                }
-                                v2.Add(v22);
+                                v2.Add(GetCharUV(textInfo, wordInfo.depth, new Vector3(x, y, thisVerts[j].z), j < edgeVertIndex));
                             }
 
                             // Face vertex colours were added in the loop above. This loop appends
@@ -885,7 +864,7 @@ namespace PriviZo.FlyingText3D
                             {
                                 if (IsCanCreateMesh(newWordInfo.character))
                                 {
-                                    OffsetMeshVerticesPosition(textInfo.wordMeshObjectInfo, newWordInfo, oldWordInfo, newWordInfo.glyphData.verticeCount, deltaPosition, ref oldCharMeshIndex, ref oldCharMeshMeshIdex, ref oldCharMesh, ref oldCharMeshVerts, ref oldCharMeshUV);
+                                    OffsetMeshVerticesPosition(textInfo, textInfo.wordMeshObjectInfo, newWordInfo, oldWordInfo, newWordInfo.glyphData.verticeCount, IsSeperateEdge(textInfo, newWordInfo) ? newWordInfo.glyphData.edgeVerticeStartIndex : newWordInfo.glyphData.verticeCount, addPos, deltaPosition, ref oldCharMeshIndex, ref oldCharMeshMeshIdex, ref oldCharMesh, ref oldCharMeshVerts, ref oldCharMeshUV);
                                 }
                                 // Effect vertices are shifted only when old and new words share an
                                 // index. The stored effect vertex counts are carried over to the
@@ -897,20 +876,20 @@ namespace PriviZo.FlyingText3D
                                     {
                                         int vertCount;
                                         newWordInfo.richEffectVerticeCount.TryGetValue(RichTextTagType.Underline, out vertCount);
-                                        OffsetMeshVerticesPosition(textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
+                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, addPos, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
                                     }
 
                                     if (newWordInfo.isStrike)
                                     {
                                         int vertCount;
                                         newWordInfo.richEffectVerticeCount.TryGetValue(RichTextTagType.Strike, out vertCount);
-                                        OffsetMeshVerticesPosition(textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
+                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, addPos, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
                                     }
                                     if (newWordInfo.isShadow && IsCanCreateMesh(newWordInfo.character))
                                     {
                                         int vertCount;
                                         newWordInfo.richEffectVerticeCount.TryGetValue(RichTextTagType.Shadow, out vertCount);
-                                        OffsetMeshVerticesPosition(textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
+                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, Vector3.zero, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
                                     }
                                     isCharater = true;
                                     break;
@@ -1141,19 +1120,25 @@ namespace PriviZo.FlyingText3D
                         switch (textInfo.textDirection)
                         {
                             case TextDirection.Horizontal:
-                            case TextDirection.Vertical:
-                            case TextDirection.Rotate90:
-                            case TextDirection.Rotate270:
                                 {
                                     x = generateTextNumberInfo.linePositionX - goNumberInfo.realWidth;
                                     x -= charWidth * 0.5f;
                                     y = goNumberInfo.realHeight - goNumberInfo.lineInfos[0].currentLineMin;
                                 }
                                 break;
+                            case TextDirection.Vertical:
+                            case TextDirection.Rotate90:
                             case TextDirection.Accumulation:
                                 {
                                     x = generateTextNumberInfo.linePositionY + goNumberInfo.realHeight;
                                     x += charWidth * 0.5f;
+                                    y += (generateTextNumberInfo.lineHeight - goNumberInfo.realWidth) * 0.5f;
+                                }
+                                break;
+                            case TextDirection.Rotate270:
+                                {
+                                    // Rotate270 columns run upward, so the number ends below the line start.
+                                    x = generateTextNumberInfo.linePositionY - charWidth * 0.5f;
                                     y += (generateTextNumberInfo.lineHeight - goNumberInfo.realWidth) * 0.5f;
                                 }
                                 break;
@@ -1166,7 +1151,7 @@ namespace PriviZo.FlyingText3D
                         }
                         //下划线等需要偏移编号宽度的一半，加上空格的偏移
                         float paddingLeft = charWidth * 0.5f;
-                        switch (textInfo.paragraphInfo[i].paragraphExtend.specialFormatType)
+                        switch (textInfo.paragraphInfo[generateTextNumberInfo.paragraphIndex].paragraphExtend.specialFormatType)
                         {
                             case SpecialFormat.FirstLineIndent:
                             case SpecialFormat.HangingIndent:
@@ -1239,9 +1224,6 @@ namespace PriviZo.FlyingText3D
                         switch (textInfo.textDirection)
                         {
                             case TextDirection.Horizontal:
-                            case TextDirection.Vertical:
-                            case TextDirection.Rotate90:
-                            case TextDirection.Accumulation:
                                 switch (textInfo.verticalAlign)
                                 {
                                     case VerticalAlign.Middle:
@@ -1257,7 +1239,10 @@ namespace PriviZo.FlyingText3D
                                 // its addPos and applying the label's own addPos.
                                 offsetPos = -textInfo.addPos + goNumberInfo.addPos + new Vector3(x, generateTextNumberInfo.linePositionY + y, 0) + new Vector3(0, -generateTextNumberInfo.paddingTop, 0);
                                 break;
+                            case TextDirection.Vertical:
+                            case TextDirection.Rotate90:
                             case TextDirection.Rotate270:
+                            case TextDirection.Accumulation:
                                 offsetPos = -textInfo.addPos + goNumberInfo.addPos + new Vector3(generateTextNumberInfo.wordInfo.positionX + y, x, 0);
                                 break;
                             default:
@@ -1425,11 +1410,31 @@ namespace PriviZo.FlyingText3D
         }
 
         /// <summary>
-        /// Shifts vertCount vertices of one word in a shared mesh array. When the cursor reaches
-        /// the end of the current mesh it writes that mesh back and loads the next. It stops
-        /// silently when no meshes remain.
+        /// The UV of a glyph vertex from its position before addPos, z being the glyph's own depth.
+        /// Face vertices get planar UVs across the text box. Edge vertices get U from depth
+        /// (z / depth + 0.5, so a side centred on z = 0 maps to 0..1) and V from height.
         /// </summary>
-        static void OffsetMeshVerticesPosition(List<TextObjectInfo.MeshObjectInfo> meshList, WordInfo newWordInfo, WordInfo oldWordInfo, int vertCount, Vector3 addPosDelta, ref int vertIndex, ref int meshIndex, ref Mesh mesh, ref Vector3[] vertices, ref Vector2[] uv)
+        static Vector2 GetCharUV(TextObjectInfo textInfo, float depth, Vector3 position, bool isFace)
+        {
+            //求一个 倒数
+            float reciprocalTextwidth = textInfo.realWidth == 0 ? 1 : 1 / textInfo.realWidth;
+            float reciprocalTextHeight = textInfo.realHeight == 0 ? 1 : 1 / textInfo.realHeight;
+            float reciprocalTextDepth = depth == 0 ? 1 : 1 / depth;
+            if (isFace)
+            {
+                return new Vector2(position.x * reciprocalTextwidth, position.y * reciprocalTextHeight);
+            }
+            //边缘
+            return new Vector2((position.z * reciprocalTextDepth) + 0.5f, position.y * reciprocalTextHeight);
+        }
+
+        /// <summary>
+        /// Shifts vertCount vertices of one word in a shared mesh array and gives them the UVs of
+        /// a build, the first faceVertCount as face, at their position plus uvOrigin. When the
+        /// cursor reaches the end of the current mesh it writes that mesh back and loads the next.
+        /// It stops silently when no meshes remain.
+        /// </summary>
+        static void OffsetMeshVerticesPosition(TextObjectInfo textInfo, List<TextObjectInfo.MeshObjectInfo> meshList, WordInfo newWordInfo, WordInfo oldWordInfo, int vertCount, int faceVertCount, Vector3 uvOrigin, Vector3 addPosDelta, ref int vertIndex, ref int meshIndex, ref Mesh mesh, ref Vector3[] vertices, ref Vector2[] uv)
         {
             if (meshIndex == -1 || vertices.Length <= (vertIndex + 1))
             {
@@ -1451,11 +1456,11 @@ namespace PriviZo.FlyingText3D
 
             Vector3 deltaPos = new Vector3(newWordInfo.positionX - oldWordInfo.positionX, newWordInfo.positionY - oldWordInfo.positionY, 0) + addPosDelta;
             int endVert = vertIndex + vertCount;
+            int endFace = vertIndex + faceVertCount;
             while (vertIndex < endVert)
             {
                 vertices[vertIndex] += deltaPos;
-                uv[meshIndex].x = vertices[vertIndex].x;
-                uv[meshIndex].y = vertices[vertIndex].y;
+                uv[vertIndex] = GetCharUV(textInfo, newWordInfo.depth, vertices[vertIndex] + uvOrigin, vertIndex < endFace);
                 ++vertIndex;
             }
         }

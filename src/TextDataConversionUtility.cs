@@ -1940,10 +1940,12 @@ namespace PriviZo.FlyingText3D
                     paragraph.index = i;
                     paragraph.paragraphExtend.justify = attribute.paragraphExtend.justify;
                     paragraph.paragraphExtend.lineSpacing = attribute.paragraphExtend.lineSpacing;
+                    paragraph.paragraphExtend.lineSpacingFormat = attribute.paragraphExtend.lineSpacingFormat;
                     paragraph.textNumberInfo.NumberType = attribute.paragraphExtend.numberType;
                     paragraph.InsertCharInfo(charInfoListList[i], 0);
                     attribute.paragraphInfo.Add(paragraph);
                 }
+                ParagraphHelper.UpdateTextNumber(attribute.paragraphInfo);
             }
         }
         public static void AssembleParagraphs(ref ITextInfo textInfo)
@@ -1963,10 +1965,12 @@ namespace PriviZo.FlyingText3D
                     paragraph.index = i;
                     paragraph.paragraphExtend.justify = textInfo.paragraphExtend.justify;
                     paragraph.paragraphExtend.lineSpacing = textInfo.paragraphExtend.lineSpacing;
+                    paragraph.paragraphExtend.lineSpacingFormat = textInfo.paragraphExtend.lineSpacingFormat;
                     paragraph.textNumberInfo.NumberType = textInfo.paragraphExtend.numberType;
                     paragraph.InsertCharInfo(charInfoListList[i], 0);
                     textInfo.paragraphInfo.Add(paragraph);
                 }
+                ParagraphHelper.UpdateTextNumber(textInfo.paragraphInfo);
             }
         }
     }

@@ -371,6 +371,90 @@ public class LayoutTests
     }
 
     [Fact]
+    public void Numbering_AndAFixedLineSpacingSetOnTheTextReachEveryParagraphOfIt()
+    {
+        Setup setup = (ref TextInfo info) =>
+        {
+            info.paragraphExtend.numberType = TextNumberType.NormalNumber;
+            info.paragraphExtend.lineSpacingFormat = LineSpacingFormat.FixedValue;
+            info.paragraphExtend.lineSpacing = 60;
+        };
+        GameObject go = Build("a\nb\nc", setup);
+        void AssertNumberedAndSpaced(int count)
+        {
+            var lines = Info(go).lineInfos;
+            Assert.Equal(Enumerable.Range(1, count).Select(n => n + "."), go.transform.Find("TextRoot/TextNumberRoot").Cast<Transform>().Select(t => t.name));
+            Assert.All(Enumerable.Range(1, count - 1), i => Assert.Equal(60, lines[i - 1].positionY - lines[i].positionY, 3));
+        }
+        AssertNumberedAndSpaced(3);
+        FlyingText.ReplaceText(go, "a\nb\nc\nd");
+        AssertNumberedAndSpaced(4);
+        Object.DestroyImmediate(go);
+
+        TextInfo text = TextInfo.DefaultTextInfo();
+        setup(ref text);
+        text.text = "a\nb";
+        ITextInfo assembled = text;
+        TextDataConversionUtility.AssembleParagraphs(ref assembled);
+        Assert.Equal(new[] { 1, 2 }, assembled.paragraphInfo.Select(p => p.textNumberInfo.Number));
+        Assert.All(assembled.paragraphInfo, p => Assert.Equal(LineSpacingFormat.FixedValue, p.paragraphExtend.lineSpacingFormat));
+    }
+
+    [Fact]
+    public void Numbering_ANumberIsPlacedByTheIndentOfItsOwnParagraph()
+    {
+        float NumberStart(string text)
+        {
+            GameObject go = Build(text, (ref TextInfo info) =>
+            {
+                Paragraphs(ref info, text, paragraph => { });
+                IParagraph last = info.paragraphInfo.Last();
+                last.textNumberInfo.NumberType = TextNumberType.NormalNumber;
+                last.paragraphExtend.specialFormatType = SpecialFormat.FirstLineIndent;
+                last.paragraphExtend.measurementsValue = 150;
+                ParagraphHelper.UpdateTextNumber(info.paragraphInfo);
+            });
+            float start = go.transform.Find("TextRoot/TextNumberRoot").GetComponentInChildren<MeshFilter>().sharedMesh.bounds.min.x;
+            Object.DestroyImmediate(go);
+            return start;
+        }
+        Assert.Equal(NumberStart("cd"), NumberStart("ab\ncd"), 3);
+    }
+
+    // Vertical text reads down its columns but Rotate270 reads up them.
+    [Theory]
+    [InlineData(TextDirection.Vertical, 1)]
+    [InlineData(TextDirection.Rotate90, 1)]
+    [InlineData(TextDirection.Rotate270, -1)]
+    [InlineData(TextDirection.Accumulation, 1)]
+    public void Numbering_InVerticalTextEachNumberSitsInItsColumnBeforeTheFirstCharacter(TextDirection direction, int before)
+    {
+        foreach (VerticalAlign align in Enum.GetValues(typeof(VerticalAlign)))
+        {
+            GameObject go = Build("ab\ncd\nef", (ref TextInfo info) =>
+            {
+                info.textHeight = 400;
+                info.textDirection = direction;
+                info.verticalAlign = align;
+                info.paragraphExtend.numberType = TextNumberType.NormalNumber;
+            });
+            TextObjectInfo info = Info(go);
+            Transform numbers = go.transform.Find("TextRoot/TextNumberRoot");
+            for (int i = 0; i < 3; i++)
+            {
+                // Across, the column the line's words stand in; along, the room kept before the
+                // line's start, leaving a gap.
+                LineInfo line = info.lineInfos[i];
+                Bounds bounds = numbers.GetChild(i).GetComponentInChildren<MeshFilter>().sharedMesh.bounds;
+                float column = line.wordInfos[0].positionX - info.addPos.x, start = line.positionY - info.addPos.y;
+                Assert.InRange(bounds.center.x, column, column + line.height);
+                Assert.InRange(before * (bounds.center.y - start), bounds.extents.y + 5, line.textNumberWidth - bounds.extents.y);
+            }
+            Object.DestroyImmediate(go);
+        }
+    }
+
+    [Fact]
     public void Background_APlaneOfTheBackColourBehindTheBox_HiddenWhenTheColourIsOff()
     {
         float zOffset = Text3DSetting.BackgroundColorZOffset;

@@ -63,4 +63,33 @@ public class TextObjectTests
         Assert.InRange(CharMesh(go).bounds.max.x, Text3DSetting.TextWidth - 20, Text3DSetting.TextWidth);
         Object.DestroyImmediate(go);
     }
+
+    [Fact]
+    public void UpdateObject_GivesTheUVsOfAFreshBuildOfTheSameTextAndSettings()
+    {
+        // The outline gives the glyphs edge vertices; underline and shadow make effect meshes.
+        TextInfo text = TextInfo.DefaultTextInfo();
+        text.richInfo.outlineFilling.expand = 1;
+        text.richInfo.isUnderline = true;
+        text.richInfo.isShadow = true;
+        GameObject go = FlyingText.GetObject("Hello World", text, false);
+        TextInfo update = TextInfo.ParseTextInfo(go.GetComponent<TextObjectInfo>());
+        update.textWidth = 300;
+        foreach (IParagraph paragraph in update.paragraphInfo)
+        {
+            paragraph.paragraphExtend.justify = Justify.Right;
+        }
+        go = FlyingText.UpdateObject(go, "Hello World", update, false);
+        GameObject fresh = FlyingText.GetObject("Hello World", TextInfo.ParseTextInfo(go.GetComponent<TextObjectInfo>()), false);
+        foreach (string root in new[] { "TextRoot/CharRoot", "TextRoot/EffectRoot" })
+        {
+            Mesh updated = go.transform.Find(root).GetComponentInChildren<MeshFilter>().sharedMesh;
+            Mesh built = fresh.transform.Find(root).GetComponentInChildren<MeshFilter>().sharedMesh;
+            Assert.Equal(built.vertexCount, updated.vertexCount);
+            Assert.All(built.vertices.Zip(updated.vertices), p => Assert.True((p.First - p.Second).magnitude < 1e-3f));
+            Assert.All(built.uv.Zip(updated.uv), p => Assert.True((p.First - p.Second).magnitude < 1e-5f));
+        }
+        Object.DestroyImmediate(go);
+        Object.DestroyImmediate(fresh);
+    }
 }
