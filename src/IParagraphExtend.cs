@@ -2,8 +2,8 @@ using UnityEngine;
 namespace PriviZo.FlyingText3D
 {
     /// <summary>
-    /// Paragraph-level settings. Each paragraph holds one, and the item holds another whose justify
-    /// and lineSpacing ReplaceText copies into new paragraphs. Setting ItemText.FontAlign also
+    /// Paragraph-level settings. Each paragraph holds one, and the item holds another whose justify,
+    /// lineSpacing and lineSpacingFormat ReplaceText copies into new paragraphs. Setting ItemText.FontAlign also
     /// writes justify into every paragraph.
     /// </summary>
     public interface IParagraphExtend : System.ICloneable
