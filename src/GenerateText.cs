@@ -962,6 +962,7 @@ namespace PriviZo.FlyingText3D
             public int columnIndex;
             public int paragraphIndex;
             public float paddingTop;
+            public float paddingBottom;
             public float textNumberWidth;
             public float linePositionX;
             public float linePositionY;
@@ -1093,6 +1094,7 @@ namespace PriviZo.FlyingText3D
                             columnIndex = lineInfo.columnIndex,
                             paragraphIndex = lineInfo.paragraphIndex,
                             paddingTop = lineInfo.paddingTop,
+                            paddingBottom = lineInfo.paddingBottom,
                             textNumberWidth = lineInfo.textNumberWidth,
                             linePositionX = lineInfo.positionX,
                             linePositionY = lineInfo.positionY,
@@ -1236,8 +1238,10 @@ namespace PriviZo.FlyingText3D
                                         break;
                                 }
                                 // Label vertices are moved into the parent text's space by undoing
-                                // its addPos and applying the label's own addPos.
-                                offsetPos = -textInfo.addPos + goNumberInfo.addPos + new Vector3(x, generateTextNumberInfo.linePositionY + y, 0) + new Vector3(0, -generateTextNumberInfo.paddingTop, 0);
+                                // its addPos and applying the label's own addPos. The line's words
+                                // stand above the line by the space after the paragraph, and by their
+                                // meshOffset for the line's extra height, less the label's own.
+                                offsetPos = -textInfo.addPos + goNumberInfo.addPos + new Vector3(x, generateTextNumberInfo.linePositionY + y, 0) + new Vector3(0, generateTextNumberInfo.paddingBottom + generateTextNumberInfo.wordInfo.meshOffset.y - goNumberInfo.lineInfos[0].wordInfos[0].meshOffset.y, 0);
                                 break;
                             case TextDirection.Vertical:
                             case TextDirection.Rotate90:

@@ -370,6 +370,34 @@ public class LayoutTests
         Object.DestroyImmediate(go);
     }
 
+    // Space before or after a paragraph makes its line taller; its number still stands on the
+    // baseline its text is drawn on.
+    [Theory]
+    [InlineData(20, 0)]
+    [InlineData(0, 20)]
+    public void Numbering_ANumberStandsOnItsTextsBaselineWithSpaceBeforeOrAfterTheParagraph(float before, float after)
+    {
+        foreach (VerticalAlign align in Enum.GetValues(typeof(VerticalAlign)))
+        {
+            GameObject go = Build("x\ncd\ny", (ref TextInfo info) =>
+            {
+                info.textHeight = 400;
+                info.verticalAlign = align;
+                Paragraphs(ref info, "x\ncd\ny", paragraph => { });
+                IParagraph numbered = info.paragraphInfo[1];
+                numbered.textNumberInfo.NumberType = TextNumberType.NormalNumber;
+                numbered.paragraphExtend.beforeParagraphLineSpacing = before;
+                numbered.paragraphExtend.afterParagraphLineSpacing = after;
+                ParagraphHelper.UpdateTextNumber(info.paragraphInfo);
+            });
+            TextObjectInfo info = Info(go);
+            WordInfo first = info.lineInfos[1].wordInfos[0];
+            Bounds bounds = go.transform.Find("TextRoot/TextNumberRoot").GetComponentInChildren<MeshFilter>().sharedMesh.bounds;
+            Assert.InRange(bounds.min.y - (first.positionY + first.meshOffset.y - info.addPos.y), -1, 1);
+            Object.DestroyImmediate(go);
+        }
+    }
+
     [Fact]
     public void Numbering_AndAFixedLineSpacingSetOnTheTextReachEveryParagraphOfIt()
     {
