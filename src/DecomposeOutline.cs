@@ -49,19 +49,21 @@ namespace PriviZo.FlyingText3D
                 // signal that they may be incomplete.
                 bezierPoints = tempBezierPoints.ToArray();
                 contours = tempContours.ToArray();
+                tempBezierPoints.Clear();
+                tempContours.Clear();
                 return false;
             }
 
             // No callback ends the last contour, so its end index is added here unless it is
-            // already recorded.
-            if (tempContours.Count == 0 || tempContours[tempContours.Count - 1] < tempBezierPoints.Count - 1)
+            // already recorded or the outline has no points.
+            if (tempBezierPoints.Count > 0 && (tempContours.Count == 0 || tempContours[tempContours.Count - 1] < tempBezierPoints.Count - 1))
                 tempContours.Add(tempBezierPoints.Count - 1);
 
             bezierPoints = tempBezierPoints.ToArray();
             contours = tempContours.ToArray();
 
             // The arrays above are copies, so clearing the shared lists here does not affect what
-            // the caller received.
+            // the caller received. The failure path above clears them too.
             tempBezierPoints.Clear();
             tempContours.Clear();
 

@@ -145,7 +145,7 @@ namespace PriviZo.FlyingText3D
                     || UnityEngine.Application.platform == UnityEngine.RuntimePlatform.WindowsPlayer)
                 {
                     DirectoryInfo info = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.System));
-                    return info.FullName + "/Fonts";
+                    return info.FullName.Replace("\\", "/") + "/Fonts";
                 }
 
                 return string.Empty;

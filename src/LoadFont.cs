@@ -84,10 +84,10 @@ namespace PriviZo.FlyingText3D
 			{
 				try
 				{
-					// The path is re-encoded through the default code page and read back as ASCII,
-					// so any non-ASCII character becomes '?' before FreeType opens the file.
+					// The path is re-encoded through the default code page and read back through it,
+					// so non-ASCII characters, such as a Chinese folder name, reach FreeType.
 					byte[] ss = Encoding.Default.GetBytes(list[i]);
-					var path = Encoding.ASCII.GetString(ss);
+					var path = Encoding.Default.GetString(ss);
 					Face face = new Face(library, path);
 					//不加载非语言包识别的字体，但是显示在字体库中
 					if (i < systemFontCount || sysFontNames.Contains(face.FamilyName))//private font  or system  match, don't use src data info
@@ -111,6 +111,7 @@ namespace PriviZo.FlyingText3D
 							}
 							if (b == false)
 							{
+								face.Dispose();
 								continue;
 							}
 						}
@@ -119,6 +120,7 @@ namespace PriviZo.FlyingText3D
 						// same name, including other styles of one family, are dropped.
 						if (listDisplayName.Contains(displayName))//不重复添加
 						{
+							face.Dispose();
 							continue;
 						}
 
@@ -143,6 +145,10 @@ namespace PriviZo.FlyingText3D
 							listSortName.Add(sc);
 						}
 					}
+					else
+					{
+						face.Dispose();
+					}
 				}
 				catch
 				{
@@ -160,6 +166,7 @@ namespace PriviZo.FlyingText3D
 					string displayName = GetDisplayName(languageFullName);
 					if (listDisplayName.Contains(displayName))//不重复添加
 					{
+						face.Dispose();
 						continue;
 					}
 

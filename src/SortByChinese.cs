@@ -54,10 +54,10 @@ namespace PriviZo.FlyingText3D
 				if(k>j)
 					return _SortNumber; 
 			}
-			// With equal prefixes the shorter name comes first; equal names never compare as 0.
+			// With equal prefixes the shorter name comes first; equal names compare as 0.
 			if(iA>iB)
 				return -_SortNumber;
-			return _SortNumber;
+			return iA<iB ? _SortNumber : 0;
 		}
 		
 		public static int GetSpellByOneChar(char onechar) {
@@ -85,7 +85,7 @@ namespace PriviZo.FlyingText3D
 				return 0;
 			}
 			else if (bytes.Length == 1) {
-				if(bytes[0]>94&&bytes[0]<123)
+				if(bytes[0]>96&&bytes[0]<123)
 				{
 					// Lowercase letters are folded to uppercase, so the comparison ignores case
 					// for ASCII.

@@ -38,6 +38,23 @@ public class FontTests
     }
 
     [Fact]
+    public void Load_OpensAFontWhosePathIsNotAscii()
+    {
+        string font = Path.Combine(FontFolder, "字体.ttf");
+        string fontName = Text3DSetting.FontName;
+        File.Copy("/usr/share/fonts/truetype/dejavu/DejaVuSerif.ttf", font);
+        try
+        {
+            Assert.Contains("DejaVu Serif", LoadFont.Load().Keys);
+        }
+        finally
+        {
+            File.Delete(font);
+            Text3DSetting.FontName = fontName;
+        }
+    }
+
+    [Fact]
     public void SortFontByName_ListsChineseNamesFirstInPinyinOrder()
     {
         string[] names = { "宋体", "Arial", "黑体", "楷体" };
@@ -47,6 +64,8 @@ public class FontTests
         {
             var fonts = LoadFont.SortFontByName(names.ToDictionary(n => n, n => new SharpFontInfo()), names.Select(n => new SortByChinese { Name = n }).ToList());
             Assert.Equal(new[] { "黑体", "楷体", "宋体", "Arial" }, fonts.Keys);
+            // A name compares equal to itself, as sorting expects.
+            Assert.Equal(0, new SortByChinese { Name = "宋体" }.CompareTo(new SortByChinese { Name = "宋体" }));
         }
         finally
         {
