@@ -31,9 +31,9 @@ namespace PriviZo.FlyingText3D
             int tagStart = text.IndexOf('<', startIndex);
             while (tagStart != -1)
             {
-                // This search starts at startIndex, not at tagStart. A '>' found before the
-                // current '<' stops the whole scan, so the text after it is left unparsed.
-                int tagEnd = text.IndexOf('>', startIndex);
+                // The search starts at tagStart, so a plain '>' before the current '<' stays text
+                // and does not end the scan.
+                int tagEnd = text.IndexOf('>', tagStart);
                 if (tagEnd == -1 || tagEnd < tagStart)
                 {
                     break;
@@ -221,9 +221,9 @@ namespace PriviZo.FlyingText3D
                 }
                 else
                 {
-                    // A tag left in place is skipped past, so the scan cannot find the same '<'
-                    // again.
-                    startIndex = tagEnd + 1;
+                    // The scan goes on just after the '<' of a tag left in place, so it cannot find
+                    // the same '<' again, and a plain '<' does not hide a tag that follows it.
+                    startIndex = tagStart + 1;
                 }
 
                 tagStart = text.IndexOf('<', startIndex);
@@ -356,8 +356,8 @@ namespace PriviZo.FlyingText3D
                         case Command.Italic:
                             isItalic = commandData.isHeadtag;
                             break;
-                        // Kerning writes the same spacing value as character spacing. Space
-                        // commands are parsed but never applied here.
+                        // Space and kerning both write the character spacing.
+                        case Command.Space:
                         case Command.Kerning:
                             if (commandData.isHeadtag)
                             {
@@ -572,8 +572,8 @@ namespace PriviZo.FlyingText3D
         }
 
         /// <summary>
-        /// Accepts only "#RRGGBB" and returns an opaque colour. Characters that are not hex pass
-        /// the length check and make byte.Parse throw.
+        /// Accepts only "#RRGGBB" and returns an opaque colour. Characters that are not hex give
+        /// false, as for any other value that is not a hex colour.
         /// </summary>
         static bool HexToColor(string hex, out Color color)
         {
@@ -584,10 +584,13 @@ namespace PriviZo.FlyingText3D
             }
             else
             {
-                hex = hex.TrimStart('#');
-                byte r = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
-                byte g = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-                byte b = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
+                hex = hex.Substring(1);
+                if (!byte.TryParse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber, null, out byte r)
+                    || !byte.TryParse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber, null, out byte g)
+                    || !byte.TryParse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber, null, out byte b))
+                {
+                    return false;
+                }
                 color = new Color32(r, g, b, 255);
                 return true;
             }

@@ -502,6 +502,14 @@ namespace PriviZo.FlyingText3D
                         }
                     }//while (true)
                 }//(paragraph.textNumberInfo.NumberType != TextNumberType.None)
+                else
+                {
+                    // A paragraph with text and no numbering shows no number and ends the list,
+                    // so numbering after it starts again at 1.
+                    paragraph.textNumberInfo.IsShowNumber = false;
+                    stack.Clear();
+                    numberEachLevelDic.Clear();
+                }
             }//for
         }
 
@@ -567,10 +575,12 @@ namespace PriviZo.FlyingText3D
                 var Paragraph = newParagraphList[i];
                 for (int j = 0; j < Paragraph.charCount; j++)
                 {
-                    // Only Emoji adds text here, as its extendStr. Char and Formula add nothing.
+                    // A character adds itself and an emoji its extendStr; a formula adds nothing.
                     switch (Paragraph.charInfos[j].charType)
                     {
                         case CharType.Char:          //字符
+                            textSb.Append(Paragraph.charInfos[j].charStr);
+                            break;
                         case CharType.Formula:       //公式
                             break;
                         case CharType.Emoji:         //emoji

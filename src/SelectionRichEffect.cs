@@ -176,9 +176,12 @@ namespace PriviZo.FlyingText3D
                 // characters.
                 case RichTextTagType.Align:
                     List<IParagraph> listParagraphInfos = ParagraphHelper.GetRangeParagraphInfos(paragraphInfo, anchorIndex, focusIndex);
-                    // Enum.Parse throws for a name or number that is not a Justify value; unlike
-                    // the JSON cases this is not caught here.
-                    Justify justify = (Justify)System.Enum.Parse(typeof(Justify), richTagValue);
+                    // A value that is neither a Justify name nor a number leaves the paragraphs
+                    // unchanged.
+                    if (System.Enum.TryParse(richTagValue, out Justify justify) == false)
+                    {
+                        break;
+                    }
                     for (int i = 0; i < listParagraphInfos.Count; i++)
                     {
                         listParagraphInfos[i].paragraphExtend.justify = justify;

@@ -17,6 +17,8 @@ namespace PriviZo.FlyingText3D
 		{
 			Transform resultTrs = null;
 			resultTrs = _target.transform.Find(_childName);
+			if (resultTrs != null && !includeInactive && !resultTrs.gameObject.activeSelf)
+				resultTrs = null;
 			if (resultTrs == null)
 			{
 				foreach (Transform trs in _target.transform)
@@ -110,6 +112,7 @@ namespace PriviZo.FlyingText3D
 	        // position agree, in the same order.
 	        if (compare1.angle == compare2.angle && compare1.graidentType == compare2.graidentType && compare1.direction == compare2.direction &&  compare1.aperture.Count == compare2.aperture.Count)
 	        {
+	            isEqual = true;
 	            for (int i = 0; i < compare2.aperture.Count; i++)
 	            {
 	                if (EqualColor(compare1.aperture[i].color, compare2.aperture[i].color) && compare1.aperture[i].position == compare2.aperture[i].position)

@@ -313,6 +313,8 @@ public class ItemTextTests
         Assert.NotNull(Tools.FindDeepChild(root, "c"));
         Assert.Null(Tools.FindDeepChild(root, "c", false));
         Assert.Null(Tools.FindDeepChildComp<Transform>(root, "c", false));
+        // An inactive object found by name is left out as well.
+        Assert.Null(Tools.FindDeepChildComp<Transform>(root, "b", false));
         Object.DestroyImmediate(root);
     }
 }

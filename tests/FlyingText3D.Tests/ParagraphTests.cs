@@ -76,6 +76,13 @@ public class ParagraphTests
         // a 1, b 2, c (deeper) 1, the empty line shows nothing, d goes on at 3, e 4, f restarts.
         Assert.Equal(new[] { 1, 2, 1, 3, 4, 1 }, paragraphs.Where(p => p.textNumberInfo.IsShowNumber).Select(p => p.textNumberInfo.Number));
         Assert.False(paragraphs[3].textNumberInfo.IsShowNumber);
+
+        // A paragraph whose numbering is taken off shows no number, and the list after it starts
+        // again.
+        paragraphs[4].textNumberInfo.NumberType = TextNumberType.None;
+        ParagraphHelper.UpdateTextNumber(paragraphs);
+        Assert.False(paragraphs[4].textNumberInfo.IsShowNumber);
+        Assert.Equal(1, paragraphs[5].textNumberInfo.Number);
     }
 
     [Theory]
@@ -95,12 +102,12 @@ public class ParagraphTests
     }
 
     [Fact]
-    public void GetRealText_GivesOnlyTheEmojiText()
+    public void GetRealText_GivesTheCharactersWithEachEmojiAsItsText()
     {
-        var paragraphs = Paragraphs("a b");
+        var paragraphs = Paragraphs("a b\nc");
         paragraphs[0].charInfos[1].charType = CharType.Emoji;
         paragraphs[0].charInfos[1].extendStr = "😀";
-        Assert.Equal("a b", ParagraphHelper.GetText(paragraphs));
-        Assert.Equal("😀", ParagraphHelper.GetRealText(paragraphs));
+        Assert.Equal("a b\nc", ParagraphHelper.GetText(paragraphs));
+        Assert.Equal("a😀b\nc", ParagraphHelper.GetRealText(paragraphs));
     }
 }

@@ -46,7 +46,7 @@ public class RichTextTests
             + "<wordart=2>r</wordart><zpos=1>s</zpos><space=2>t</space>u");
         Assert.Equal("abcdefghiijklmnopqrstu", Text(chars));
         Assert.Equal(new[] { "size=48", "size=48 color=#00FF00", "b", "b i", "u", "s", "shadow", "font=Some Font", "depth=7", "depth=0",
-            "", "spacing=2", "sup", "sub", "", "outline-color=#0000FF", "outline-width=0.5", "", "wordart=Neon", "", "", "" },
+            "", "spacing=2", "sup", "sub", "", "outline-color=#0000FF", "outline-width=0.5", "", "wordart=Neon", "", "spacing=2", "" },
             chars.Select(Formats));
 
         // A link's characters keep their tags and all carry the link.
@@ -68,6 +68,12 @@ public class RichTextTests
         Assert.Equal("<foo>x</foo>yzw<b>v", Text(chars));
         Assert.Equal("color=#0000FF", Formats(chars[12]));
         Assert.All(chars.Where(c => c.charStr != 'y'), c => Assert.Equal("", Formats(c)));
+
+        // A colour with letters that aren't hex is dropped too, and a plain '<' or '>' before a
+        // tag stays text without stopping the tags after it.
+        chars = AnalysisUtility.ParseText("<color=#GG0000>r</color><color=##0000F>r</color>1 > 0 < 2 <b>x</b>");
+        Assert.Equal("rr1 > 0 < 2 x", Text(chars));
+        Assert.Equal(new[] { "", "", "b" }, new[] { chars[0], chars[1], chars[12] }.Select(Formats));
     }
 
     [Fact]
