@@ -390,7 +390,9 @@ namespace PriviZo.FlyingText3D
                         case Command.OutlineColor:
                             if (commandData.isHeadtag)
                             {
-                                outlineColor = (Color32)MathfHelper.HexToColor((string)commandData.data);
+                                // A value that is not "#RRGGBB" leaves the outline colour as it is.
+                                if (HexToColor((string)commandData.data, out Color hexOutlineColor))
+                                    outlineColor = hexOutlineColor;
                             }
                             else
                             {

@@ -71,9 +71,9 @@ public class RichTextTests
 
         // A colour with letters that aren't hex is dropped too, and a plain '<' or '>' before a
         // tag stays text without stopping the tags after it.
-        chars = AnalysisUtility.ParseText("<color=#GG0000>r</color><color=##0000F>r</color>1 > 0 < 2 <b>x</b>");
-        Assert.Equal("rr1 > 0 < 2 x", Text(chars));
-        Assert.Equal(new[] { "", "", "b" }, new[] { chars[0], chars[1], chars[12] }.Select(Formats));
+        chars = AnalysisUtility.ParseText("<color=#GG0000>r</color><color=##0000F>r</color>1 > 0 < 2 <b>x</b><outline-color=#GG0000>o</outline-color>");
+        Assert.Equal("rr1 > 0 < 2 xo", Text(chars));
+        Assert.Equal(new[] { "", "", "b", "" }, new[] { chars[0], chars[1], chars[12], chars[13] }.Select(Formats));
     }
 
     [Fact]
