@@ -600,8 +600,8 @@ namespace PriviZo.FlyingText3D
                 // Reusing the previous effect meshes must happen before the new ones are built.
                 // When there are no effects, meshs is null and CreateGameObjectAndSetMesh returns
                 // early.
-                textInfo.richEffectMeshObjectInfo = richtextCombineTextInfo.meshs;
                 ReuseMesh(textInfo.richEffectMeshObjectInfo, richtextCombineTextInfo);
+                textInfo.richEffectMeshObjectInfo = richtextCombineTextInfo.meshs;
                 CreateGameObjectAndSetMesh(effectTransform, textInfo, richtextCombineTextInfo, textInfo.richEffectMaterial, "RichEffect");
                 textInfo.textNumberObj = CreateTextNumber(textInfo);
                 if (textInfo.textNumberObj != null)
@@ -810,7 +810,7 @@ namespace PriviZo.FlyingText3D
 
             // A copy of the old lines is taken before Conversion rebuilds textInfo.lineInfos with
             // the new layout.
-            List<LineInfo> lineInfos = new List<LineInfo>(textInfo.lineInfos);
+            List<LineInfo> lineInfos = textInfo.lineInfos == null ? null : new List<LineInfo>(textInfo.lineInfos);
             if (lineInfos == null)
             {
                 return GetObjectCombine(goParent, text, txtAttribute);
@@ -2465,6 +2465,7 @@ namespace PriviZo.FlyingText3D
             {
                 Log.LogError(www.error);
             }
+            www.Dispose();
             if (_poolLoadingTexture.ContainsKey(fillingMat.path))
             {
                 _poolLoadingTexture.Remove(fillingMat.path);

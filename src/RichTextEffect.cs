@@ -55,10 +55,9 @@ namespace PriviZo.FlyingText3D
 						else
 						{
 							surfaceNormal[vertices[i]] = surfaceNormal[vertices[i]] + normal[i];
-							// Normalize() is called on the struct copy returned by the indexer, so
-							// the stored sum keeps its length and a point shared by two faces
-							// moves further than a single-face point.
-							surfaceNormal[vertices[i]].Normalize();
+							// The sum is normalized and stored back, so a point shared by two
+							// faces moves as far as a single-face point.
+							surfaceNormal[vertices[i]] = surfaceNormal[vertices[i]].normalized;
 						}
 					}
 				}
@@ -147,9 +146,8 @@ namespace PriviZo.FlyingText3D
 				effectScale = subSupScale;
 			else
 				effectScale = 1;
-			// effectScale is applied here and again on the next line, so sub/sup glyphs get 0.618²
-			// ≈ 0.38 of the normal bold width, whereas BoldAndItalic applies it once.
-			float boldEffect = FlyingText.IsVertical(textInfo.textDirection) ? textInfo.maxWordWidth * boldScale * effectScale : textInfo.maxWordHeight*boldScale * effectScale;
+			// effectScale is applied once, on the next line, as BoldAndItalic does.
+			float boldEffect = FlyingText.IsVertical(textInfo.textDirection) ? textInfo.maxWordWidth * boldScale : textInfo.maxWordHeight*boldScale;
 			boldEffect *= effectScale;
 			Dictionary<Vector3, Vector3> surfaceNormal = new Dictionary<Vector3, Vector3>();
 			int verticeCount = vertStartIndex + wordInfo.glyphData.verticeCount;
@@ -357,9 +355,9 @@ namespace PriviZo.FlyingText3D
 		/// <param name="isUnderline">是否是下划线</param>
 		public static void UnderStrikeLine(FlyingText.UnderStrikelineWordInfo wordInfo, bool isUnderline, Color32 lineColor, TextDirection textDirection, ZAnchor zAnchor)
 		{
-			// A negative depthOffset grows the bar outward on both sides: front + offset and back
-			// - offset push it 5% of depth beyond each face of the glyph.
-			float depthOffset = -wordInfo.depth * 0.05F; // 线凸出文字0.05
+			// The front anchor is the larger z here, so a positive depthOffset grows the bar outward
+			// on both sides: front + offset and back - offset push it 5% of depth beyond each face.
+			float depthOffset = wordInfo.depth * 0.05F; // 线凸出文字0.05
 			float backZAnchor = -wordInfo.depth * 0.5F;
 			float frontZAnchor = wordInfo.depth * 0.5F;
 

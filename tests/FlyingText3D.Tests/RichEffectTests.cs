@@ -130,6 +130,15 @@ public class RichEffectTests : IDisposable
     }
 
     [Fact]
+    public void UnderStrikeLineOnAMesh_StandsOutOfBothFacesOfTheGlyph()
+    {
+        var line = new FlyingText.UnderStrikelineWordInfo { mesh = new Mesh(), depth = 3, width = 10, wordInfo = Word(Build("H")) };
+        RichTextEffect.UnderStrikeLine(line, true, new Color32(0, 255, 0, 255), TextDirection.Horizontal, ZAnchor.Middle);
+        Assert.Equal(-1.65f, line.mesh.vertices.Min(v => v.z), 3);
+        Assert.Equal(1.65f, line.mesh.vertices.Max(v => v.z), 3);
+    }
+
+    [Fact]
     public void Shadow_IsACopyOfTheGlyphMovedAsideAndBackByShadowZOffset()
     {
         float zOffset = Text3DSetting.ShadowZOffset;

@@ -65,6 +65,15 @@ public class TextObjectTests
     }
 
     [Fact]
+    public void UpdateObject_OnAnObjectThatHoldsNoTextYet_BuildsTheText()
+    {
+        GameObject go = FlyingText.UpdateObject(new GameObject(), "Hello", TextInfo.DefaultTextInfo(), false);
+        Assert.Equal("Hello", go.GetComponent<TextObjectInfo>().text);
+        Assert.True(CharMesh(go).vertexCount > 0);
+        Object.DestroyImmediate(go);
+    }
+
+    [Fact]
     public void UpdateObject_GivesTheUVsOfAFreshBuildOfTheSameTextAndSettings()
     {
         // The outline gives the glyphs edge vertices; underline and shadow make effect meshes.
