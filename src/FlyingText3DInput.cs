@@ -256,13 +256,15 @@ public class FlyingText3DInput : MonoBehaviour {
             if (m_textInfo.textDirection != value) {
                 m_textInfo.textDirection = value;
                 if (FlyingText.IsVertical(value)) {
-                    if (CursorManager.Instance.IsShowCursor(CursorType.InputText_V))
-                        CursorManager.Instance.RemoveCursor(CursorType.InputText_V);
-                }
-                else {
                     if (CursorManager.Instance.IsShowCursor(CursorType.InputText_H))
                         CursorManager.Instance.RemoveCursor(CursorType.InputText_H);
                 }
+                else {
+                    if (CursorManager.Instance.IsShowCursor(CursorType.InputText_V))
+                        CursorManager.Instance.RemoveCursor(CursorType.InputText_V);
+                }
+                // With the old I-beam gone, a mouse still over the text gets the new one.
+                m_prevMouseIsOverInputArea = false;
                 CheckShowInputCursor();
                 UpdateText();
             }
@@ -2364,7 +2366,10 @@ public class FlyingText3DInput : MonoBehaviour {
         if (!m_prevArrowIsUpOrDown) {
             m_prevArrowIsUpOrDown = true;
         }
-
+        // Moving up onto no word leaves the caret where it was.
+        if (pos <= -1) {
+            return originalPos;
+        }
         return pos;
     }
 
@@ -4236,7 +4241,7 @@ public class FlyingText3DInput : MonoBehaviour {
         // Deactivation hangs SetCaretVisible, hides the caret and stops blinking. Activation lifts
         // the hang and starts blinking again.
         m_hangCaretUpdate = !active;
-        m_CaretVisible = !active;
+        m_CaretVisible = false;
 
         if (active) {
             SetCaretVisible(false);
@@ -4358,7 +4363,7 @@ public class FlyingText3DInput : MonoBehaviour {
                 if (charInfo != null && charInfo.richInfo.backgroundColor != Color.clear) {
                     if (tempColor == Color.clear) {
                         index = charInfo.index + chaCount;
-                        tempColor = charInfo.richInfo.color;
+                        tempColor = charInfo.richInfo.backgroundColor;
                     } else {
                         if (ColorCompare(tempColor, charInfo.richInfo.backgroundColor)) {
                             if (j == charCount - 1) {

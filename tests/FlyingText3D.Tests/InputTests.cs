@@ -319,6 +319,21 @@ public class InputTests : InputScene
         Assert.Equal((7, 5), (input.selectionAnchorPosition, input.selectionFocusPosition));
     }
 
+    [Fact]
+    public void LineUp_OntoNoWord_LeavesTheCaret()
+    {
+        // Right-aligned in two columns, the point above a line's end lies on the column edge,
+        // where no word is hit.
+        Enable();
+        input.Append("ab\ncd\nef");
+        input.fontAlign = Justify.Right;
+        input.textInfo.columnCount = 2;
+        input.UpdateText();
+        SetCaret(5);
+        Key(KeyCode.UpArrow);
+        Assert.Equal(5, input.caretPosition);
+    }
+
     // The directions in which a line runs and in which the lines follow one another.
     static Vector3 Along(TextDirection direction) => direction == TextDirection.Horizontal ? Vector3.right : direction == TextDirection.Rotate270 ? Vector3.up : Vector3.down;
 
