@@ -3116,7 +3116,10 @@ public class FlyingText3DInput : MonoBehaviour {
             if (richTagType == RichTextTagType.Align) {//当选择的是对齐效果时，对多个段落做了所有操作
                 int index = selectionAnchorPosition;
                 List<IParagraph> paragraphs = ParagraphHelper.GetRangeParagraphInfos(ParagraphInfo, index, index);
-                Justify justify = (Justify)System.Enum.Parse(typeof(Justify), richTagValue);
+                // A value that is neither a Justify name nor a number leaves the paragraph unchanged.
+                if (System.Enum.TryParse(richTagValue, out Justify justify) == false) {
+                    return;
+                }
 
                 for (int i = 0; i < paragraphs.Count; i++) {
                     paragraphs[i].paragraphExtend.justify = justify;

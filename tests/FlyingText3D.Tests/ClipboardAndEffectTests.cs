@@ -189,6 +189,8 @@ public class ClipboardAndEffectTests : IDisposable
         input.SetSelectionRichEffect(RichTextTagType.Align, "Right");
         input.SetSelectionRichEffect(RichTextTagType.LineSpacing, "2");
         input.SetSelectionRichEffect(RichTextTagType.Align, "Sideways");
+        Select(1, 1);
+        input.SetSelectionRichEffect(RichTextTagType.Align, "Sideways");
 
         Assert.Equal(new[] { Justify.Right, Justify.Left }, input.ParagraphInfo.Select(p => p.paragraphExtend.justify));
         Assert.Equal(2, input.ParagraphInfo[0].paragraphExtend.lineSpacing);
