@@ -189,9 +189,8 @@ namespace UnityEngine
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))
                         || !Serializable(f.FieldType)) continue;
                     JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
-                    FieldInfo field = f;
-                    p.Get = field.GetValue;
-                    p.Set = field.SetValue;
+                    p.Get = f.GetValue;
+                    p.Set = f.SetValue;
                     info.Properties.Add(p);
                 }
             }
