@@ -321,7 +321,7 @@ namespace PriviZo.FlyingText3D
                         case Command.Color:
                             if (commandData.isHeadtag)
                             {
-                                color = (Color32)((Color)commandData.data);
+                                color = (Color)commandData.data;
                             }
                             else
                             {
