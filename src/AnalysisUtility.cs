@@ -279,7 +279,7 @@ namespace PriviZo.FlyingText3D
             float size = defaultProperty.size;
             float space = defaultProperty.characterSpacing;
             Color32 color = defaultProperty.color;
-            string pfontFamily = defaultProperty.fontFamilyName;
+            string fontFamily = defaultProperty.fontFamilyName;
             float depth = defaultProperty.depth;
             float outlineWidth = defaultProperty.outlineWidth;
             WordArtType wordArtType = defaultProperty.wordArtType;
@@ -292,7 +292,7 @@ namespace PriviZo.FlyingText3D
             bool isSup = defaultProperty.isSup;
             bool isSub = defaultProperty.isSub;
 
-            int commandsCount = 0;
+            int commandIndex = 0;
             // Commands are consumed in order of their index. This works only because AnalysisText
             // adds them in increasing position order.
             var commandData = commands.Count > 0 ? commands[0] : null;
@@ -331,11 +331,11 @@ namespace PriviZo.FlyingText3D
                         case Command.Font:
                             if (commandData.isHeadtag)
                             {
-                                pfontFamily = (string)commandData.data;
+                                fontFamily = (string)commandData.data;
                             }
                             else
                             {
-                                pfontFamily = defaultProperty.fontFamilyName;
+                                fontFamily = defaultProperty.fontFamilyName;
                             }
                             break;
                         case Command.Depth:
@@ -426,9 +426,9 @@ namespace PriviZo.FlyingText3D
                             }
                             break;
                     }
-                    if (++commandsCount < commands.Count)
+                    if (++commandIndex < commands.Count)
                     {
-                        commandData = commands[commandsCount];
+                        commandData = commands[commandIndex];
                     }
                     else
                     {
@@ -448,7 +448,7 @@ namespace PriviZo.FlyingText3D
                     charinfo.charStr = '>';
                 }
 
-                charinfo.fontFamilyName = pfontFamily;
+                charinfo.fontFamilyName = fontFamily;
                 charinfo.size = size;
                 charinfo.richInfo.textFilling.color = color;
                 charinfo.depth = depth;

@@ -191,10 +191,10 @@ namespace PriviZo.FlyingText3D
                 case RichTextTagType.Kerning:
                     if(float.TryParse(richTagValue, out float kerning))
                     {
-                        List<ICharInfo> listKrenningCharInfos = ParagraphHelper.GetRangeCharInfos(paragraphInfo, anchorIndex, focusIndex);
-                        for (int i = 0; i < listKrenningCharInfos.Count; i++)
+                        List<ICharInfo> listKerningCharInfos = ParagraphHelper.GetRangeCharInfos(paragraphInfo, anchorIndex, focusIndex);
+                        for (int i = 0; i < listKerningCharInfos.Count; i++)
                         {
-                            listKrenningCharInfos[i].richInfo.characterSpacing = kerning;
+                            listKerningCharInfos[i].richInfo.characterSpacing = kerning;
                         }
                     }
 

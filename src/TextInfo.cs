@@ -144,11 +144,11 @@ namespace PriviZo.FlyingText3D
             // properties, with object.Equals; reference members such as richInfo or paragraphInfo
             // are equal only when they are the same object or their own Equals says so.
             Type type = textInfo.GetType();
-            System.Reflection.FieldInfo[] fileds = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static);
-            for (var i = 0; i < fileds.Length; i++)
+            System.Reflection.FieldInfo[] fields = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static);
+            for (var i = 0; i < fields.Length; i++)
             {
-                var tempFiled = fileds[i];
-                if (!object.Equals(tempFiled.GetValue(this), tempFiled.GetValue(textInfo)))
+                var field = fields[i];
+                if (!object.Equals(field.GetValue(this), field.GetValue(textInfo)))
                 {
                     return false;
                 }
