@@ -137,14 +137,14 @@ namespace PriviZo.FlyingText3D
             // Character infos and the number info are deep-cloned so edits to the copy do not
             // reach the source.
             paragraph.textNumberInfo = textNumberInfo.Clone() as ITextNumber;
-            List<ICharInfo> tempCharInfos = new List<ICharInfo>(charInfos.Count);
+            List<ICharInfo> clonedCharInfos = new List<ICharInfo>(charInfos.Count);
 
             for (int i = 0, imax = charInfos.Count; i < imax; i++)
             {
-                tempCharInfos.Add(charInfos[i].Clone() as ICharInfo);
+                clonedCharInfos.Add(charInfos[i].Clone() as ICharInfo);
             }
 
-            paragraph.charInfos = tempCharInfos;
+            paragraph.charInfos = clonedCharInfos;
             // A null extension stays null in the copy instead of being cloned.
             paragraph.paragraphExtend = (paragraphExtend == null) ? paragraphExtend : paragraphExtend.Clone() as IParagraphExtend;
             return paragraph;

@@ -141,17 +141,17 @@ namespace PriviZo.FlyingText3D
             for (int index = 0, i = 0; i < paragraphInfos.Count; i++)
             {
                 IParagraph paragraph = paragraphInfos[i];
-                int tempIndex = index;
+                int paragraphStart = index;
                 index += paragraph.charCount;
                 //是否已经开始.
                 if (startIsOpen)
                 {
                     // This is the last paragraph the range touches; only its first endIndex -
-                    // tempIndex characters are taken.
+                    // paragraphStart characters are taken.
                     if (index >= endIndex)
                     {
                         //确定最终长度
-                        int finalLength = endIndex - tempIndex;
+                        int finalLength = endIndex - paragraphStart;
                         for (int j = 0; j < finalLength; j++)
                         {
                             charInfos.Add(paragraph.charInfos[j]);
@@ -173,8 +173,8 @@ namespace PriviZo.FlyingText3D
                         // The first paragraph the range touches runs from the local start up to
                         // whichever comes first, the local end or the paragraph's end.
                         for (
-                            int j = startIndex - tempIndex;
-                            j < ((endIndex - tempIndex) < paragraph.charCount ? (endIndex - tempIndex) : paragraph.charCount);
+                            int j = startIndex - paragraphStart;
+                            j < ((endIndex - paragraphStart) < paragraph.charCount ? (endIndex - paragraphStart) : paragraph.charCount);
                             j++)
                         {
                             charInfos.Add(paragraph.charInfos[j]);
@@ -204,31 +204,31 @@ namespace PriviZo.FlyingText3D
             int index = 0;
             for (int i = 0; i < paragraphInfos.Count; i++)
             {
-                int tempIndex = index;
+                int paragraphStart = index;
                 IParagraph paragraph = paragraphInfos[i];
                 index += paragraph.charCount;
                 //删除段落中所有元素
-                if (startIndex <= tempIndex && endIndex >= index)
+                if (startIndex <= paragraphStart && endIndex >= index)
                 {
                     paragraphInfos.RemoveAt(i);
                     --i;
                 }
                 //剔除段落的一部分
-                else if (startIndex >= tempIndex && endIndex <= index)
+                else if (startIndex >= paragraphStart && endIndex <= index)
                 {
-                    paragraph.DeleteCharInfo(startIndex - tempIndex, endIndex - tempIndex);
+                    paragraph.DeleteCharInfo(startIndex - paragraphStart, endIndex - paragraphStart);
                 }
                 //剔除段落在开始的一部分
-                else if (startIndex <= tempIndex && endIndex > tempIndex && endIndex <= index)
+                else if (startIndex <= paragraphStart && endIndex > paragraphStart && endIndex <= index)
                 {
-                    paragraph.DeleteCharInfo(0, endIndex - tempIndex);
+                    paragraph.DeleteCharInfo(0, endIndex - paragraphStart);
                     continue;
                 }
                 //剔除段落结束的一部分
-                else if (startIndex >= tempIndex && startIndex <= index && endIndex >= index)
+                else if (startIndex >= paragraphStart && startIndex <= index && endIndex >= index)
                 {
                     // Deletes from the local start up to charCount, which is the paragraph's end.
-                    paragraph.DeleteCharInfo(startIndex - tempIndex, paragraph.charCount);
+                    paragraph.DeleteCharInfo(startIndex - paragraphStart, paragraph.charCount);
                     continue;
                 }
             }
@@ -270,16 +270,16 @@ namespace PriviZo.FlyingText3D
             for (int index = 0, i = 0; i < paragraphInfos.Count; i++)
             {
                 IParagraph paragraph = paragraphInfos[i];
-                int tempIndex = index;
+                int paragraphStart = index;
                 index += paragraph.charCount;
                 //是否已经开始.
                 if (startIsOpen)
                 {
-                    // The test tempIndex < endIndex keeps out a paragraph that begins exactly at
-                    // the exclusive end.
+                    // The test paragraphStart < endIndex keeps out a paragraph that begins exactly
+                    // at the exclusive end.
                     if (index >= endIndex)
                     {
-                        if (tempIndex < endIndex)
+                        if (paragraphStart < endIndex)
                         {
                             paragraphs.Add(paragraph);
                         }
@@ -455,10 +455,10 @@ namespace PriviZo.FlyingText3D
                         }
                         else //stack is not empty.
                         {
-                            ITextNumber temp = stack.Peek();
+                            ITextNumber top = stack.Peek();
                             // A shallower level closes deeper ones; they are popped with their
                             // counters, so coming back later restarts them at 1.
-                            if (temp.ListLevel > paragraph.textNumberInfo.ListLevel)
+                            if (top.ListLevel > paragraph.textNumberInfo.ListLevel)
                             {
                                 stack.Pop();//检查最新栈顶,直到相等
                                 if (numberEachLevelDic.ContainsKey(stack.Count))
@@ -467,9 +467,9 @@ namespace PriviZo.FlyingText3D
                                 }
                                 continue;
                             }
-                            else if (temp.ListLevel == paragraph.textNumberInfo.ListLevel)
+                            else if (top.ListLevel == paragraph.textNumberInfo.ListLevel)
                             {
-                                if (temp.NumberType == paragraph.textNumberInfo.NumberType)
+                                if (top.NumberType == paragraph.textNumberInfo.NumberType)
                                 {
                                     // For example, three paragraphs in a row at level 0 with the
                                     // same type get 1, 2, 3.
@@ -549,10 +549,10 @@ namespace PriviZo.FlyingText3D
             System.Text.StringBuilder textSb = new System.Text.StringBuilder();
             for (int i = 0; i < newParagraphList.Count; i++)
             {
-                var Paragraph = newParagraphList[i];
-                for (int j = 0; j < Paragraph.charCount; j++)
+                var paragraph = newParagraphList[i];
+                for (int j = 0; j < paragraph.charCount; j++)
                 {
-                    textSb.Append(Paragraph.charInfos[j].charStr);
+                    textSb.Append(paragraph.charInfos[j].charStr);
                 }
             }
 
@@ -572,19 +572,19 @@ namespace PriviZo.FlyingText3D
             System.Text.StringBuilder textSb = new System.Text.StringBuilder();
             for (int i = 0; i < newParagraphList.Count; i++)
             {
-                var Paragraph = newParagraphList[i];
-                for (int j = 0; j < Paragraph.charCount; j++)
+                var paragraph = newParagraphList[i];
+                for (int j = 0; j < paragraph.charCount; j++)
                 {
                     // A character adds itself and an emoji its extendStr; a formula adds nothing.
-                    switch (Paragraph.charInfos[j].charType)
+                    switch (paragraph.charInfos[j].charType)
                     {
                         case CharType.Char:          //字符
-                            textSb.Append(Paragraph.charInfos[j].charStr);
+                            textSb.Append(paragraph.charInfos[j].charStr);
                             break;
                         case CharType.Formula:       //公式
                             break;
                         case CharType.Emoji:         //emoji
-                            textSb.Append(Paragraph.charInfos[j].extendStr);
+                            textSb.Append(paragraph.charInfos[j].extendStr);
                             break;
                         default:
                             break;
