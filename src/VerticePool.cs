@@ -40,16 +40,16 @@ namespace PriviZo.FlyingText3D
 				_verticePool[c] = verticeInfoList;
 			}
 
-            bool isAdd = false;
+            bool isCached = false;
             for (int i = 0; i < verticeInfoList.Count; i++)
             {
                 if (verticeInfoList[i].IsSame(fontName, info.depth, info.scaleFactor,info))
                 {
-                    isAdd = true;
+                    isCached = true;
                     break;
                 }
             }
-            if (!isAdd)
+            if (!isCached)
             {
                 // Once a single character has 15 variants, the whole pool for every character is
                 // discarded to bound memory.
