@@ -46,7 +46,7 @@ namespace PriviZo.FlyingText3D
         /// 两直线交点: the intersection of the line through a1 and a2 with the line through b1 and
         /// b2, both in one plane. False when they are parallel.
         /// </summary>
-        public static bool LianZX_JD(Vector3 a1, Vector3 a2, Vector3 b1, Vector3 b2, out Vector3 hit)
+        public static bool CalLineLineIntersectPoint(Vector3 a1, Vector3 a2, Vector3 b1, Vector3 b2, out Vector3 hit)
         {
             hit = Vector3.zero;
             Vector3 da = a2 - a1;

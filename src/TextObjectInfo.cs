@@ -599,7 +599,7 @@ namespace PriviZo.FlyingText3D {
 
                     float xRatio = 0;
                     Vector3 pointToX;
-                    MathfHelper.LianZX_JD(buttonLeft, buttonRight, mousePoint, mousePoint + up, out pointToX);      //获得直线方向的垂直线与包围框x轴的交点在xRatio轴的比例
+                    MathfHelper.CalLineLineIntersectPoint(buttonLeft, buttonRight, mousePoint, mousePoint + up, out pointToX);      //获得直线方向的垂直线与包围框x轴的交点在xRatio轴的比例
                     float topToRatio = 0;  //鼠标点击位置到包围框顶部的距离
                     float bottomToRatio = Vector3.Distance(pointToX, buttonLeft);   //鼠标点击位置到包围框左下的距离
                     float buttomToRatio = Vector3.Distance(pointToX, buttonRight);  //鼠标点击位置到包围框右下的距离
@@ -622,7 +622,7 @@ namespace PriviZo.FlyingText3D {
 
                     float yRatio = 0;
                     Vector3 pointToY;
-                    MathfHelper.LianZX_JD(buttonLeft, topLeftPos, mousePoint, mousePoint + right, out pointToY);      //获得直线方向的垂直线与包围框y轴的交点在yRatio轴的比例
+                    MathfHelper.CalLineLineIntersectPoint(buttonLeft, topLeftPos, mousePoint, mousePoint + right, out pointToY);      //获得直线方向的垂直线与包围框y轴的交点在yRatio轴的比例
                     float leftToRatio = Vector3.Distance(buttonLeft, pointToY);    //鼠标点击位置到包围框左下的距离
                     float rightToRatio = Vector3.Distance(topLeftPos, pointToY);   //鼠标点击位置到包围框左上的距离
                     // This is the same outside test as for x, applied along the box's vertical
