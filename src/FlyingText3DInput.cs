@@ -1065,7 +1065,7 @@ public class FlyingText3DInput : MonoBehaviour {
                 GetMousePositionWordIndex(out clickWordInfo, out clickWordIndex, true);
 
                 bool isNewline = (clickWordInfo.wordInfo != null && clickWordInfo.wordInfo.character == '\n');
-                bool isCreateMewParagraph = false;
+                bool isCreateNewParagraph = false;
 
                 if (!CheckMouseInSelectedWord(clickWordIndex, clickWordInfo, orgSelectionAnchorPosition, orgSelectionFocusPosition)) {
                     // Both branches make the edit that lies later in the text first. Dropping in
@@ -1081,7 +1081,7 @@ public class FlyingText3DInput : MonoBehaviour {
                         //判断是否为换行符
                         if (originalParagraph.charInfos[originalParagraphInParagraphIndex].charStr == '\n') {
                             //移到当前换行符后面添加
-                            isCreateMewParagraph = true;
+                            isCreateNewParagraph = true;
                         }
                     }
                     else {
@@ -1100,7 +1100,7 @@ public class FlyingText3DInput : MonoBehaviour {
                                 originalParagraphInParagraphIndex = 0;
                                 ParagraphInfo.Add(originalParagraph);
                                 ParagraphHelper.UpdateAllParagraphIndex(ParagraphInfo);
-                                isCreateMewParagraph = true;
+                                isCreateNewParagraph = true;
                             }
                         }
                     }
@@ -1117,7 +1117,7 @@ public class FlyingText3DInput : MonoBehaviour {
                         // At the very start of the text, or when the drop begins a fresh
                         // paragraph, the characters go in front of the found character; otherwise
                         // they go after it.
-                        if (clickWordIndex == 0 || isCreateMewParagraph)
+                        if (clickWordIndex == 0 || isCreateNewParagraph)
                             insertIndex = originalParagraphInParagraphIndex;
                         else
                             insertIndex = originalParagraphInParagraphIndex + 1;
@@ -1126,7 +1126,7 @@ public class FlyingText3DInput : MonoBehaviour {
                     else {
                         //插入选择的文字
                         int insertIndex;
-                        if (clickWordIndex == 0 || isCreateMewParagraph)
+                        if (clickWordIndex == 0 || isCreateNewParagraph)
                             insertIndex = originalParagraphInParagraphIndex;
                         else
                             insertIndex = originalParagraphInParagraphIndex + 1;
@@ -1847,10 +1847,10 @@ public class FlyingText3DInput : MonoBehaviour {
         Append(AnalysisUtility.ParseText(CmdRichText.DeEncodeUserTag(replaceText)));
     }
 
-    public virtual void Append(List<IParagraph> paragaphInfoList) {
+    public virtual void Append(List<IParagraph> paragraphInfoList) {
         // Inserts whole paragraphs at the caret after the current selection has been deleted. The
         // caret ends after the inserted text, measured by how much the text grew.
-        if (paragaphInfoList == null || paragaphInfoList.Count == 0) {
+        if (paragraphInfoList == null || paragraphInfoList.Count == 0) {
             return;
         }
 
@@ -1859,10 +1859,10 @@ public class FlyingText3DInput : MonoBehaviour {
         // Example: 10 characters after the delete and 14 after the insert move the caret forward
         // by 4.
         int prevTextLength = text.Length;
-        //paragaphInfoList 里面的对象无法与源数据分离
+        //paragraphInfoList 里面的对象无法与源数据分离
         List<IParagraph> appendParagraphList = new List<IParagraph>();
-        for (int i = 0; i < paragaphInfoList.Count; i++) {
-            appendParagraphList.Add(paragaphInfoList[i].Clone() as IParagraph);
+        for (int i = 0; i < paragraphInfoList.Count; i++) {
+            appendParagraphList.Add(paragraphInfoList[i].Clone() as IParagraph);
         }
 
         //修改段落结构
@@ -1897,7 +1897,7 @@ public class FlyingText3DInput : MonoBehaviour {
                 // character.
                 int paragraphInsertPosition = (selectionAnchorPos == 0) ? inParagraphIndex : inParagraphIndex + 1;
                 Paragraph charMoveParagraph = new Paragraph();
-                List<ICharInfo> charMoveInParagragh = new List<ICharInfo>();
+                List<ICharInfo> charMoveInParagraph = new List<ICharInfo>();
 
                 //测量结尾剩余的字符个数
                 int stayCharCount = caretParagraph.charInfos.Count - paragraphInsertPosition;
@@ -1913,10 +1913,10 @@ public class FlyingText3DInput : MonoBehaviour {
                             if (stayCharCount > 1) {
                                 //存储转移的字符
                                 for (int x = paragraphInsertPosition; x < caretParagraph.charInfos.Count; x++) {
-                                    charMoveInParagragh.Add(caretParagraph.charInfos[x].Clone() as ICharInfo);
+                                    charMoveInParagraph.Add(caretParagraph.charInfos[x].Clone() as ICharInfo);
                                 }
                                 charMoveParagraph.CopyAttributeFrom(caretParagraph);
-                                charMoveParagraph.InsertCharInfo(charMoveInParagragh, 0);
+                                charMoveParagraph.InsertCharInfo(charMoveInParagraph, 0);
                             }
 
                             //第一次添加, 进入已有的文段
@@ -1939,7 +1939,7 @@ public class FlyingText3DInput : MonoBehaviour {
                         IParagraph endParagraph = ParagraphInfo[caretParagraph.index + appendParagraphList.Count - 1];
                         if (endParagraph.charInfos[endParagraph.charCount - 1].charStr != '\n') {
                             //直接在尾部补回去
-                            endParagraph.InsertCharInfo(charMoveInParagragh, endParagraph.charCount);
+                            endParagraph.InsertCharInfo(charMoveInParagraph, endParagraph.charCount);
                         }
                         else {
                             ParagraphInfo.Insert(caretParagraph.index + appendParagraphList.Count, charMoveParagraph);
@@ -2187,7 +2187,7 @@ public class FlyingText3DInput : MonoBehaviour {
             int position;
             // Without Ctrl the focus moves by one character; at 0 the setter clamps -1 back to 0.
             if (ctrl)
-                position = FindtPrevWordBegin();
+                position = FindPrevWordBegin();
             else
                 position = selectionFocusPosition - 1;
 
@@ -2225,7 +2225,7 @@ public class FlyingText3DInput : MonoBehaviour {
         else {
             int position;
             if (ctrl)
-                position = FindtNextWordBegin();
+                position = FindNextWordBegin();
             else
                 position = selectionFocusPosition + 1;
 
@@ -2326,7 +2326,7 @@ public class FlyingText3DInput : MonoBehaviour {
     }
 
     readonly static char[] m_kSeparators = { ' ', '.', ',' };
-    int FindtPrevWordBegin() {
+    int FindPrevWordBegin() {
         // A focus below 2 goes straight to the start.
         if (selectionFocusPosition - 2 < 0)
             return 0;
@@ -2341,7 +2341,7 @@ public class FlyingText3DInput : MonoBehaviour {
         return spaceLoc;
     }
 
-    int FindtNextWordBegin() {
+    int FindNextWordBegin() {
         string text1 = text;
         // Within one character of the end it goes straight to the end.
         if (selectionFocusPosition + 1 >= text1.Length)
@@ -2392,7 +2392,7 @@ public class FlyingText3DInput : MonoBehaviour {
             return originalPos;
         }
 
-        Vector2 originalPosLocalPositon;
+        Vector2 originalPosLocalPosition;
         // The first up or down press starts from the caret at originalPos. When the caret word is
         // elsewhere, as at a selection's anchor, the caret is placed at originalPos first. Later
         // presses in a row start from the point the previous press aimed at, so the column is
@@ -2405,10 +2405,10 @@ public class FlyingText3DInput : MonoBehaviour {
                 UpdateCaret(true, false);
                 m_CaretPosition = anchorPosition;
             }
-            originalPosLocalPositon = m_caretPosition;
+            originalPosLocalPosition = m_caretPosition;
         }
         else {
-            originalPosLocalPositon = m_prevArrowPosition;
+            originalPosLocalPosition = m_prevArrowPosition;
         }
 
         int lineIndex;
@@ -2433,15 +2433,15 @@ public class FlyingText3DInput : MonoBehaviour {
 
                         switch (textDirection) {
                             case TextDirection.Horizontal:
-                                originalPosLocalPositon.x = wordInfo.positionX;
+                                originalPosLocalPosition.x = wordInfo.positionX;
                                 break;
                             case TextDirection.Vertical:
                             case TextDirection.Rotate90:
                             case TextDirection.Accumulation:
-                                originalPosLocalPositon.y = wordInfo.positionY + wordInfo.width;
+                                originalPosLocalPosition.y = wordInfo.positionY + wordInfo.width;
                                 break;
                             case TextDirection.Rotate270:
-                                originalPosLocalPositon.y = wordInfo.positionY;
+                                originalPosLocalPosition.y = wordInfo.positionY;
                                 break;
                         }
                     }
@@ -2460,15 +2460,15 @@ public class FlyingText3DInput : MonoBehaviour {
 
                     switch (textDirection) {
                         case TextDirection.Horizontal:
-                            originalPosLocalPositon.x = wordInfo.positionX + wordInfo.width;
+                            originalPosLocalPosition.x = wordInfo.positionX + wordInfo.width;
                             break;
                         case TextDirection.Vertical:
                         case TextDirection.Rotate90:
                         case TextDirection.Accumulation:
-                            originalPosLocalPositon.y = wordInfo.positionY;
+                            originalPosLocalPosition.y = wordInfo.positionY;
                             break;
                         case TextDirection.Rotate270:
-                            originalPosLocalPositon.y = wordInfo.positionY + wordInfo.width;
+                            originalPosLocalPosition.y = wordInfo.positionY + wordInfo.width;
                             break;
                     }
                 }
@@ -2485,15 +2485,15 @@ public class FlyingText3DInput : MonoBehaviour {
             // shift by 220.
             switch (textDirection) {
                 case TextDirection.Horizontal:
-                    originalPosLocalPositon.x += (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
+                    originalPosLocalPosition.x += (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
                     break;
                 case TextDirection.Vertical:
                 case TextDirection.Rotate90:
                 case TextDirection.Accumulation:
-                    originalPosLocalPositon.y -= (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
+                    originalPosLocalPosition.y -= (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
                     break;
                 case TextDirection.Rotate270:
-                    originalPosLocalPositon.y += (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
+                    originalPosLocalPosition.y += (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
                     break;
             }
         }
@@ -2502,33 +2502,33 @@ public class FlyingText3DInput : MonoBehaviour {
             case TextDirection.Horizontal:
                 // The cross-axis coordinate is placed 1% of the line height inside the target
                 // line.
-                originalPosLocalPositon.y = lastLine.positionY + lastLine.height * 0.01f;
+                originalPosLocalPosition.y = lastLine.positionY + lastLine.height * 0.01f;
                 //修正第2行起第一个空段落的问题
                 if (!isMoveUp && isFindNewLine) {
                     //下箭头
-                    originalPosLocalPositon.y -= lastLine.height;
+                    originalPosLocalPosition.y -= lastLine.height;
                 }
                 break;
             case TextDirection.Vertical:
             case TextDirection.Accumulation:
-                originalPosLocalPositon.x = lastLine.positionX + lastLine.height * 0.01f;
+                originalPosLocalPosition.x = lastLine.positionX + lastLine.height * 0.01f;
                 //修正第2行起第一个空段落的问题
                 if (!isMoveUp && isFindNewLine) {
                     //下箭头
-                    originalPosLocalPositon.x -= lastLine.height;
+                    originalPosLocalPosition.x -= lastLine.height;
                 }
                 break;
             case TextDirection.Rotate90:
             case TextDirection.Rotate270:
-                originalPosLocalPositon.x = lastLine.positionX + lastLine.height * 0.01f;
+                originalPosLocalPosition.x = lastLine.positionX + lastLine.height * 0.01f;
                 //修正第2行起第一个空段落的问题
                 if (!isMoveUp && isFindNewLine) {
                     //下箭头
                     if (textDirection == TextDirection.Rotate270) {
-                        originalPosLocalPositon.x += lastLine.height;
+                        originalPosLocalPosition.x += lastLine.height;
                     }
                     else {
-                        originalPosLocalPositon.x -= lastLine.height;
+                        originalPosLocalPosition.x -= lastLine.height;
                     }
 
                 }
@@ -2536,13 +2536,13 @@ public class FlyingText3DInput : MonoBehaviour {
         }
 
         // Stored before the lookup so the next press in the sequence starts from this point.
-        m_prevArrowPosition = originalPosLocalPositon;
+        m_prevArrowPosition = originalPosLocalPosition;
 
         // Coordinates become ratios of the text box size, with y negated so a point below the
         // origin gives a positive ratio. Example: x 50 in a box 200 wide gives 0.25.
         Vector2 textBoxSize = new Vector2(m_textInfo.GetTextBoxWidth(), m_textInfo.GetTextBoxHeight());
         //两个框都是重合的位置, 比较空间正负问题
-        TextObjectInfo.FindWordInfo findWordInfo = m_textInfo.GetWordByRatio(textBoxSize, originalPosLocalPositon.x / textBoxSize.x, -originalPosLocalPositon.y / textBoxSize.y, false);
+        TextObjectInfo.FindWordInfo findWordInfo = m_textInfo.GetWordByRatio(textBoxSize, originalPosLocalPosition.x / textBoxSize.x, -originalPosLocalPosition.y / textBoxSize.y, false);
 
         if (findWordInfo.wordInfo == null) {
             return -1;
@@ -4036,26 +4036,26 @@ public class FlyingText3DInput : MonoBehaviour {
     /// 调整碰撞体大小
     /// </summary>
     /// <param name="textInfo"></param>
-    /// <param name="textItemTransfrom"></param>
+    /// <param name="textItemTransform"></param>
     /// <param name="prevColliderSize"></param>
-    public static void AdjustBorder(TextObjectInfo textInfo, Transform textItemTransfrom, ref Vector3 prevColliderSize) {
-        Vector3 colliderSize = GetTextSize(textInfo, textItemTransfrom);
+    public static void AdjustBorder(TextObjectInfo textInfo, Transform textItemTransform, ref Vector3 prevColliderSize) {
+        Vector3 colliderSize = GetTextSize(textInfo, textItemTransform);
         prevColliderSize = colliderSize;
     }
 
-    public static Vector3 GetTextSize(TextObjectInfo textInfo, Transform textItemTransfrom) {
+    public static Vector3 GetTextSize(TextObjectInfo textInfo, Transform textItemTransform) {
         // The collider's depth is kept, but width and height come from the text info, scaled by
         // the item's world scale. Example: width 200 at scale 0.5 gives 100. Without a collider
         // the result is zero.
-        BoxCollider wbc = textItemTransfrom.GetComponent<BoxCollider>();
+        BoxCollider wbc = textItemTransform.GetComponent<BoxCollider>();
         if (wbc != null) {
             Vector3 size = wbc.size;
             if (textInfo != null) {
                 size = new Vector3(textInfo.width, textInfo.height, size.z);
             }
 
-            size.x *= textItemTransfrom.lossyScale.x;
-            size.y *= textItemTransfrom.lossyScale.y;
+            size.x *= textItemTransform.lossyScale.x;
+            size.y *= textItemTransform.lossyScale.y;
 
             return size;
         }
