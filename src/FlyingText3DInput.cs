@@ -885,9 +885,9 @@ public class FlyingText3DInput : MonoBehaviour {
         }
         //如果没有选取到, 取消光标的选取范围
         if (mouseClickFlag && UnityEngine.EventSystems.EventSystem.current != null) {
-            GameObject UGUIElements = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+            GameObject selectedObject = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
             // A click that leaves an exempt UI element selected keeps the box open.
-            if (UGUIElements != null && InputIgnoreDeactivate.IsIgnoreDeactivateObj(UGUIElements.transform)) {
+            if (selectedObject != null && InputIgnoreDeactivate.IsIgnoreDeactivateObj(selectedObject.transform)) {
                 mouseClickFlag = false;
             }
 
@@ -2475,25 +2475,25 @@ public class FlyingText3DInput : MonoBehaviour {
             }
         }
 
-        LineInfo lastLine = m_textInfo.lineInfos[lineIndex];
+        LineInfo targetLine = m_textInfo.lineInfos[lineIndex];
         LineInfo currLine = m_textInfo.lineInfos[m_caretWordInfo.lineIndex];
 
         //有可能存在多列, 这里校正一下
-        if (lastLine.columnIndex != currLine.columnIndex) {
+        if (targetLine.columnIndex != currLine.columnIndex) {
             // Lines in different columns are offset by one column width plus the gap for each
             // column crossed. Example: one column apart, lineMaxWidth 200 and columnInterval 20
             // shift by 220.
             switch (textDirection) {
                 case TextDirection.Horizontal:
-                    originalPosLocalPosition.x += (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
+                    originalPosLocalPosition.x += (targetLine.columnIndex - currLine.columnIndex) * (targetLine.lineMaxWidth + m_textInfo.columnInterval);
                     break;
                 case TextDirection.Vertical:
                 case TextDirection.Rotate90:
                 case TextDirection.Accumulation:
-                    originalPosLocalPosition.y -= (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
+                    originalPosLocalPosition.y -= (targetLine.columnIndex - currLine.columnIndex) * (targetLine.lineMaxWidth + m_textInfo.columnInterval);
                     break;
                 case TextDirection.Rotate270:
-                    originalPosLocalPosition.y += (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
+                    originalPosLocalPosition.y += (targetLine.columnIndex - currLine.columnIndex) * (targetLine.lineMaxWidth + m_textInfo.columnInterval);
                     break;
             }
         }
@@ -2502,33 +2502,33 @@ public class FlyingText3DInput : MonoBehaviour {
             case TextDirection.Horizontal:
                 // The cross-axis coordinate is placed 1% of the line height inside the target
                 // line.
-                originalPosLocalPosition.y = lastLine.positionY + lastLine.height * 0.01f;
+                originalPosLocalPosition.y = targetLine.positionY + targetLine.height * 0.01f;
                 //修正第2行起第一个空段落的问题
                 if (!isMoveUp && isFindNewLine) {
                     //下箭头
-                    originalPosLocalPosition.y -= lastLine.height;
+                    originalPosLocalPosition.y -= targetLine.height;
                 }
                 break;
             case TextDirection.Vertical:
             case TextDirection.Accumulation:
-                originalPosLocalPosition.x = lastLine.positionX + lastLine.height * 0.01f;
+                originalPosLocalPosition.x = targetLine.positionX + targetLine.height * 0.01f;
                 //修正第2行起第一个空段落的问题
                 if (!isMoveUp && isFindNewLine) {
                     //下箭头
-                    originalPosLocalPosition.x -= lastLine.height;
+                    originalPosLocalPosition.x -= targetLine.height;
                 }
                 break;
             case TextDirection.Rotate90:
             case TextDirection.Rotate270:
-                originalPosLocalPosition.x = lastLine.positionX + lastLine.height * 0.01f;
+                originalPosLocalPosition.x = targetLine.positionX + targetLine.height * 0.01f;
                 //修正第2行起第一个空段落的问题
                 if (!isMoveUp && isFindNewLine) {
                     //下箭头
                     if (textDirection == TextDirection.Rotate270) {
-                        originalPosLocalPosition.x += lastLine.height;
+                        originalPosLocalPosition.x += targetLine.height;
                     }
                     else {
-                        originalPosLocalPosition.x -= lastLine.height;
+                        originalPosLocalPosition.x -= targetLine.height;
                     }
 
                 }
@@ -3220,22 +3220,22 @@ public class FlyingText3DInput : MonoBehaviour {
                     // At either end the size stays the same, but the call still reports success.
                     bool isUpFontSize = false;
                     if (bool.TryParse(richTagValue, out isUpFontSize)) {
-                        int maxIndex;
+                        int fontSizeIndex;
                         FontSizeEnum currentFontSizeEnum;
 
                         int[] fontSizes = (int[])System.Enum.GetValues(typeof(FontSizeEnum));
                         currentFontSizeEnum = FontSizeTrans.GetFontSize(m_textInfo.fontSize);
                         if (isUpFontSize) {
-                            maxIndex = (int)currentFontSizeEnum + 1;
+                            fontSizeIndex = (int)currentFontSizeEnum + 1;
 
-                            if (maxIndex < fontSizes.Length) {
-                                m_textInfo.fontSize = FontSizeTrans.ConvertSizeToPT((FontSizeEnum)maxIndex);
+                            if (fontSizeIndex < fontSizes.Length) {
+                                m_textInfo.fontSize = FontSizeTrans.ConvertSizeToPT((FontSizeEnum)fontSizeIndex);
                             }
                         }
                         else {
-                            maxIndex = (int)currentFontSizeEnum - 1;
-                            if (maxIndex >= 0) {
-                                m_textInfo.fontSize = FontSizeTrans.ConvertSizeToPT((FontSizeEnum)maxIndex);
+                            fontSizeIndex = (int)currentFontSizeEnum - 1;
+                            if (fontSizeIndex >= 0) {
+                                m_textInfo.fontSize = FontSizeTrans.ConvertSizeToPT((FontSizeEnum)fontSizeIndex);
                             }
                         }
 
@@ -3739,26 +3739,26 @@ public class FlyingText3DInput : MonoBehaviour {
         // share the link data, scanning forward and then backward from the given character, and
         // returns them in text order.
         if (!IsFocus) return null;
-        List<ICharInfo> CharInfoList = new List<ICharInfo>();
+        List<ICharInfo> hyperlinkCharInfoList = new List<ICharInfo>();
         if (charInfo != null && charInfo.hasHyperlink) {
             var hyperlinkData = charInfo.hyperlinkInfo.hyperlinkData;
-            List<ICharInfo> caretCharInfoList = ParagraphHelper.GetRangeCharInfos(ParagraphInfo, 0, text.Length);
-            if (caretCharInfoList != null && caretCharInfoList.Count > 0) {
-                int charInfoIndex = caretCharInfoList.IndexOf(charInfo);
+            List<ICharInfo> textCharInfoList = ParagraphHelper.GetRangeCharInfos(ParagraphInfo, 0, text.Length);
+            if (textCharInfoList != null && textCharInfoList.Count > 0) {
+                int charInfoIndex = textCharInfoList.IndexOf(charInfo);
                 if (charInfoIndex > -1) {
-                    for (int i = charInfoIndex; i < caretCharInfoList.Count; i++) {
-                        if (caretCharInfoList[i].hasHyperlink &&
-                        caretCharInfoList[i].hyperlinkInfo.hyperlinkData.Equals(hyperlinkData)) {
-                            CharInfoList.Add(caretCharInfoList[i]);
+                    for (int i = charInfoIndex; i < textCharInfoList.Count; i++) {
+                        if (textCharInfoList[i].hasHyperlink &&
+                        textCharInfoList[i].hyperlinkInfo.hyperlinkData.Equals(hyperlinkData)) {
+                            hyperlinkCharInfoList.Add(textCharInfoList[i]);
                         } else {
                             break;
                         }
                     }
 
                     for (int i = charInfoIndex - 1; i >= 0; i--) {
-                        if (caretCharInfoList[i].hasHyperlink &&
-                        caretCharInfoList[i].hyperlinkInfo.hyperlinkData.Equals(hyperlinkData)) {
-                            CharInfoList.Insert(0, caretCharInfoList[i]);
+                        if (textCharInfoList[i].hasHyperlink &&
+                        textCharInfoList[i].hyperlinkInfo.hyperlinkData.Equals(hyperlinkData)) {
+                            hyperlinkCharInfoList.Insert(0, textCharInfoList[i]);
                         } else {
                             break;
                         }
@@ -3766,16 +3766,16 @@ public class FlyingText3DInput : MonoBehaviour {
                 }
             }
         }
-        return CharInfoList;
+        return hyperlinkCharInfoList;
     }
 
     public ICharInfo GetChooseHyperlinkCharInfo() {
         ICharInfo charInfo = null;
-        List<ICharInfo> caretCharInfoList =
+        List<ICharInfo> selectedCharInfoList =
          ParagraphHelper.GetRangeCharInfos(ParagraphInfo, selectionAnchorPosition, selectionFocusPosition);
         // The first selected character, or without a selection the character at the caret.
-        if (caretCharInfoList != null && caretCharInfoList.Count > 0) {
-            charInfo = caretCharInfoList[0];
+        if (selectedCharInfoList != null && selectedCharInfoList.Count > 0) {
+            charInfo = selectedCharInfoList[0];
         } else {
             charInfo = ParagraphHelper.GetCaretCharInfo(ParagraphInfo, selectionAnchorPosition + 1);
         }
@@ -4356,7 +4356,7 @@ public class FlyingText3DInput : MonoBehaviour {
     private void Create3DTextHightlightColor(TextObjectInfo textObjectInfo) {
         Color32 tempColor = Color.clear;
         int index = -int.MaxValue;
-        int chaCount = 0;
+        int paragraphStart = 0;
         // Characters with a background colour other than clear are drawn as extra highlight meshes
         // on the text object; characters with a clear background are skipped.
         for (int i = 0; i < textObjectInfo.paragraphInfo.Count; i++) {
@@ -4365,24 +4365,24 @@ public class FlyingText3DInput : MonoBehaviour {
                 ICharInfo charInfo = textObjectInfo.paragraphInfo[i].charInfos[j];
                 if (charInfo != null && charInfo.richInfo.backgroundColor != Color.clear) {
                     if (tempColor == Color.clear) {
-                        index = charInfo.index + chaCount;
+                        index = charInfo.index + paragraphStart;
                         tempColor = charInfo.richInfo.backgroundColor;
                     } else {
                         if (ColorCompare(tempColor, charInfo.richInfo.backgroundColor)) {
                             if (j == charCount - 1) {
-                                GenerateHightlightMesh.HightlightText(textObjectInfo, index, charInfo.index + chaCount,null, charInfo.richInfo.backgroundColor);
+                                GenerateHightlightMesh.HightlightText(textObjectInfo, index, charInfo.index + paragraphStart,null, charInfo.richInfo.backgroundColor);
                                 tempColor = charInfo.richInfo.backgroundColor;
-                                index = charInfo.index + chaCount;
+                                index = charInfo.index + paragraphStart;
                             }
                         } else {
-                            GenerateHightlightMesh.HightlightText(textObjectInfo, index, charInfo.index + chaCount, null, charInfo.richInfo.backgroundColor);
+                            GenerateHightlightMesh.HightlightText(textObjectInfo, index, charInfo.index + paragraphStart, null, charInfo.richInfo.backgroundColor);
                             tempColor = charInfo.richInfo.backgroundColor;
-                            index = charInfo.index + chaCount;
+                            index = charInfo.index + paragraphStart;
                         }
                     }
                 }
             }
-            chaCount += charCount;
+            paragraphStart += charCount;
         }
     }
 
