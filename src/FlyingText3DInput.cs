@@ -3388,9 +3388,9 @@ public class FlyingText3DInput : MonoBehaviour {
             ICharInfo charInfo = charInfoList[i];
             switch (resetRichTagType) {
                 case RichTextTagType.Color:
-                    charInfo.richInfo.color =(Color)Text3DSetting.FontColor;
+                    charInfo.richInfo.color = Text3DSetting.FontColor;
 
-                    charInfo.richInfo.textFilling.color = (Color)Text3DSetting.FontColor;
+                    charInfo.richInfo.textFilling.color = Text3DSetting.FontColor;
                     break;
                 case RichTextTagType.Size:
                     charInfo.richInfo.size = Text3DSetting.FontSize;
@@ -3427,7 +3427,7 @@ public class FlyingText3DInput : MonoBehaviour {
                     break;
                 case RichTextTagType.OutlineColor:
                 case RichTextTagType.EdgeColor:
-                    charInfo.richInfo.outlineFilling.color = (Color32)Text3DSetting.OutlineColor;
+                    charInfo.richInfo.outlineFilling.color = Text3DSetting.OutlineColor;
                     break;
                 case RichTextTagType.OutlineWidth:
                     charInfo.richInfo.outlineFilling.expand = Text3DSetting.OutlineWidth;
@@ -3462,9 +3462,9 @@ public class FlyingText3DInput : MonoBehaviour {
     protected void ResetTextRichTag(RichTextTagType resetRichTagType) {
         switch (resetRichTagType) {
             case RichTextTagType.Color:
-                m_textInfo.color =(Color)Text3DSetting.FontColor;
+                m_textInfo.color = Text3DSetting.FontColor;
 
-                m_textInfo.richInfo.textFilling.color = (Color)Text3DSetting.FontColor;
+                m_textInfo.richInfo.textFilling.color = Text3DSetting.FontColor;
                 break;
             case RichTextTagType.Size:
                 m_textInfo.fontSize = Text3DSetting.FontSize;
@@ -3505,7 +3505,7 @@ public class FlyingText3DInput : MonoBehaviour {
                 break;
             case RichTextTagType.OutlineColor:
             case RichTextTagType.EdgeColor:
-                m_textInfo.richInfo.outlineFilling.color =(Color32) Text3DSetting.OutlineColor;
+                m_textInfo.richInfo.outlineFilling.color = Text3DSetting.OutlineColor;
                 break;
             case RichTextTagType.OutlineWidth:
                 m_textInfo.richInfo.outlineFilling.expand = Text3DSetting.OutlineWidth;
