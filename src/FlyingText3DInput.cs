@@ -2342,17 +2342,16 @@ public class FlyingText3DInput : MonoBehaviour {
     }
 
     int FindNextWordBegin() {
-        string text1 = text;
         // Within one character of the end it goes straight to the end.
-        if (selectionFocusPosition + 1 >= text1.Length)
-            return text1.Length;
+        if (selectionFocusPosition + 1 >= text.Length)
+            return text.Length;
 
         // Searching starts one past the focus and returns the position after the separator found.
         // Example: in "ab cd ef" focus 0 finds the space at 2 and returns 3, and focus 3 finds the
         // space at 5 and returns 6.
-        int spaceLoc = text1.IndexOfAny(m_kSeparators, selectionFocusPosition + 1);
+        int spaceLoc = text.IndexOfAny(m_kSeparators, selectionFocusPosition + 1);
         if (spaceLoc == -1)
-            spaceLoc = text1.Length;
+            spaceLoc = text.Length;
         else
             spaceLoc++;
         return spaceLoc;
@@ -2636,7 +2635,6 @@ public class FlyingText3DInput : MonoBehaviour {
         m_CaretVisible = false;
 
         //生成选中区域
-        string orgText = text;
         int anchorPosition = selectionAnchorPosition;
         int focusPosition = selectionFocusPosition;
 
@@ -3620,9 +3618,7 @@ public class FlyingText3DInput : MonoBehaviour {
     }
 
     public List<IParagraph> GetEffectiveParagraphList(bool isCopy) {
-        List<IParagraph> list = null;
-
-        return list;
+        return null;
     }
 
     public void SetHyperlinkData(IHyperlinkData hyperlinkData, string hyperlinkName) {

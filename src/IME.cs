@@ -37,8 +37,7 @@ namespace PriviZo.FlyingText3D
             // A window without an input context is left untouched.
             if (hIme != IntPtr.Zero)
             {
-                var openstatus = ImmGetOpenStatus(hIme);
-                if (!openstatus)
+                if (!ImmGetOpenStatus(hIme))
                 {
                     ImmSetOpenStatus(hIme, true);
                 }
@@ -60,8 +59,7 @@ namespace PriviZo.FlyingText3D
                     // directly from it; UTF-16 decoding then yields length/2 characters.
                     var compositionString = new byte[length];
                     ImmGetCompositionStringW(hIme, GCS_COMPSTR, compositionString, length);
-                    var str = Encoding.Unicode.GetString(compositionString);
-                    return str;
+                    return Encoding.Unicode.GetString(compositionString);
                 }
                 return string.Empty;
             }
