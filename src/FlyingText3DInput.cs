@@ -327,7 +327,7 @@ public class FlyingText3DInput : MonoBehaviour {
 
     public float fontSize {
         set {
-            if ((m_textInfo.fontSize) != value) {
+            if (m_textInfo.fontSize != value) {
                 m_textInfo.fontSize = value;
                 RefreshTextString();
 
@@ -338,7 +338,7 @@ public class FlyingText3DInput : MonoBehaviour {
             }
         }
         get {
-            return (m_textInfo.fontSize);
+            return m_textInfo.fontSize;
         }
     }
 
@@ -377,7 +377,7 @@ public class FlyingText3DInput : MonoBehaviour {
 
     public float characterSpacing {
         set {
-            if ((m_textInfo.characterSpacing) != value) {
+            if (m_textInfo.characterSpacing != value) {
                 m_textInfo.characterSpacing = value;
                 RefreshTextString();
 
@@ -388,7 +388,7 @@ public class FlyingText3DInput : MonoBehaviour {
             }
         }
         get {
-            return (m_textInfo.characterSpacing);
+            return m_textInfo.characterSpacing;
         }
     }
 
@@ -396,14 +396,14 @@ public class FlyingText3DInput : MonoBehaviour {
         set {
             // Unlike the other style setters, line spacing is not pushed onto characters; only the
             // paragraph settings change.
-            if ((m_textInfo.paragraphExtend.lineSpacing) != value) {
+            if (m_textInfo.paragraphExtend.lineSpacing != value) {
                 m_textInfo.paragraphExtend.lineSpacing = value;
                 UpdateText();
                 SendOnValueChanged();
             }
         }
         get {
-            return (m_textInfo.paragraphExtend.lineSpacing);
+            return m_textInfo.paragraphExtend.lineSpacing;
         }
     }
 
@@ -412,7 +412,7 @@ public class FlyingText3DInput : MonoBehaviour {
             m_textInfo.paragraphExtend = value;
         }
         get {
-            return (m_textInfo.paragraphExtend);
+            return m_textInfo.paragraphExtend;
         }
     }
 
@@ -426,7 +426,7 @@ public class FlyingText3DInput : MonoBehaviour {
             }
         }
         get {
-            return (m_textInfo.paragraphInfo);
+            return m_textInfo.paragraphInfo;
         }
     }
 
@@ -1745,7 +1745,7 @@ public class FlyingText3DInput : MonoBehaviour {
             return false;
         charInfoList = ParagraphHelper.GetRangeCharInfos(ParagraphInfo, selectionAnchorPosition, selectionFocusPosition);
         for (int i = 0; i < charInfoList.Count; i++) {
-            charInfoList[i] = (charInfoList[i].Clone() as ICharInfo);
+            charInfoList[i] = charInfoList[i].Clone() as ICharInfo;
         }
         selectString = selectText;
         return true;
