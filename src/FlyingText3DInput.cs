@@ -312,14 +312,14 @@ public class FlyingText3DInput : MonoBehaviour {
         get {
             // True for the range 0..text.Length in either direction. Empty text with the caret at
             // 0 also counts.
-            bool flag = false;
+            bool isSelectAll = false;
             if (selectionAnchorPosition < selectionFocusPosition) {
-                flag = selectionAnchorPosition == 0 && selectionFocusPosition == text.Length;
+                isSelectAll = selectionAnchorPosition == 0 && selectionFocusPosition == text.Length;
             }
             else {
-                flag = selectionFocusPosition == 0 && selectionAnchorPosition == text.Length;
+                isSelectAll = selectionFocusPosition == 0 && selectionAnchorPosition == text.Length;
             }
-            return flag;
+            return isSelectAll;
         }
     }
 
@@ -574,13 +574,13 @@ public class FlyingText3DInput : MonoBehaviour {
         // fails, the box stays unfocused.
         if (m_textInfo == null) {
             Log.LogWarning("没有取到3D文本的数据");
-            GameObject obj = FlyingText.GetObject(null, null, TextInfo.DefaultTextInfo(), false);
-            if (obj == null) {
+            GameObject textObject = FlyingText.GetObject(null, null, TextInfo.DefaultTextInfo(), false);
+            if (textObject == null) {
                 m_isFocused = false;
                 return;
             }
             else {
-                obj.transform.SetParent(transform, false);
+                textObject.transform.SetParent(transform, false);
             }
             m_textInfo = GetComponentInChildren<TextObjectInfo>();
         }
@@ -954,19 +954,19 @@ public class FlyingText3DInput : MonoBehaviour {
     /// </summary>
     /// <returns></returns>
     protected virtual bool IsClickUI() {
-        bool returnFlag = false;
+        bool isClickUI = false;
         var list = GetPointerOverUIObject();
         for (int i = 0; i < list.Count; i++) {
             RaycastResult rst = list[i];
             // Only exempt objects on the UI layer count as a UI click.
             if (rst.gameObject != null && InputIgnoreDeactivate.IsIgnoreDeactivateObj(rst.gameObject.transform) &&
                 rst.gameObject.layer == LayerID.LayerUI) {
-                returnFlag = true;
+                isClickUI = true;
                 break;
             }
 
         }
-        return returnFlag;
+        return isClickUI;
     }
 
     protected float ClampRatio(float ratio) {
@@ -1194,7 +1194,7 @@ public class FlyingText3DInput : MonoBehaviour {
     }
 
     protected virtual bool CheckMouseInInputArea() {
-        bool returnFlag = false;
+        bool isMouseInInputArea = false;
         Ray ray = Text3DSetting.TextCamera.ScreenPointToRay(Input.mousePosition);
         RaycastHit[] hitArray = Physics.RaycastAll(ray);
         /*
@@ -1207,23 +1207,23 @@ public class FlyingText3DInput : MonoBehaviour {
             if (Text3DSetting.CanSetTagAndLayer) {
                 if (hit.transform.CompareTag(Text3DSetting.TextTag)) {
                     if (hit.transform == m_textItemTransform) {
-                        returnFlag = true;
+                        isMouseInInputArea = true;
                         break;
                     }
                 }
             }
             else {
                 if (hit.transform == m_textItemTransform) {
-                    returnFlag = true;
+                    isMouseInInputArea = true;
                     break;
                 }
             }
         }
-        return returnFlag;
+        return isMouseInInputArea;
     }
 
     protected virtual bool CheckMouseInSelectedWord(int newCaretPosition, TextObjectInfo.FindWordInfo wordInfo, int selectAnchor, int selectFocus) {
-        bool flag = false;
+        bool isMouseInSelectedWord = false;
         // An empty range never counts as hovered.
         if (selectAnchor != selectFocus) {
             if (selectAnchor > selectFocus) {
@@ -1238,10 +1238,10 @@ public class FlyingText3DInput : MonoBehaviour {
             // character 2 counts, but the right half of character 1 does not.
             if (((newCaretPosition == selectAnchor && !wordInfo.isWordRight) || (newCaretPosition > selectAnchor)) &&
                 ((newCaretPosition == selectFocus && wordInfo.isWordRight) || (newCaretPosition < selectFocus))) {
-                flag = true;
+                isMouseInSelectedWord = true;
             }
         }
-        return flag;
+        return isMouseInSelectedWord;
     }
 
     [System.Obsolete("Please use Append(string input) replace.")]
