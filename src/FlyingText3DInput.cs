@@ -312,14 +312,14 @@ public class FlyingText3DInput : MonoBehaviour {
         get {
             // True for the range 0..text.Length in either direction. Empty text with the caret at
             // 0 also counts.
-            bool flag = false;
+            bool isSelectAll = false;
             if (selectionAnchorPosition < selectionFocusPosition) {
-                flag = selectionAnchorPosition == 0 && selectionFocusPosition == text.Length;
+                isSelectAll = selectionAnchorPosition == 0 && selectionFocusPosition == text.Length;
             }
             else {
-                flag = selectionFocusPosition == 0 && selectionAnchorPosition == text.Length;
+                isSelectAll = selectionFocusPosition == 0 && selectionAnchorPosition == text.Length;
             }
-            return flag;
+            return isSelectAll;
         }
     }
 
@@ -327,7 +327,7 @@ public class FlyingText3DInput : MonoBehaviour {
 
     public float fontSize {
         set {
-            if ((m_textInfo.fontSize) != value) {
+            if (m_textInfo.fontSize != value) {
                 m_textInfo.fontSize = value;
                 RefreshTextString();
 
@@ -338,7 +338,7 @@ public class FlyingText3DInput : MonoBehaviour {
             }
         }
         get {
-            return (m_textInfo.fontSize);
+            return m_textInfo.fontSize;
         }
     }
 
@@ -377,7 +377,7 @@ public class FlyingText3DInput : MonoBehaviour {
 
     public float characterSpacing {
         set {
-            if ((m_textInfo.characterSpacing) != value) {
+            if (m_textInfo.characterSpacing != value) {
                 m_textInfo.characterSpacing = value;
                 RefreshTextString();
 
@@ -388,7 +388,7 @@ public class FlyingText3DInput : MonoBehaviour {
             }
         }
         get {
-            return (m_textInfo.characterSpacing);
+            return m_textInfo.characterSpacing;
         }
     }
 
@@ -396,14 +396,14 @@ public class FlyingText3DInput : MonoBehaviour {
         set {
             // Unlike the other style setters, line spacing is not pushed onto characters; only the
             // paragraph settings change.
-            if ((m_textInfo.paragraphExtend.lineSpacing) != value) {
+            if (m_textInfo.paragraphExtend.lineSpacing != value) {
                 m_textInfo.paragraphExtend.lineSpacing = value;
                 UpdateText();
                 SendOnValueChanged();
             }
         }
         get {
-            return (m_textInfo.paragraphExtend.lineSpacing);
+            return m_textInfo.paragraphExtend.lineSpacing;
         }
     }
 
@@ -412,7 +412,7 @@ public class FlyingText3DInput : MonoBehaviour {
             m_textInfo.paragraphExtend = value;
         }
         get {
-            return (m_textInfo.paragraphExtend);
+            return m_textInfo.paragraphExtend;
         }
     }
 
@@ -426,7 +426,7 @@ public class FlyingText3DInput : MonoBehaviour {
             }
         }
         get {
-            return (m_textInfo.paragraphInfo);
+            return m_textInfo.paragraphInfo;
         }
     }
 
@@ -574,13 +574,13 @@ public class FlyingText3DInput : MonoBehaviour {
         // fails, the box stays unfocused.
         if (m_textInfo == null) {
             Log.LogWarning("没有取到3D文本的数据");
-            GameObject obj = FlyingText.GetObject(null, null, TextInfo.DefaultTextInfo(), false);
-            if (obj == null) {
+            GameObject textObject = FlyingText.GetObject(null, null, TextInfo.DefaultTextInfo(), false);
+            if (textObject == null) {
                 m_isFocused = false;
                 return;
             }
             else {
-                obj.transform.SetParent(transform, false);
+                textObject.transform.SetParent(transform, false);
             }
             m_textInfo = GetComponentInChildren<TextObjectInfo>();
         }
@@ -885,9 +885,9 @@ public class FlyingText3DInput : MonoBehaviour {
         }
         //如果没有选取到, 取消光标的选取范围
         if (mouseClickFlag && UnityEngine.EventSystems.EventSystem.current != null) {
-            GameObject UGUIElements = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+            GameObject selectedObject = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
             // A click that leaves an exempt UI element selected keeps the box open.
-            if (UGUIElements != null && InputIgnoreDeactivate.IsIgnoreDeactivateObj(UGUIElements.transform)) {
+            if (selectedObject != null && InputIgnoreDeactivate.IsIgnoreDeactivateObj(selectedObject.transform)) {
                 mouseClickFlag = false;
             }
 
@@ -954,19 +954,19 @@ public class FlyingText3DInput : MonoBehaviour {
     /// </summary>
     /// <returns></returns>
     protected virtual bool IsClickUI() {
-        bool returnFlag = false;
+        bool isClickUI = false;
         var list = GetPointerOverUIObject();
         for (int i = 0; i < list.Count; i++) {
             RaycastResult rst = list[i];
             // Only exempt objects on the UI layer count as a UI click.
             if (rst.gameObject != null && InputIgnoreDeactivate.IsIgnoreDeactivateObj(rst.gameObject.transform) &&
                 rst.gameObject.layer == LayerID.LayerUI) {
-                returnFlag = true;
+                isClickUI = true;
                 break;
             }
 
         }
-        return returnFlag;
+        return isClickUI;
     }
 
     protected float ClampRatio(float ratio) {
@@ -1065,7 +1065,7 @@ public class FlyingText3DInput : MonoBehaviour {
                 GetMousePositionWordIndex(out clickWordInfo, out clickWordIndex, true);
 
                 bool isNewline = (clickWordInfo.wordInfo != null && clickWordInfo.wordInfo.character == '\n');
-                bool isCreateMewParagraph = false;
+                bool isCreateNewParagraph = false;
 
                 if (!CheckMouseInSelectedWord(clickWordIndex, clickWordInfo, orgSelectionAnchorPosition, orgSelectionFocusPosition)) {
                     // Both branches make the edit that lies later in the text first. Dropping in
@@ -1081,7 +1081,7 @@ public class FlyingText3DInput : MonoBehaviour {
                         //判断是否为换行符
                         if (originalParagraph.charInfos[originalParagraphInParagraphIndex].charStr == '\n') {
                             //移到当前换行符后面添加
-                            isCreateMewParagraph = true;
+                            isCreateNewParagraph = true;
                         }
                     }
                     else {
@@ -1100,7 +1100,7 @@ public class FlyingText3DInput : MonoBehaviour {
                                 originalParagraphInParagraphIndex = 0;
                                 ParagraphInfo.Add(originalParagraph);
                                 ParagraphHelper.UpdateAllParagraphIndex(ParagraphInfo);
-                                isCreateMewParagraph = true;
+                                isCreateNewParagraph = true;
                             }
                         }
                     }
@@ -1117,7 +1117,7 @@ public class FlyingText3DInput : MonoBehaviour {
                         // At the very start of the text, or when the drop begins a fresh
                         // paragraph, the characters go in front of the found character; otherwise
                         // they go after it.
-                        if (clickWordIndex == 0 || isCreateMewParagraph)
+                        if (clickWordIndex == 0 || isCreateNewParagraph)
                             insertIndex = originalParagraphInParagraphIndex;
                         else
                             insertIndex = originalParagraphInParagraphIndex + 1;
@@ -1126,7 +1126,7 @@ public class FlyingText3DInput : MonoBehaviour {
                     else {
                         //插入选择的文字
                         int insertIndex;
-                        if (clickWordIndex == 0 || isCreateMewParagraph)
+                        if (clickWordIndex == 0 || isCreateNewParagraph)
                             insertIndex = originalParagraphInParagraphIndex;
                         else
                             insertIndex = originalParagraphInParagraphIndex + 1;
@@ -1194,7 +1194,7 @@ public class FlyingText3DInput : MonoBehaviour {
     }
 
     protected virtual bool CheckMouseInInputArea() {
-        bool returnFlag = false;
+        bool isMouseInInputArea = false;
         Ray ray = Text3DSetting.TextCamera.ScreenPointToRay(Input.mousePosition);
         RaycastHit[] hitArray = Physics.RaycastAll(ray);
         /*
@@ -1207,23 +1207,23 @@ public class FlyingText3DInput : MonoBehaviour {
             if (Text3DSetting.CanSetTagAndLayer) {
                 if (hit.transform.CompareTag(Text3DSetting.TextTag)) {
                     if (hit.transform == m_textItemTransform) {
-                        returnFlag = true;
+                        isMouseInInputArea = true;
                         break;
                     }
                 }
             }
             else {
                 if (hit.transform == m_textItemTransform) {
-                    returnFlag = true;
+                    isMouseInInputArea = true;
                     break;
                 }
             }
         }
-        return returnFlag;
+        return isMouseInInputArea;
     }
 
     protected virtual bool CheckMouseInSelectedWord(int newCaretPosition, TextObjectInfo.FindWordInfo wordInfo, int selectAnchor, int selectFocus) {
-        bool flag = false;
+        bool isMouseInSelectedWord = false;
         // An empty range never counts as hovered.
         if (selectAnchor != selectFocus) {
             if (selectAnchor > selectFocus) {
@@ -1238,10 +1238,10 @@ public class FlyingText3DInput : MonoBehaviour {
             // character 2 counts, but the right half of character 1 does not.
             if (((newCaretPosition == selectAnchor && !wordInfo.isWordRight) || (newCaretPosition > selectAnchor)) &&
                 ((newCaretPosition == selectFocus && wordInfo.isWordRight) || (newCaretPosition < selectFocus))) {
-                flag = true;
+                isMouseInSelectedWord = true;
             }
         }
-        return flag;
+        return isMouseInSelectedWord;
     }
 
     [System.Obsolete("Please use Append(string input) replace.")]
@@ -1745,7 +1745,7 @@ public class FlyingText3DInput : MonoBehaviour {
             return false;
         charInfoList = ParagraphHelper.GetRangeCharInfos(ParagraphInfo, selectionAnchorPosition, selectionFocusPosition);
         for (int i = 0; i < charInfoList.Count; i++) {
-            charInfoList[i] = (charInfoList[i].Clone() as ICharInfo);
+            charInfoList[i] = charInfoList[i].Clone() as ICharInfo;
         }
         selectString = selectText;
         return true;
@@ -1847,10 +1847,10 @@ public class FlyingText3DInput : MonoBehaviour {
         Append(AnalysisUtility.ParseText(CmdRichText.DeEncodeUserTag(replaceText)));
     }
 
-    public virtual void Append(List<IParagraph> paragaphInfoList) {
+    public virtual void Append(List<IParagraph> paragraphInfoList) {
         // Inserts whole paragraphs at the caret after the current selection has been deleted. The
         // caret ends after the inserted text, measured by how much the text grew.
-        if (paragaphInfoList == null || paragaphInfoList.Count == 0) {
+        if (paragraphInfoList == null || paragraphInfoList.Count == 0) {
             return;
         }
 
@@ -1859,10 +1859,10 @@ public class FlyingText3DInput : MonoBehaviour {
         // Example: 10 characters after the delete and 14 after the insert move the caret forward
         // by 4.
         int prevTextLength = text.Length;
-        //paragaphInfoList 里面的对象无法与源数据分离
+        //paragraphInfoList 里面的对象无法与源数据分离
         List<IParagraph> appendParagraphList = new List<IParagraph>();
-        for (int i = 0; i < paragaphInfoList.Count; i++) {
-            appendParagraphList.Add(paragaphInfoList[i].Clone() as IParagraph);
+        for (int i = 0; i < paragraphInfoList.Count; i++) {
+            appendParagraphList.Add(paragraphInfoList[i].Clone() as IParagraph);
         }
 
         //修改段落结构
@@ -1897,7 +1897,7 @@ public class FlyingText3DInput : MonoBehaviour {
                 // character.
                 int paragraphInsertPosition = (selectionAnchorPos == 0) ? inParagraphIndex : inParagraphIndex + 1;
                 Paragraph charMoveParagraph = new Paragraph();
-                List<ICharInfo> charMoveInParagragh = new List<ICharInfo>();
+                List<ICharInfo> charMoveInParagraph = new List<ICharInfo>();
 
                 //测量结尾剩余的字符个数
                 int stayCharCount = caretParagraph.charInfos.Count - paragraphInsertPosition;
@@ -1913,10 +1913,10 @@ public class FlyingText3DInput : MonoBehaviour {
                             if (stayCharCount > 1) {
                                 //存储转移的字符
                                 for (int x = paragraphInsertPosition; x < caretParagraph.charInfos.Count; x++) {
-                                    charMoveInParagragh.Add(caretParagraph.charInfos[x].Clone() as ICharInfo);
+                                    charMoveInParagraph.Add(caretParagraph.charInfos[x].Clone() as ICharInfo);
                                 }
                                 charMoveParagraph.CopyAttributeFrom(caretParagraph);
-                                charMoveParagraph.InsertCharInfo(charMoveInParagragh, 0);
+                                charMoveParagraph.InsertCharInfo(charMoveInParagraph, 0);
                             }
 
                             //第一次添加, 进入已有的文段
@@ -1939,7 +1939,7 @@ public class FlyingText3DInput : MonoBehaviour {
                         IParagraph endParagraph = ParagraphInfo[caretParagraph.index + appendParagraphList.Count - 1];
                         if (endParagraph.charInfos[endParagraph.charCount - 1].charStr != '\n') {
                             //直接在尾部补回去
-                            endParagraph.InsertCharInfo(charMoveInParagragh, endParagraph.charCount);
+                            endParagraph.InsertCharInfo(charMoveInParagraph, endParagraph.charCount);
                         }
                         else {
                             ParagraphInfo.Insert(caretParagraph.index + appendParagraphList.Count, charMoveParagraph);
@@ -2187,7 +2187,7 @@ public class FlyingText3DInput : MonoBehaviour {
             int position;
             // Without Ctrl the focus moves by one character; at 0 the setter clamps -1 back to 0.
             if (ctrl)
-                position = FindtPrevWordBegin();
+                position = FindPrevWordBegin();
             else
                 position = selectionFocusPosition - 1;
 
@@ -2225,7 +2225,7 @@ public class FlyingText3DInput : MonoBehaviour {
         else {
             int position;
             if (ctrl)
-                position = FindtNextWordBegin();
+                position = FindNextWordBegin();
             else
                 position = selectionFocusPosition + 1;
 
@@ -2326,7 +2326,7 @@ public class FlyingText3DInput : MonoBehaviour {
     }
 
     readonly static char[] m_kSeparators = { ' ', '.', ',' };
-    int FindtPrevWordBegin() {
+    int FindPrevWordBegin() {
         // A focus below 2 goes straight to the start.
         if (selectionFocusPosition - 2 < 0)
             return 0;
@@ -2341,18 +2341,17 @@ public class FlyingText3DInput : MonoBehaviour {
         return spaceLoc;
     }
 
-    int FindtNextWordBegin() {
-        string text1 = text;
+    int FindNextWordBegin() {
         // Within one character of the end it goes straight to the end.
-        if (selectionFocusPosition + 1 >= text1.Length)
-            return text1.Length;
+        if (selectionFocusPosition + 1 >= text.Length)
+            return text.Length;
 
         // Searching starts one past the focus and returns the position after the separator found.
         // Example: in "ab cd ef" focus 0 finds the space at 2 and returns 3, and focus 3 finds the
         // space at 5 and returns 6.
-        int spaceLoc = text1.IndexOfAny(m_kSeparators, selectionFocusPosition + 1);
+        int spaceLoc = text.IndexOfAny(m_kSeparators, selectionFocusPosition + 1);
         if (spaceLoc == -1)
-            spaceLoc = text1.Length;
+            spaceLoc = text.Length;
         else
             spaceLoc++;
         return spaceLoc;
@@ -2392,7 +2391,7 @@ public class FlyingText3DInput : MonoBehaviour {
             return originalPos;
         }
 
-        Vector2 originalPosLocalPositon;
+        Vector2 originalPosLocalPosition;
         // The first up or down press starts from the caret at originalPos. When the caret word is
         // elsewhere, as at a selection's anchor, the caret is placed at originalPos first. Later
         // presses in a row start from the point the previous press aimed at, so the column is
@@ -2405,10 +2404,10 @@ public class FlyingText3DInput : MonoBehaviour {
                 UpdateCaret(true, false);
                 m_CaretPosition = anchorPosition;
             }
-            originalPosLocalPositon = m_caretPosition;
+            originalPosLocalPosition = m_caretPosition;
         }
         else {
-            originalPosLocalPositon = m_prevArrowPosition;
+            originalPosLocalPosition = m_prevArrowPosition;
         }
 
         int lineIndex;
@@ -2433,15 +2432,15 @@ public class FlyingText3DInput : MonoBehaviour {
 
                         switch (textDirection) {
                             case TextDirection.Horizontal:
-                                originalPosLocalPositon.x = wordInfo.positionX;
+                                originalPosLocalPosition.x = wordInfo.positionX;
                                 break;
                             case TextDirection.Vertical:
                             case TextDirection.Rotate90:
                             case TextDirection.Accumulation:
-                                originalPosLocalPositon.y = wordInfo.positionY + wordInfo.width;
+                                originalPosLocalPosition.y = wordInfo.positionY + wordInfo.width;
                                 break;
                             case TextDirection.Rotate270:
-                                originalPosLocalPositon.y = wordInfo.positionY;
+                                originalPosLocalPosition.y = wordInfo.positionY;
                                 break;
                         }
                     }
@@ -2460,40 +2459,40 @@ public class FlyingText3DInput : MonoBehaviour {
 
                     switch (textDirection) {
                         case TextDirection.Horizontal:
-                            originalPosLocalPositon.x = wordInfo.positionX + wordInfo.width;
+                            originalPosLocalPosition.x = wordInfo.positionX + wordInfo.width;
                             break;
                         case TextDirection.Vertical:
                         case TextDirection.Rotate90:
                         case TextDirection.Accumulation:
-                            originalPosLocalPositon.y = wordInfo.positionY;
+                            originalPosLocalPosition.y = wordInfo.positionY;
                             break;
                         case TextDirection.Rotate270:
-                            originalPosLocalPositon.y = wordInfo.positionY + wordInfo.width;
+                            originalPosLocalPosition.y = wordInfo.positionY + wordInfo.width;
                             break;
                     }
                 }
             }
         }
 
-        LineInfo lastLine = m_textInfo.lineInfos[lineIndex];
+        LineInfo targetLine = m_textInfo.lineInfos[lineIndex];
         LineInfo currLine = m_textInfo.lineInfos[m_caretWordInfo.lineIndex];
 
         //有可能存在多列, 这里校正一下
-        if (lastLine.columnIndex != currLine.columnIndex) {
+        if (targetLine.columnIndex != currLine.columnIndex) {
             // Lines in different columns are offset by one column width plus the gap for each
             // column crossed. Example: one column apart, lineMaxWidth 200 and columnInterval 20
             // shift by 220.
             switch (textDirection) {
                 case TextDirection.Horizontal:
-                    originalPosLocalPositon.x += (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
+                    originalPosLocalPosition.x += (targetLine.columnIndex - currLine.columnIndex) * (targetLine.lineMaxWidth + m_textInfo.columnInterval);
                     break;
                 case TextDirection.Vertical:
                 case TextDirection.Rotate90:
                 case TextDirection.Accumulation:
-                    originalPosLocalPositon.y -= (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
+                    originalPosLocalPosition.y -= (targetLine.columnIndex - currLine.columnIndex) * (targetLine.lineMaxWidth + m_textInfo.columnInterval);
                     break;
                 case TextDirection.Rotate270:
-                    originalPosLocalPositon.y += (lastLine.columnIndex - currLine.columnIndex) * (lastLine.lineMaxWidth + m_textInfo.columnInterval);
+                    originalPosLocalPosition.y += (targetLine.columnIndex - currLine.columnIndex) * (targetLine.lineMaxWidth + m_textInfo.columnInterval);
                     break;
             }
         }
@@ -2502,33 +2501,33 @@ public class FlyingText3DInput : MonoBehaviour {
             case TextDirection.Horizontal:
                 // The cross-axis coordinate is placed 1% of the line height inside the target
                 // line.
-                originalPosLocalPositon.y = lastLine.positionY + lastLine.height * 0.01f;
+                originalPosLocalPosition.y = targetLine.positionY + targetLine.height * 0.01f;
                 //修正第2行起第一个空段落的问题
                 if (!isMoveUp && isFindNewLine) {
                     //下箭头
-                    originalPosLocalPositon.y -= lastLine.height;
+                    originalPosLocalPosition.y -= targetLine.height;
                 }
                 break;
             case TextDirection.Vertical:
             case TextDirection.Accumulation:
-                originalPosLocalPositon.x = lastLine.positionX + lastLine.height * 0.01f;
+                originalPosLocalPosition.x = targetLine.positionX + targetLine.height * 0.01f;
                 //修正第2行起第一个空段落的问题
                 if (!isMoveUp && isFindNewLine) {
                     //下箭头
-                    originalPosLocalPositon.x -= lastLine.height;
+                    originalPosLocalPosition.x -= targetLine.height;
                 }
                 break;
             case TextDirection.Rotate90:
             case TextDirection.Rotate270:
-                originalPosLocalPositon.x = lastLine.positionX + lastLine.height * 0.01f;
+                originalPosLocalPosition.x = targetLine.positionX + targetLine.height * 0.01f;
                 //修正第2行起第一个空段落的问题
                 if (!isMoveUp && isFindNewLine) {
                     //下箭头
                     if (textDirection == TextDirection.Rotate270) {
-                        originalPosLocalPositon.x += lastLine.height;
+                        originalPosLocalPosition.x += targetLine.height;
                     }
                     else {
-                        originalPosLocalPositon.x -= lastLine.height;
+                        originalPosLocalPosition.x -= targetLine.height;
                     }
 
                 }
@@ -2536,13 +2535,13 @@ public class FlyingText3DInput : MonoBehaviour {
         }
 
         // Stored before the lookup so the next press in the sequence starts from this point.
-        m_prevArrowPosition = originalPosLocalPositon;
+        m_prevArrowPosition = originalPosLocalPosition;
 
         // Coordinates become ratios of the text box size, with y negated so a point below the
         // origin gives a positive ratio. Example: x 50 in a box 200 wide gives 0.25.
         Vector2 textBoxSize = new Vector2(m_textInfo.GetTextBoxWidth(), m_textInfo.GetTextBoxHeight());
         //两个框都是重合的位置, 比较空间正负问题
-        TextObjectInfo.FindWordInfo findWordInfo = m_textInfo.GetWordByRatio(textBoxSize, originalPosLocalPositon.x / textBoxSize.x, -originalPosLocalPositon.y / textBoxSize.y, false);
+        TextObjectInfo.FindWordInfo findWordInfo = m_textInfo.GetWordByRatio(textBoxSize, originalPosLocalPosition.x / textBoxSize.x, -originalPosLocalPosition.y / textBoxSize.y, false);
 
         if (findWordInfo.wordInfo == null) {
             return -1;
@@ -2636,7 +2635,6 @@ public class FlyingText3DInput : MonoBehaviour {
         m_CaretVisible = false;
 
         //生成选中区域
-        string orgText = text;
         int anchorPosition = selectionAnchorPosition;
         int focusPosition = selectionFocusPosition;
 
@@ -3220,22 +3218,22 @@ public class FlyingText3DInput : MonoBehaviour {
                     // At either end the size stays the same, but the call still reports success.
                     bool isUpFontSize = false;
                     if (bool.TryParse(richTagValue, out isUpFontSize)) {
-                        int maxIndex;
+                        int fontSizeIndex;
                         FontSizeEnum currentFontSizeEnum;
 
                         int[] fontSizes = (int[])System.Enum.GetValues(typeof(FontSizeEnum));
                         currentFontSizeEnum = FontSizeTrans.GetFontSize(m_textInfo.fontSize);
                         if (isUpFontSize) {
-                            maxIndex = (int)currentFontSizeEnum + 1;
+                            fontSizeIndex = (int)currentFontSizeEnum + 1;
 
-                            if (maxIndex < fontSizes.Length) {
-                                m_textInfo.fontSize = FontSizeTrans.ConvertSizeToPT((FontSizeEnum)maxIndex);
+                            if (fontSizeIndex < fontSizes.Length) {
+                                m_textInfo.fontSize = FontSizeTrans.ConvertSizeToPT((FontSizeEnum)fontSizeIndex);
                             }
                         }
                         else {
-                            maxIndex = (int)currentFontSizeEnum - 1;
-                            if (maxIndex >= 0) {
-                                m_textInfo.fontSize = FontSizeTrans.ConvertSizeToPT((FontSizeEnum)maxIndex);
+                            fontSizeIndex = (int)currentFontSizeEnum - 1;
+                            if (fontSizeIndex >= 0) {
+                                m_textInfo.fontSize = FontSizeTrans.ConvertSizeToPT((FontSizeEnum)fontSizeIndex);
                             }
                         }
 
@@ -3388,9 +3386,9 @@ public class FlyingText3DInput : MonoBehaviour {
             ICharInfo charInfo = charInfoList[i];
             switch (resetRichTagType) {
                 case RichTextTagType.Color:
-                    charInfo.richInfo.color =(Color)Text3DSetting.FontColor;
+                    charInfo.richInfo.color = Text3DSetting.FontColor;
 
-                    charInfo.richInfo.textFilling.color = (Color)Text3DSetting.FontColor;
+                    charInfo.richInfo.textFilling.color = Text3DSetting.FontColor;
                     break;
                 case RichTextTagType.Size:
                     charInfo.richInfo.size = Text3DSetting.FontSize;
@@ -3427,7 +3425,7 @@ public class FlyingText3DInput : MonoBehaviour {
                     break;
                 case RichTextTagType.OutlineColor:
                 case RichTextTagType.EdgeColor:
-                    charInfo.richInfo.outlineFilling.color = (Color32)Text3DSetting.OutlineColor;
+                    charInfo.richInfo.outlineFilling.color = Text3DSetting.OutlineColor;
                     break;
                 case RichTextTagType.OutlineWidth:
                     charInfo.richInfo.outlineFilling.expand = Text3DSetting.OutlineWidth;
@@ -3462,9 +3460,9 @@ public class FlyingText3DInput : MonoBehaviour {
     protected void ResetTextRichTag(RichTextTagType resetRichTagType) {
         switch (resetRichTagType) {
             case RichTextTagType.Color:
-                m_textInfo.color =(Color)Text3DSetting.FontColor;
+                m_textInfo.color = Text3DSetting.FontColor;
 
-                m_textInfo.richInfo.textFilling.color = (Color)Text3DSetting.FontColor;
+                m_textInfo.richInfo.textFilling.color = Text3DSetting.FontColor;
                 break;
             case RichTextTagType.Size:
                 m_textInfo.fontSize = Text3DSetting.FontSize;
@@ -3505,7 +3503,7 @@ public class FlyingText3DInput : MonoBehaviour {
                 break;
             case RichTextTagType.OutlineColor:
             case RichTextTagType.EdgeColor:
-                m_textInfo.richInfo.outlineFilling.color =(Color32) Text3DSetting.OutlineColor;
+                m_textInfo.richInfo.outlineFilling.color = Text3DSetting.OutlineColor;
                 break;
             case RichTextTagType.OutlineWidth:
                 m_textInfo.richInfo.outlineFilling.expand = Text3DSetting.OutlineWidth;
@@ -3620,9 +3618,7 @@ public class FlyingText3DInput : MonoBehaviour {
     }
 
     public List<IParagraph> GetEffectiveParagraphList(bool isCopy) {
-        List<IParagraph> list = null;
-
-        return list;
+        return null;
     }
 
     public void SetHyperlinkData(IHyperlinkData hyperlinkData, string hyperlinkName) {
@@ -3739,26 +3735,26 @@ public class FlyingText3DInput : MonoBehaviour {
         // share the link data, scanning forward and then backward from the given character, and
         // returns them in text order.
         if (!IsFocus) return null;
-        List<ICharInfo> CharInfoList = new List<ICharInfo>();
+        List<ICharInfo> hyperlinkCharInfoList = new List<ICharInfo>();
         if (charInfo != null && charInfo.hasHyperlink) {
             var hyperlinkData = charInfo.hyperlinkInfo.hyperlinkData;
-            List<ICharInfo> caretCharInfoList = ParagraphHelper.GetRangeCharInfos(ParagraphInfo, 0, text.Length);
-            if (caretCharInfoList != null && caretCharInfoList.Count > 0) {
-                int charInfoIndex = caretCharInfoList.IndexOf(charInfo);
+            List<ICharInfo> textCharInfoList = ParagraphHelper.GetRangeCharInfos(ParagraphInfo, 0, text.Length);
+            if (textCharInfoList != null && textCharInfoList.Count > 0) {
+                int charInfoIndex = textCharInfoList.IndexOf(charInfo);
                 if (charInfoIndex > -1) {
-                    for (int i = charInfoIndex; i < caretCharInfoList.Count; i++) {
-                        if (caretCharInfoList[i].hasHyperlink &&
-                        caretCharInfoList[i].hyperlinkInfo.hyperlinkData.Equals(hyperlinkData)) {
-                            CharInfoList.Add(caretCharInfoList[i]);
+                    for (int i = charInfoIndex; i < textCharInfoList.Count; i++) {
+                        if (textCharInfoList[i].hasHyperlink &&
+                        textCharInfoList[i].hyperlinkInfo.hyperlinkData.Equals(hyperlinkData)) {
+                            hyperlinkCharInfoList.Add(textCharInfoList[i]);
                         } else {
                             break;
                         }
                     }
 
                     for (int i = charInfoIndex - 1; i >= 0; i--) {
-                        if (caretCharInfoList[i].hasHyperlink &&
-                        caretCharInfoList[i].hyperlinkInfo.hyperlinkData.Equals(hyperlinkData)) {
-                            CharInfoList.Insert(0, caretCharInfoList[i]);
+                        if (textCharInfoList[i].hasHyperlink &&
+                        textCharInfoList[i].hyperlinkInfo.hyperlinkData.Equals(hyperlinkData)) {
+                            hyperlinkCharInfoList.Insert(0, textCharInfoList[i]);
                         } else {
                             break;
                         }
@@ -3766,16 +3762,16 @@ public class FlyingText3DInput : MonoBehaviour {
                 }
             }
         }
-        return CharInfoList;
+        return hyperlinkCharInfoList;
     }
 
     public ICharInfo GetChooseHyperlinkCharInfo() {
         ICharInfo charInfo = null;
-        List<ICharInfo> caretCharInfoList =
+        List<ICharInfo> selectedCharInfoList =
          ParagraphHelper.GetRangeCharInfos(ParagraphInfo, selectionAnchorPosition, selectionFocusPosition);
         // The first selected character, or without a selection the character at the caret.
-        if (caretCharInfoList != null && caretCharInfoList.Count > 0) {
-            charInfo = caretCharInfoList[0];
+        if (selectedCharInfoList != null && selectedCharInfoList.Count > 0) {
+            charInfo = selectedCharInfoList[0];
         } else {
             charInfo = ParagraphHelper.GetCaretCharInfo(ParagraphInfo, selectionAnchorPosition + 1);
         }
@@ -4036,26 +4032,26 @@ public class FlyingText3DInput : MonoBehaviour {
     /// 调整碰撞体大小
     /// </summary>
     /// <param name="textInfo"></param>
-    /// <param name="textItemTransfrom"></param>
+    /// <param name="textItemTransform"></param>
     /// <param name="prevColliderSize"></param>
-    public static void AdjustBorder(TextObjectInfo textInfo, Transform textItemTransfrom, ref Vector3 prevColliderSize) {
-        Vector3 colliderSize = GetTextSize(textInfo, textItemTransfrom);
+    public static void AdjustBorder(TextObjectInfo textInfo, Transform textItemTransform, ref Vector3 prevColliderSize) {
+        Vector3 colliderSize = GetTextSize(textInfo, textItemTransform);
         prevColliderSize = colliderSize;
     }
 
-    public static Vector3 GetTextSize(TextObjectInfo textInfo, Transform textItemTransfrom) {
+    public static Vector3 GetTextSize(TextObjectInfo textInfo, Transform textItemTransform) {
         // The collider's depth is kept, but width and height come from the text info, scaled by
         // the item's world scale. Example: width 200 at scale 0.5 gives 100. Without a collider
         // the result is zero.
-        BoxCollider wbc = textItemTransfrom.GetComponent<BoxCollider>();
+        BoxCollider wbc = textItemTransform.GetComponent<BoxCollider>();
         if (wbc != null) {
             Vector3 size = wbc.size;
             if (textInfo != null) {
                 size = new Vector3(textInfo.width, textInfo.height, size.z);
             }
 
-            size.x *= textItemTransfrom.lossyScale.x;
-            size.y *= textItemTransfrom.lossyScale.y;
+            size.x *= textItemTransform.lossyScale.x;
+            size.y *= textItemTransform.lossyScale.y;
 
             return size;
         }
@@ -4356,7 +4352,7 @@ public class FlyingText3DInput : MonoBehaviour {
     private void Create3DTextHightlightColor(TextObjectInfo textObjectInfo) {
         Color32 tempColor = Color.clear;
         int index = -int.MaxValue;
-        int chaCount = 0;
+        int paragraphStart = 0;
         // Characters with a background colour other than clear are drawn as extra highlight meshes
         // on the text object; characters with a clear background are skipped.
         for (int i = 0; i < textObjectInfo.paragraphInfo.Count; i++) {
@@ -4365,24 +4361,24 @@ public class FlyingText3DInput : MonoBehaviour {
                 ICharInfo charInfo = textObjectInfo.paragraphInfo[i].charInfos[j];
                 if (charInfo != null && charInfo.richInfo.backgroundColor != Color.clear) {
                     if (tempColor == Color.clear) {
-                        index = charInfo.index + chaCount;
+                        index = charInfo.index + paragraphStart;
                         tempColor = charInfo.richInfo.backgroundColor;
                     } else {
                         if (ColorCompare(tempColor, charInfo.richInfo.backgroundColor)) {
                             if (j == charCount - 1) {
-                                GenerateHightlightMesh.HightlightText(textObjectInfo, index, charInfo.index + chaCount,null, charInfo.richInfo.backgroundColor);
+                                GenerateHightlightMesh.HightlightText(textObjectInfo, index, charInfo.index + paragraphStart,null, charInfo.richInfo.backgroundColor);
                                 tempColor = charInfo.richInfo.backgroundColor;
-                                index = charInfo.index + chaCount;
+                                index = charInfo.index + paragraphStart;
                             }
                         } else {
-                            GenerateHightlightMesh.HightlightText(textObjectInfo, index, charInfo.index + chaCount, null, charInfo.richInfo.backgroundColor);
+                            GenerateHightlightMesh.HightlightText(textObjectInfo, index, charInfo.index + paragraphStart, null, charInfo.richInfo.backgroundColor);
                             tempColor = charInfo.richInfo.backgroundColor;
-                            index = charInfo.index + chaCount;
+                            index = charInfo.index + paragraphStart;
                         }
                     }
                 }
             }
-            chaCount += charCount;
+            paragraphStart += charCount;
         }
     }
 
