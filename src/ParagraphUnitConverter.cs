@@ -20,18 +20,18 @@ namespace PriviZo.FlyingText3D
         internal static extern bool SetProcessDPIAware();
 
         /// <summary>
-        /// Uses GetDeviceCaps 4 and 8, which the inline comments name as HORZRES and VERTRES. The
-        /// result is val times the ratio of the two screen values. user32 and gdi32 are Windows
-        /// libraries, so this runs only on Windows.
+        /// Uses GetDeviceCaps 4 and 8, the screen width in millimetres (HORZSIZE) and in pixels
+        /// (HORZRES). The result is val times the ratio of the two screen values. user32 and gdi32
+        /// are Windows libraries, so this runs only on Windows.
         /// </summary>
         private static float MillimetersToPixelsWidth(double val)
         {
             IntPtr hdc = GetDC(System.IntPtr.Zero);    // 获取屏幕的DC
 
-            int iPixelsPerLogicalInchX = GetDeviceCaps(hdc, 4);   // HORZRES
-            int iPixelsPerLogicalInchY = GetDeviceCaps(hdc, 8);    // VERTRES
+            int screenWidthMillimeters = GetDeviceCaps(hdc, 4);   // HORZSIZE
+            int screenWidthPixels = GetDeviceCaps(hdc, 8);    // HORZRES
             ReleaseDC(IntPtr.Zero, hdc);    // 释放对象
-            return (float)(iPixelsPerLogicalInchY / (double)iPixelsPerLogicalInchX * val);
+            return (float)(screenWidthPixels / (double)screenWidthMillimeters * val);
         }
 
         /// <summary>
@@ -62,10 +62,9 @@ namespace PriviZo.FlyingText3D
         /// </summary>
         public static float PoundToPixel(float val)
         {
-            // 0.03527 is the number of centimetres in one point, which is 1/72 inch. The variable
-            // named millimeter holds centimetres, which is what CentimeterToPixel expects.
-            float millimeter = val * 0.03527f;
-            float pixel = CentimeterToPixel(millimeter);
+            // 0.03527 is the number of centimetres in one point, which is 1/72 inch.
+            float centimeter = val * 0.03527f;
+            float pixel = CentimeterToPixel(centimeter);
             return (float)System.Math.Round(pixel, 4);
         }
 
