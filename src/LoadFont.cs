@@ -54,11 +54,11 @@ namespace PriviZo.FlyingText3D
 
 		public static Dictionary<string, SharpFontInfo> Load(List<byte[]> fontsByte = null)
 		{
+			int bundledFontCount;
 			int systemFontCount;
-			int privateFontCount;
-			// Entries below systemFontCount are system fonts; those after them are private fonts
+			// Entries below bundledFontCount are bundled fonts; those after them are system fonts
 			// and are filtered more strictly.
-			List<string> list = InstallFreetype.GetFontPath(out systemFontCount, out privateFontCount);
+			List<string> list = InstallFreetype.GetFontPath(out bundledFontCount, out systemFontCount);
 			Dictionary<string, SharpFontInfo> fontInfoDic = new Dictionary<string, SharpFontInfo>(list.Count);
 			List<string> listDisplayName = new List<string>(list.Count);
 			List<string> sysFontNames = new List<string>(UnityEngine.Font.GetOSInstalledFontNames());
@@ -90,15 +90,15 @@ namespace PriviZo.FlyingText3D
 					var path = Encoding.Default.GetString(ss);
 					Face face = new Face(library, path);
 					//不加载非语言包识别的字体，但是显示在字体库中
-					if (i < systemFontCount || sysFontNames.Contains(face.FamilyName))//private font  or system  match, don't use src data info
+					if (i < bundledFontCount || sysFontNames.Contains(face.FamilyName))//private font  or system  match, don't use src data info
 					{
 						// languageFullName is replaced with a fresh dictionary for each face, so
 						// each SharpFontInfo keeps its own name table.
 						GetFontNames(ref languageFullName, face);
 						//不加载非语言包配置的字体
-						if (i >= systemFontCount)
+						if (i >= bundledFontCount)
 						{
-							// A private font is kept only if one of its localized full names
+							// A system font is kept only if one of its localized full names
 							// matches an OS-installed font name; otherwise it is skipped.
 							var b = false;
 							for (int j = 0; j < languageFullName.Count; j++)
