@@ -58,12 +58,12 @@ namespace PriviZo.FlyingText3D
 			int systemFontCount;
 			// Entries below bundledFontCount are bundled fonts; those after them are system fonts
 			// and are filtered more strictly.
-			List<string> list = InstallFreetype.GetFontPath(out bundledFontCount, out systemFontCount);
-			Dictionary<string, SharpFontInfo> fontInfoDic = new Dictionary<string, SharpFontInfo>(list.Count);
-			List<string> listDisplayName = new List<string>(list.Count);
+			List<string> fontPathList = InstallFreetype.GetFontPath(out bundledFontCount, out systemFontCount);
+			Dictionary<string, SharpFontInfo> fontInfoDic = new Dictionary<string, SharpFontInfo>(fontPathList.Count);
+			List<string> listDisplayName = new List<string>(fontPathList.Count);
 			List<string> sysFontNames = new List<string>(UnityEngine.Font.GetOSInstalledFontNames());
 
-			List<SortByChinese> listSortName = new List<SortByChinese>(list.Count);
+			List<SortByChinese> listSortName = new List<SortByChinese>(fontPathList.Count);
 
 			try
 			{
@@ -77,16 +77,16 @@ namespace PriviZo.FlyingText3D
 				Log.LogError(ex);
 			}
 
-			Dictionary<string, string> dicFamilyNameToDisplayName = new Dictionary<string, string>(list.Count);
+			Dictionary<string, string> dicFamilyNameToDisplayName = new Dictionary<string, string>(fontPathList.Count);
 			Dictionary<int, string> languageFullName = new Dictionary<int, string>();
 			int fontCount = 0;
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < fontPathList.Count; i++)
 			{
 				try
 				{
 					// The path is re-encoded through the default code page and read back through it,
 					// so non-ASCII characters, such as a Chinese folder name, reach FreeType.
-					byte[] ss = Encoding.Default.GetBytes(list[i]);
+					byte[] ss = Encoding.Default.GetBytes(fontPathList[i]);
 					var path = Encoding.Default.GetString(ss);
 					Face face = new Face(library, path);
 					//不加载非语言包识别的字体，但是显示在字体库中
@@ -100,16 +100,16 @@ namespace PriviZo.FlyingText3D
 						{
 							// A system font is kept only if one of its localized full names
 							// matches an OS-installed font name; otherwise it is skipped.
-							var b = false;
+							var fullNameInstalled = false;
 							for (int j = 0; j < languageFullName.Count; j++)
 							{
 								if (sysFontNames.Contains(languageFullName.ElementAt(j).Value))
 								{
-									b = true;
+									fullNameInstalled = true;
 									break;
 								}
 							}
-							if (b == false)
+							if (fullNameInstalled == false)
 							{
 								face.Dispose();
 								continue;
@@ -130,7 +130,7 @@ namespace PriviZo.FlyingText3D
 							dicFamilyNameToDisplayName[face.FamilyName] = displayName;
 
 						SharpFontInfo fontInfo = new SharpFontInfo();
-						fontInfo.SetFont(face, list[i], languageFullName);
+						fontInfo.SetFont(face, fontPathList[i], languageFullName);
 						// indexInList is the load order here; SortFontByName renumbers it to the
 						// sorted order.
 						fontInfo.indexInList = fontCount++;
@@ -191,7 +191,7 @@ namespace PriviZo.FlyingText3D
 			}
 			Dictionary<string, SharpFontInfo> fontInfoDicSort = SortFontByName(fontInfoDic, listSortName);
 			// 默认字体
-			bool b2 = false;
+			bool defaultFontSet = false;
 			// The first family in DefaultFontNameOrder that was loaded becomes the default, by its
 			// display name.
 			for (var i = 0; i < DefaultFontNameOrder.Length; i++)
@@ -199,12 +199,12 @@ namespace PriviZo.FlyingText3D
 				if (dicFamilyNameToDisplayName.ContainsKey(DefaultFontNameOrder[i]))
 				{
 					Text3DSetting.FontName = dicFamilyNameToDisplayName[DefaultFontNameOrder[i]];
-					b2 = true;
+					defaultFontSet = true;
 					break;
 				}
 			}
 
-			if (!b2)
+			if (!defaultFontSet)
 			{
 				if (fontInfoDicSort.Count > 0)
 				{
@@ -229,7 +229,7 @@ namespace PriviZo.FlyingText3D
 			// ascending by default.
 			listSortName.Sort();
 
-			int temp = 0;
+			int sortedIndex = 0;
 			Dictionary<string, SharpFontInfo> newFontInfo = new Dictionary<string, SharpFontInfo>();
 			Dictionary<int, int> reIndex = new Dictionary<int, int>();
 			// 比较是否为汉字，汉字排到后面，因为Arial字体很多是没有汉字的，用Arial可以显示出来..
@@ -239,8 +239,8 @@ namespace PriviZo.FlyingText3D
 				// page, such as a Chinese name, goes in this first pass; single-byte names follow
 				// in the second pass.
 				string str1 = listSortName[i].Name[0].ToString();
-				byte[] bytes1 = Encoding.Default.GetBytes(str1);
-				if (bytes1.Length > 1)
+				byte[] firstCharBytes = Encoding.Default.GetBytes(str1);
+				if (firstCharBytes.Length > 1)
 				{
 					SharpFontInfo sfi = oldFontInfo[listSortName[i].Name];
 
@@ -249,10 +249,10 @@ namespace PriviZo.FlyingText3D
 					{
 						// Maps the slot a font held in the history list to its new sorted index,
 						// so the history still points at the same fonts after renumbering.
-						reIndex[HistoryFont.histroyFonts.IndexOf(sfi.indexInList)] = temp;
+						reIndex[HistoryFont.histroyFonts.IndexOf(sfi.indexInList)] = sortedIndex;
 					}
 
-					sfi.indexInList = temp++;
+					sfi.indexInList = sortedIndex++;
 					newFontInfo[listSortName[i].Name] = sfi;
 				}
 			}
@@ -260,18 +260,18 @@ namespace PriviZo.FlyingText3D
 			for (int i = 0; i < listSortName.Count; i++)
 			{
 				string str1 = listSortName[i].Name[0].ToString();
-				byte[] bytes1 = Encoding.Default.GetBytes(str1);
-				if (bytes1.Length <= 1)
+				byte[] firstCharBytes = Encoding.Default.GetBytes(str1);
+				if (firstCharBytes.Length <= 1)
 				{
 					SharpFontInfo sfi = oldFontInfo[listSortName[i].Name];
 
 					//HistoryFont历史记录排序
 					if (HistoryFont.histroyFonts.Contains(sfi.indexInList))
 					{
-						reIndex[HistoryFont.histroyFonts.IndexOf(sfi.indexInList)] = temp;
+						reIndex[HistoryFont.histroyFonts.IndexOf(sfi.indexInList)] = sortedIndex;
 					}
 
-					sfi.indexInList = temp++;
+					sfi.indexInList = sortedIndex++;
 					newFontInfo[listSortName[i].Name] = sfi;
 				}
 			}
