@@ -474,23 +474,23 @@ namespace PriviZo.FlyingText3D
         /// </summary>
         private static void CopyCollider(GameObject from, GameObject to)
         {
-            BoxCollider[] colliders1 = from.GetComponents<BoxCollider>();
-            BoxCollider[] colliders2 = to.GetComponents<BoxCollider>();
-            for (int i = 0; i < colliders1.Length; i++)
+            BoxCollider[] fromColliders = from.GetComponents<BoxCollider>();
+            BoxCollider[] toColliders = to.GetComponents<BoxCollider>();
+            for (int i = 0; i < fromColliders.Length; i++)
             {
-                BoxCollider c;
-                if (i < colliders2.Length)
+                BoxCollider collider;
+                if (i < toColliders.Length)
                 {
-                    c = colliders2[i];
+                    collider = toColliders[i];
                 }
                 else
                 {
-                    c = to.AddComponent<BoxCollider>();
+                    collider = to.AddComponent<BoxCollider>();
                 }
-                c.center = colliders1[i].center;
-                c.size = colliders1[i].size;
+                collider.center = fromColliders[i].center;
+                collider.size = fromColliders[i].size;
 
-                UnityEngine.Object.Destroy(colliders1[i]);
+                UnityEngine.Object.Destroy(fromColliders[i]);
             }
         }
 
@@ -652,8 +652,8 @@ namespace PriviZo.FlyingText3D
                 return;
 
             Transform textTransform = textInfo.transform;
-            Vector3 vector3 = textTransform.position;
-            Quaternion quaternion = textTransform.rotation;
+            Vector3 position = textTransform.position;
+            Quaternion rotation = textTransform.rotation;
             textTransform.position = Vector3.zero;
             textTransform.rotation = Quaternion.Euler(Vector3.zero);
 
@@ -667,9 +667,9 @@ namespace PriviZo.FlyingText3D
             // not by the renderer count.
             center = center / textTransform.GetComponentsInChildren<Transform>().Length;
             Bounds bounds = new Bounds(center, Vector3.zero);
-            foreach (Renderer b in renderers)
+            foreach (Renderer renderer in renderers)
             {
-                bounds.Encapsulate(b.bounds);
+                bounds.Encapsulate(renderer.bounds);
             }
 
             BoxCollider[] boxColliders = textTransform.GetComponents<BoxCollider>();
@@ -693,8 +693,8 @@ namespace PriviZo.FlyingText3D
             // AdjustCollider moves the center from the text's origin, so a rebuild starts there
             // again.
             boxCollider.center = Vector3.zero;
-            textTransform.position = vector3;
-            textTransform.rotation = quaternion;
+            textTransform.position = position;
+            textTransform.rotation = rotation;
             AdjustCollider(textInfo, boxCollider);
 
             if (textInfo.textAdaption == TextAdaption.NoAdaption)
@@ -835,16 +835,16 @@ namespace PriviZo.FlyingText3D
                 Log.LogError("Font Family Name can't equal null.");
                 return null;
             }
-            SharpFontInfo fontAssets = null;
+            SharpFontInfo font = null;
 
             //如果当前OS不存在该字体
             if (OSWithoutFontList.Contains(fontFamilyName))
             {
                 if (ifNotFontUseDefaultFont)
                 {
-                    if (OSGetFontList.TryGetValue(DefaultFontName, out fontAssets))
+                    if (OSGetFontList.TryGetValue(DefaultFontName, out font))
                     {
-                        return fontAssets;
+                        return font;
                     }
                     else
                     {
@@ -864,12 +864,12 @@ namespace PriviZo.FlyingText3D
             }
 
             //如果存在该字体
-            if (OSGetFontList.TryGetValue(fontFamilyName, out fontAssets) && fontAssets != null)
+            if (OSGetFontList.TryGetValue(fontFamilyName, out font) && font != null)
             {
-                return fontAssets;
+                return font;
             }
 
-            if (!FontInfo.TryGetValue(fontFamilyName, out fontAssets))
+            if (!FontInfo.TryGetValue(fontFamilyName, out font))
             {
                 for (int i = 0; i < FontInfo.Count; i++)
                 {
@@ -893,7 +893,7 @@ namespace PriviZo.FlyingText3D
                 {
                     if (FontInfo.Count > 0)
                     {
-                        if (!FontInfo.TryGetValue(DefaultFontName, out fontAssets))
+                        if (!FontInfo.TryGetValue(DefaultFontName, out font))
                         {
                             for (int i = 0; i < FontInfo.Count; i++)
                             {
@@ -910,7 +910,7 @@ namespace PriviZo.FlyingText3D
                                 }
                             }
 
-                            fontAssets = FontInfo.ElementAt(0).Value;
+                            font = FontInfo.ElementAt(0).Value;
                         }
                     }
                     else
@@ -922,17 +922,17 @@ namespace PriviZo.FlyingText3D
             }
 
             //增加指定字体，指定字体优先级低于默认的UnityEngine.Font
-            if (fontAssets == null)
+            if (font == null)
             {
                 if (_specificCharacterFontInfo.HasFontName(fontFamilyName))
                 {
-                    fontAssets = _specificCharacterFontInfo;
+                    font = _specificCharacterFontInfo;
                 }
             }
 
             // The result is cached under the requested name, including a fallback font or null.
-            OSGetFontList[fontFamilyName] = fontAssets;
-            return fontAssets;
+            OSGetFontList[fontFamilyName] = font;
+            return font;
         }
 
         /// <summary>
