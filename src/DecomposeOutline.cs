@@ -72,7 +72,7 @@ namespace PriviZo.FlyingText3D
 
         private static int MoveToFunc(ref FTVector to, System.IntPtr user)
         {
-            from = FTVectorToVector(to);
+            from = FTVectorToVertex(to);
 
             // A new contour starts here, so the previous contour ends at the current last point.
             int last = tempBezierPoints.Count - 1;
@@ -86,21 +86,21 @@ namespace PriviZo.FlyingText3D
 
         private static int LineToFunc(ref FTVector to, System.IntPtr user)
         {
-            from = FTVectorToVector(to);
+            from = FTVectorToVertex(to);
             AddDecomposePoint(tempBezierPoints, from);
             return 0;
         }
 
         private static int ConicToFunc(ref FTVector control, ref FTVector to, System.IntPtr user)
         {
-            Vertex control1Vertex = FTVectorToVector(control);
-            Vertex toVertex = FTVectorToVector(to);
+            Vertex controlVertex = FTVectorToVertex(control);
+            Vertex toVertex = FTVectorToVertex(to);
 
             // Interior samples only, for example t = 0.25 gives samples at 0.25, 0.5 and 0.75, and
             // the exact end point is added after the loop.
             for (progress = tempT; progress < 1; progress += tempT)
             {
-                AddDecomposePoint(tempBezierPoints, FontMath.Bezier(from, toVertex, control1Vertex, progress));
+                AddDecomposePoint(tempBezierPoints, FontMath.Bezier(from, toVertex, controlVertex, progress));
             }
 
             AddDecomposePoint(tempBezierPoints, toVertex);
@@ -112,9 +112,9 @@ namespace PriviZo.FlyingText3D
 
         private static int CubicToFunc(ref FTVector control1, ref FTVector control2, ref FTVector @to, System.IntPtr user)
         {
-            Vertex control1Vertex = FTVectorToVector(control1);
-            Vertex control2Vertex = FTVectorToVector(control2);
-            Vertex toVertex = FTVectorToVector(@to);
+            Vertex control1Vertex = FTVectorToVertex(control1);
+            Vertex control2Vertex = FTVectorToVertex(control2);
+            Vertex toVertex = FTVectorToVertex(@to);
 
             for (progress = tempT; progress < 1; progress += tempT)
             {
@@ -132,7 +132,7 @@ namespace PriviZo.FlyingText3D
             bezierPoints.Add(point);
         }
 
-        private static Vertex FTVectorToVector(FTVector ftVector)
+        private static Vertex FTVectorToVertex(FTVector ftVector)
         {
             return new Vertex(ftVector.X.ToDouble(), ftVector.Y.ToDouble());
         }
