@@ -110,11 +110,11 @@ namespace PriviZo.FlyingText3D
             return 0;
         }
 
-        private static int CubicToFunc(ref FTVector control1, ref FTVector control2, ref FTVector @to, System.IntPtr user)
+        private static int CubicToFunc(ref FTVector control1, ref FTVector control2, ref FTVector to, System.IntPtr user)
         {
             Vertex control1Vertex = FTVectorToVertex(control1);
             Vertex control2Vertex = FTVectorToVertex(control2);
-            Vertex toVertex = FTVectorToVertex(@to);
+            Vertex toVertex = FTVectorToVertex(to);
 
             for (progress = tempT; progress < 1; progress += tempT)
             {
