@@ -1132,7 +1132,7 @@ namespace PriviZo.FlyingText3D
         /// </summary>
         public static bool IsPhraseAdsorbent(char c)
         {
-            int code = (int)c;
+            int code = c;
             for (int i = 0; i < PhraseAdsorbentCharCode.Length; i++)
             {
                 if (code == PhraseAdsorbentCharCode[i])

@@ -311,7 +311,7 @@ namespace PriviZo.FlyingText3D
 								// are copied from native memory.
 								data[j] = Marshal.ReadByte(name.StringPtr, j);
 							}
-							languageFullName[(int)name.LanguageId] = Encoding.BigEndianUnicode.GetString(data);
+							languageFullName[name.LanguageId] = Encoding.BigEndianUnicode.GetString(data);
 						}
 					}
 				}

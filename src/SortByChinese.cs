@@ -69,8 +69,8 @@ namespace PriviZo.FlyingText3D
 			byte[] bytes=System.Text.Encoding.GetEncoding(936).GetBytes(str);
 			if(bytes.Length>1)
 			{
-				int area=(short)bytes[0];
-				int pos=(short)bytes[1];
+				int area=bytes[0];
+				int pos=bytes[1];
 				int code=(area<<8)+pos;
 				int[] areacode={45217,45253,45761,46318,46826,47010,47297,47614,48119,48119,49062,49324,49896,50371,50614,50622,50906,51387,51446,52218,52698,52698,52698,52980,53689,54481};
 				for(int i=0;i<26;i++)  
