@@ -91,7 +91,7 @@ namespace PriviZo.FlyingText3D {
 			}
 
 			uint glyphIndex = _face.GetCharIndex(character);
-			_face.LoadGlyph(glyphIndex, 0, LoadTarget.Normal);
+			_face.LoadGlyph(glyphIndex, LoadFlags.Default, LoadTarget.Normal);
 			SetGlyphToDic(character, glyphIndex);
 
 			return true;
@@ -119,7 +119,7 @@ namespace PriviZo.FlyingText3D {
 			}
 
 			uint glyphIndex = _face.GetCharIndex(character);
-			_face.LoadGlyph(glyphIndex, 0, LoadTarget.Normal);
+			_face.LoadGlyph(glyphIndex, LoadFlags.Default, LoadTarget.Normal);
 
 			if (!_glyphs.ContainsKey(character)) {
 				SetGlyphToDic(character, glyphIndex);
