@@ -1188,7 +1188,7 @@ namespace PriviZo.FlyingText3D
                 if (textInfo.backGroundObj == null)
                 {
                     textInfo.backGroundObj = ConvexPolygonPlaneMesh.CreateMesh(textInfo.GetTextBGVertex(), ObjectPool<Material>.Get(StringDefine.BG_MAT), textInfo.backColor, true, 2900);
-                    textInfo.backGroundObj.transform.SetParent(goParent.transform.Find("TextRoot"), false);
+                    textInfo.backGroundObj.transform.SetParent(goParent.transform.Find(GenerateText.TextRoot), false);
                     Tools.SetTagLayer(textInfo.backGroundObj);
                 }
                 else
