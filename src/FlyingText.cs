@@ -1215,12 +1215,10 @@ namespace PriviZo.FlyingText3D
 
             Transform transform = textInfo.transform;
 
-            float BackgroundZOffset = Text3DSetting.BackgroundColorZOffset;
-
             // World placement comes first, then the anchor offset is taken off in local space.
             // Swapping the two steps would lose the offset. The Z offset follows the text's Z
             // scale: 0.01 at lossyScale.z 2 puts it 0.02 along forward.
-            textInfo.backGroundObj.transform.position = transform.position + transform.forward * BackgroundZOffset * transform.lossyScale.z;
+            textInfo.backGroundObj.transform.position = transform.position + transform.forward * Text3DSetting.BackgroundColorZOffset * transform.lossyScale.z;
             textInfo.backGroundObj.transform.localPosition = (textInfo.backGroundObj.transform.localPosition - GetOffsetByTextAnchor(textInfo));
             textInfo.backGroundObj.transform.rotation = transform.rotation;
         }

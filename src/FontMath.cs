@@ -25,9 +25,7 @@ namespace PriviZo.FlyingText3D
         {
             float q1 = Bezier(a, c, t);
             float q2 = Bezier(c, b, t);
-            float r = Bezier(q1, q2, t);
-
-            return r;
+            return Bezier(q1, q2, t);
         }
 
         /// <summary>
@@ -39,9 +37,7 @@ namespace PriviZo.FlyingText3D
             float q1 = Bezier(a, c1, t);
             float q2 = Bezier(c1, c2, t);
             float q3 = Bezier(c2, b, t);
-            float r = Bezier(q1, q3, q2, t);
-
-            return r;
+            return Bezier(q1, q3, q2, t);
         }
 
         public static double Bezier(double a, double b, double t)
@@ -53,9 +49,7 @@ namespace PriviZo.FlyingText3D
         {
             double q1 = Bezier(a, c, t);
             double q2 = Bezier(c, b, t);
-            double r = Bezier(q1, q2, t);
-
-            return r;
+            return Bezier(q1, q2, t);
         }
 
         public static double Bezier(double a, double b, double c1, double c2, double t)
@@ -63,27 +57,21 @@ namespace PriviZo.FlyingText3D
             double q1 = Bezier(a, c1, t);
             double q2 = Bezier(c1, c2, t);
             double q3 = Bezier(c2, b, t);
-            double r = Bezier(q1, q3, q2, t);
-
-            return r;
+            return Bezier(q1, q3, q2, t);
         }
 
         public static UnityEngine.Vector2 Bezier(UnityEngine.Vector2 from, UnityEngine.Vector2 to, UnityEngine.Vector2 c, float t)
         {
-            UnityEngine.Vector2 bezierPoint = new UnityEngine.Vector2(
+            return new UnityEngine.Vector2(
                 Bezier(from.x, to.x, c.x, t),
                 Bezier(from.y, to.y, c.y, t));
-
-            return bezierPoint;
         }
 
         public static UnityEngine.Vector2 Bezier(UnityEngine.Vector2 from, UnityEngine.Vector2 to, UnityEngine.Vector2 c1, UnityEngine.Vector2 c2, float t)
         {
-            UnityEngine.Vector2 bezierPoint = new UnityEngine.Vector2(
+            return new UnityEngine.Vector2(
                 Bezier(from.x, to.x, c1.x, c2.x, t),
                 Bezier(from.y, to.y, c1.y, c2.y, t));
-
-            return bezierPoint;
         }
 
         /// <summary>

@@ -86,8 +86,7 @@ namespace PriviZo.FlyingText3D
 				{
 					// The path is re-encoded through the default code page and read back through it,
 					// so non-ASCII characters, such as a Chinese folder name, reach FreeType.
-					byte[] ss = Encoding.Default.GetBytes(fontPathList[i]);
-					var path = Encoding.Default.GetString(ss);
+					var path = Encoding.Default.GetString(Encoding.Default.GetBytes(fontPathList[i]));
 					Face face = new Face(library, path);
 					//不加载非语言包识别的字体，但是显示在字体库中
 					if (i < bundledFontCount || sysFontNames.Contains(face.FamilyName))//private font  or system  match, don't use src data info
@@ -238,8 +237,7 @@ namespace PriviZo.FlyingText3D
 				// A name whose first character encodes to more than one byte in the default code
 				// page, such as a Chinese name, goes in this first pass; single-byte names follow
 				// in the second pass.
-				string str1 = listSortName[i].Name[0].ToString();
-				byte[] firstCharBytes = Encoding.Default.GetBytes(str1);
+				byte[] firstCharBytes = Encoding.Default.GetBytes(listSortName[i].Name[0].ToString());
 				if (firstCharBytes.Length > 1)
 				{
 					SharpFontInfo sfi = oldFontInfo[listSortName[i].Name];
@@ -259,8 +257,7 @@ namespace PriviZo.FlyingText3D
 
 			for (int i = 0; i < listSortName.Count; i++)
 			{
-				string str1 = listSortName[i].Name[0].ToString();
-				byte[] firstCharBytes = Encoding.Default.GetBytes(str1);
+				byte[] firstCharBytes = Encoding.Default.GetBytes(listSortName[i].Name[0].ToString());
 				if (firstCharBytes.Length <= 1)
 				{
 					SharpFontInfo sfi = oldFontInfo[listSortName[i].Name];
