@@ -29,8 +29,8 @@ namespace PriviZo.FlyingText3D
 			}
 		}
 		public int CompareTo(object obj) {
-			SortByChinese t=obj as SortByChinese;   
-			string strA=t.Name;
+			SortByChinese other=obj as SortByChinese;   
+			string strA=other.Name;
 			string strB=Name;
 			if(strA==null)
 			{
