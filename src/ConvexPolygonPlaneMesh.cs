@@ -159,10 +159,10 @@ namespace PriviZo.FlyingText3D
             return vertices;
         }
 
-        static int[] GetMeshTriangles(int nodesCount)
+        static int[] GetMeshTriangles(int vertexCount)
         {
-            int[] triangles = new int[nodesCount];
-            for (int i = 0; i < nodesCount; i++)
+            int[] triangles = new int[vertexCount];
+            for (int i = 0; i < vertexCount; i++)
             {
                 triangles[i] = i;
             }
@@ -170,10 +170,10 @@ namespace PriviZo.FlyingText3D
             return triangles;
         }
 
-        static Color32[] GetColor(Color32 color, int nodesCount)
+        static Color32[] GetColor(Color32 color, int vertexCount)
         {
-            Color32[] colors = new Color32[nodesCount];
-            for (int i = 0; i < nodesCount; i++)
+            Color32[] colors = new Color32[vertexCount];
+            for (int i = 0; i < vertexCount; i++)
             {
                 colors[i] = color;
             }

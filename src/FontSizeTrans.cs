@@ -17,9 +17,9 @@ namespace PriviZo.FlyingText3D
         /// <summary>
         /// Inverse of ToSize, for example 0.0843504 / 0.0035146 = 24.
         /// </summary>
-        public static float MetreToPT(float fontSizePT)
+        public static float MetreToPT(float fontSizeMetre)
         {
-            return fontSizePT / convertValue;
+            return fontSizeMetre / convertValue;
         }
 
         /// <summary>

@@ -112,14 +112,14 @@ namespace PriviZo.FlyingText3D
         private static bool CopyFileToFolder(string filePath, string toFolder, out string toFilePath)
         {
             toFilePath = filePath;
-            FileInfo toFileInfo = new FileInfo(filePath);
+            FileInfo fileInfo = new FileInfo(filePath);
             try
             {
                 if (!Directory.Exists(toFolder))
                 {
                     return false;
                 }
-                toFilePath = System.IO.Path.Combine(toFolder, toFileInfo.Name);
+                toFilePath = System.IO.Path.Combine(toFolder, fileInfo.Name);
                 if (File.Exists(toFilePath) == false)
                 {
                     File.Copy(filePath, toFilePath, true);
