@@ -357,13 +357,13 @@ namespace PriviZo.FlyingText3D
                                 }
                             }
                             //解决上下标渲染大小问题！
-                            float wordSizeScale = wordInfo.isSub || wordInfo.isSup ? 0.618f : 1f;
+                            float wordSizeScale = wordInfo.isSub || wordInfo.isSup ? RichTextEffect.subSupScale : 1f;
                             // In Accumulation layout each glyph is centred across a slot 1.25
                             // times the tallest glyph's font height. Example: height 10 and glyph
                             // width 6 give (12.5 - 6) * 0.5 = 3.25.
                             if (textInfo.textDirection == TextDirection.Accumulation)
                             {                                
-                                curLinePos = (lineInfo.maxLineHeightChar.rectFont.height * 1.25f - wordInfo.glyphData.width * wordInfo.scaleFactor) * 0.5f;
+                                curLinePos = (lineInfo.maxLineHeightChar.rectFont.height * FlyingText.AccumulationScale - wordInfo.glyphData.width * wordInfo.scaleFactor) * 0.5f;
                             }
                             // Without a separate edge, every vertex counts as a face vertex and
                             // gets the fill colour and planar UVs.
@@ -1391,7 +1391,7 @@ namespace PriviZo.FlyingText3D
                         {
                             // Centres the image in the Accumulation slot with the same 1.25 factor
                             // used for glyphs.
-                            deltaX = (nonChar.wordInfo.rectFont.height * 1.25f - nonChar.wordInfo.height) * 0.5f;
+                            deltaX = (nonChar.wordInfo.rectFont.height * FlyingText.AccumulationScale - nonChar.wordInfo.height) * 0.5f;
                         }
                         float deltaY = nonChar.wordInfo.rectFont.yMin;
                         points.Add(new Vector3(nonChar.wordInfo.positionX + nonChar.wordInfo.meshOffset.x - textInfo.addPos.x + deltaX, textureWidth + nonChar.wordInfo.positionY + nonChar.wordInfo.meshOffset.y - textInfo.addPos.y + deltaY, -textInfo.addPos.z + yDelta));

@@ -634,7 +634,7 @@ namespace PriviZo.FlyingText3D
 						{
 							// Accumulation centres the strikethrough on the glyph: half the space
 							// left over in the widest glyph's box of 1.25 × rectFont.height.
-							float characterToCenterOffsetX = (wordInfo.maxLineWordInfo.rectFont.height * 1.25f - wordInfo.wordInfo.glyphData.width * wordInfo.wordInfo.scaleFactor) * 0.5f;  // 顶点从权利到中心点的偏移量 
+							float characterToCenterOffsetX = (wordInfo.maxLineWordInfo.rectFont.height * FlyingText.AccumulationScale - wordInfo.wordInfo.glyphData.width * wordInfo.wordInfo.scaleFactor) * 0.5f;  // 顶点从权利到中心点的偏移量 
 							float offsetFixAccumulate = wordInfo.wordInfo.size * 0.12f;								// 修正值
 
 							offsetY = wordInfo.wordInfo.glyphData.xMin * wordInfo.wordInfo.scaleFactor + characterToCenterOffsetX
@@ -643,7 +643,7 @@ namespace PriviZo.FlyingText3D
 								+ offsetFixAccumulate * 2;                             // 下划线的长度/高度
 
 							float lastY = wordInfo.wordInfo.rectFont.yMin;
-							x = wordInfo.height / 1.25f * (0.5F + underlineWidthPercent * 0.5F) + lastY + supOffsetY;
+							x = wordInfo.height / FlyingText.AccumulationScale * (0.5F + underlineWidthPercent * 0.5F) + lastY + supOffsetY;
 						}
 
 						break;

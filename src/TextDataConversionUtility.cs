@@ -525,7 +525,7 @@ namespace PriviZo.FlyingText3D
                                         float scaleFactorFromSize = baseScale * numberWordInfo.size;
                                         // Stacked text uses 1.25 times the line height per digit,
                                         // matching the stacked char width.
-                                        thisNumberWidth += (numberFontInfo.lineHeight + spaceAdd / baseScale) * (scaleFactorFromSize * spacePercent) * 1.25f;
+                                        thisNumberWidth += (numberFontInfo.lineHeight + spaceAdd / baseScale) * (scaleFactorFromSize * spacePercent) * FlyingText.AccumulationScale;
                                     }
                                 }
                                 break;
@@ -691,7 +691,7 @@ namespace PriviZo.FlyingText3D
                     }
                     // Accumulation lines are 1.25 times the font line height, matching
                     // CalcWordRect.
-                    currentWordInfo.wordLineHeight = thisFont.lineHeight * currentWordInfo.scaleFactor * (attribute.textDirection == TextDirection.Accumulation ? 1.25f : 1f);
+                    currentWordInfo.wordLineHeight = thisFont.lineHeight * currentWordInfo.scaleFactor * (attribute.textDirection == TextDirection.Accumulation ? FlyingText.AccumulationScale : 1f);
                     // A line holding only a newline takes its height from the newline, so empty
                     // lines keep their spacing.
                     if (WordInfos.Count == 0)
@@ -1413,7 +1413,7 @@ namespace PriviZo.FlyingText3D
                             if (wordInfo.isSub || wordInfo.isSup)
                             {
                                 // Subscript and superscript take 0.618 of the normal width.
-                                wordInfo.width *= 0.618f;
+                                wordInfo.width *= RichTextEffect.subSupScale;
                             }
                             break;
                         case CharType.Formula:
@@ -1443,7 +1443,7 @@ namespace PriviZo.FlyingText3D
                             }
                             if (wordInfo.isSub || wordInfo.isSup)
                             {
-                                wordInfo.width *= 0.618f;
+                                wordInfo.width *= RichTextEffect.subSupScale;
                             }
                             break;
                         case CharType.Formula:
@@ -1464,7 +1464,7 @@ namespace PriviZo.FlyingText3D
                             wordInfo.wordLineHeight = thisFont.lineHeight * wordInfo.scaleFactor;
                             if (wordInfo.isSub || wordInfo.isSup)
                             {
-                                wordInfo.width *= 0.618f;
+                                wordInfo.width *= RichTextEffect.subSupScale;
                             }
                             break;
                         case CharType.Formula:
@@ -1481,21 +1481,21 @@ namespace PriviZo.FlyingText3D
                         case CharType.Char:
                             // The stacked line height comes from the font bounding box height
                             // times 1.25, not from lineHeight.
-                            tempHeight = wordInfo.height = fixedLineSpacing ? lineSpacing : wordInfo.rectFont.height * 1.25f * lineSpacing;
+                            tempHeight = wordInfo.height = fixedLineSpacing ? lineSpacing : wordInfo.rectFont.height * FlyingText.AccumulationScale * lineSpacing;
                             // In stacked text, each char advances by 1.25 times the font line
                             // height, whatever its glyph width.
-                            wordInfo.width = (thisFont.lineHeight * 1.25f + wordInfo.spaceAdd / wordInfo.baseScale) * (wordInfo.scaleFactor * wordInfo.spacePercent);
-                            wordInfo.wordLineHeight = wordInfo.rectFont.height * 1.25f;
+                            wordInfo.width = (thisFont.lineHeight * FlyingText.AccumulationScale + wordInfo.spaceAdd / wordInfo.baseScale) * (wordInfo.scaleFactor * wordInfo.spacePercent);
+                            wordInfo.wordLineHeight = wordInfo.rectFont.height * FlyingText.AccumulationScale;
                             if (wordInfo.isSub || wordInfo.isSup)
                             {
-                                wordInfo.width *= 0.618f;
+                                wordInfo.width *= RichTextEffect.subSupScale;
                             }
                             break;
                         case CharType.Formula:
-                            tempHeight = CalcFormulaWordRect(lineSpacing, fixedLineSpacing, wordInfo, thisFont, tempHeight, 1.25f);
+                            tempHeight = CalcFormulaWordRect(lineSpacing, fixedLineSpacing, wordInfo, thisFont, tempHeight, FlyingText.AccumulationScale);
                             break;
                         case CharType.Emoji:
-                            tempHeight = CalcEmojiWordRect(lineSpacing, fixedLineSpacing, wordInfo,thisFont, tempHeight, 1.25f);
+                            tempHeight = CalcEmojiWordRect(lineSpacing, fixedLineSpacing, wordInfo,thisFont, tempHeight, FlyingText.AccumulationScale);
                             break;
                     }
                     break;
