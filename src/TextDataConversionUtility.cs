@@ -1516,10 +1516,10 @@ namespace PriviZo.FlyingText3D
                 // The font bounding box is mapped onto the image, so an image sits on the same
                 // baseline as the text. For example, with fontXMin -100, fontXMax 900 and a 50 px
                 // texture, xMin is -5 and xMax is 45.
-                wordInfo.rectFont.xMin = (float)thisFont.fontXMin / (float)(Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * texture.width;
-                wordInfo.rectFont.xMax = (float)thisFont.fontXMax / (float)(Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * texture.width;
-                wordInfo.rectFont.yMin = (float)thisFont.fontYMin / (float)thisFont.lineHeight * texture.height;
-                wordInfo.rectFont.yMax = (float)thisFont.fontYMax / (float)thisFont.lineHeight * texture.height;
+                wordInfo.rectFont.xMin = (float)thisFont.fontXMin / (Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * texture.width;
+                wordInfo.rectFont.xMax = (float)thisFont.fontXMax / (Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * texture.width;
+                wordInfo.rectFont.yMin = (float)thisFont.fontYMin / thisFont.lineHeight * texture.height;
+                wordInfo.rectFont.yMax = (float)thisFont.fontYMax / thisFont.lineHeight * texture.height;
                 wordInfo.glyphData.yMin = thisFont.fontYMin * wordInfo.baseScale;
             }
 
@@ -1537,10 +1537,10 @@ namespace PriviZo.FlyingText3D
                 tempHeight = wordInfo.wordLineHeight = wordInfo.height = emojiSize.y * scale;
                 tempHeight = fixedLineSpacing ? lineSpacing : wordInfo.height * lineSpacing * scale;
                 wordInfo.rectFont = new Rect(0, 0, emojiSize.x, emojiSize.y);
-                wordInfo.rectFont.xMin = (float)thisFont.fontXMin / (float)(Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * emojiSize.x;
-                wordInfo.rectFont.xMax = (float)thisFont.fontXMax / (float)(Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * emojiSize.x;
-                wordInfo.rectFont.yMin = (float)thisFont.fontYMin / (float)thisFont.lineHeight * emojiSize.y;
-                wordInfo.rectFont.yMax = (float)thisFont.fontYMax / (float)thisFont.lineHeight * emojiSize.y;
+                wordInfo.rectFont.xMin = (float)thisFont.fontXMin / (Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * emojiSize.x;
+                wordInfo.rectFont.xMax = (float)thisFont.fontXMax / (Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * emojiSize.x;
+                wordInfo.rectFont.yMin = (float)thisFont.fontYMin / thisFont.lineHeight * emojiSize.y;
+                wordInfo.rectFont.yMax = (float)thisFont.fontYMax / thisFont.lineHeight * emojiSize.y;
                 wordInfo.glyphData.yMin = thisFont.fontYMin * wordInfo.baseScale;
             }
 
