@@ -161,8 +161,6 @@ namespace PriviZo.FlyingText3D
                 int meshCount;
                 int vertBegin;
                 bool haveWordArt;
-                string matName;
-                Material mat;
                 Color32 color;
 
                 for (int i = 0; i < textInfo.lineInfos.Count; ++i)

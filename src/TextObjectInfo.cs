@@ -910,8 +910,6 @@ namespace PriviZo.FlyingText3D {
                             break;
                     }
 
-                    List<WordInfo> wordInfos = new List<WordInfo>();
-                    wordInfos.Add(lineInfo.wordInfos[lineInfo.wordInfos.Count - 1]);
                     hasFind = GetLineWord(xRatio, yRatio, x, y, lastLinePositionX, lastLinePositionY, lineInfo.height, lineInfo, isRealTextArea, ref findWord);
                     // This is set even when nothing is found, so callers should check wordInfo
                     // rather than this flag alone.
