@@ -145,7 +145,7 @@ namespace PriviZo.FlyingText3D
                     case TextDirection.Rotate90:
                     case TextDirection.Accumulation:
                         // Each vertical line steps left by its height. Rotate270 steps right, see
-                        // 138.
+                        // below.
                         currentInfo.positionX = linePositionX - currentInfo.height;
                         prevLinePositionY = currentInfo.positionX + currentInfo.paddingBottom;                       
                         break;
@@ -808,7 +808,7 @@ namespace PriviZo.FlyingText3D
                     }
                 }               
                 // Every path that ends with break skips this increment. lineStartIndex then points
-                // at the char that starts the next line. The empty-line case at 711 increments it
+                // at the char that starts the next line. The empty-line case above increments it
                 // itself.
                 lineStartIndex++;
             }
@@ -1063,7 +1063,7 @@ namespace PriviZo.FlyingText3D
                 case TextDirection.Rotate90:
                 case TextDirection.Accumulation:
                     // Vertical lines grow downward, so the indent and column offset are
-                    // subtracted. Rotate270 adds the indent instead, see 980.
+                    // subtracted. Rotate270 adds the indent instead, see below.
                     WorldPositionX -= lineInfo.paddingLeft + linePositionXOffset;
                     lineInfo.positionY = WorldPositionX - (isStretch ? stretchDetalX : 0);                 
                     break;
