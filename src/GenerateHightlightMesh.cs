@@ -381,7 +381,7 @@ namespace PriviZo.FlyingText3D
         /// </summary>
         private static Vector2[] GetUV(List<Vector3> vertices)
         {
-            Vector2[] vector2s = new Vector2[vertices.Count];
+            Vector2[] uvs = new Vector2[vertices.Count];
 
             float maxX = float.MinValue;
             float minX = float.MaxValue;
@@ -412,10 +412,10 @@ namespace PriviZo.FlyingText3D
 
             for (int i = 0; i < vertices.Count; i++)
             {
-                vector2s[i] = new Vector2((vertices[i].x - minX) / widthCount, (vertices[i].y - minY) / heightCount);
+                uvs[i] = new Vector2((vertices[i].x - minX) / widthCount, (vertices[i].y - minY) / heightCount);
             }
 
-            return vector2s;
+            return uvs;
         }
 
         /// <summary>

@@ -141,9 +141,9 @@ namespace PriviZo.FlyingText3D
                     richTextInfos = new List<RichTextInfo>()
                 };
 
-                List<Vector3> v3 = null;
-                List<Vector2> v2 = null;
-                List<Color32> v4 = null;
+                List<Vector3> meshVertices = null;
+                List<Vector2> meshUVs = null;
+                List<Color32> meshColors = null;
                 List<MaterialInfo> thisMat = null;
                 List<NonCharInfo> noAsciiTexts = null;
                 // Starts at 65536 so the first glyph with vertices always fails the 65000 check
@@ -152,7 +152,7 @@ namespace PriviZo.FlyingText3D
                 int currentMeshVertCount = 65536;
                 int[] tris;
                 Vector3[] thisVerts = null;
-                Vector3 v33 = Vector3.zero;
+                Vector3 vertex = Vector3.zero;
                 List<int> thisTris;
                 float curLinePos = 0;
                 bool haveEdge = false;
@@ -198,21 +198,21 @@ namespace PriviZo.FlyingText3D
                         {
                             // A block is only kept if it holds vertices. Glyphs with no vertices
                             // can trigger a split without leaving empty meshes behind.
-                            if (v3 != null && v3.Count > 0)
+                            if (meshVertices != null && meshVertices.Count > 0)
                             {
                                 MeshInfo thisMeshInfo = new MeshInfo()
                                 {
-                                    vertices = v3,
-                                    uvs = v2,
-                                    colors = v4,
+                                    vertices = meshVertices,
+                                    uvs = meshUVs,
+                                    colors = meshColors,
                                     mats = thisMat
                                 };
                                 combineTextInfo.meshInfos.Add(thisMeshInfo);
                             }
                             currentMeshVertCount = 0;
-                            v3 = new List<Vector3>();
-                            v2 = new List<Vector2>();
-                            v4 = new List<Color32>();
+                            meshVertices = new List<Vector3>();
+                            meshUVs = new List<Vector2>();
+                            meshColors = new List<Color32>();
                             thisMat = new List<MaterialInfo>();
                         }
                         // Records which block and which first vertex this word landed in. The
@@ -370,19 +370,19 @@ namespace PriviZo.FlyingText3D
                             for (int j = 0; j < verCount; ++j)
                             {
 
-                                //更新v3 顶点
+                                //更新meshVertices 顶点
                                 float x = (thisVerts[j].x * wordSizeScale) + wordInfo.positionX +  curLinePos  + wordInfo.meshOffset.x;
                                 float y = (thisVerts[j].y * wordSizeScale) + wordInfo.positionY + wordInfo.meshOffset.y + wordInfo.verticalTextMeshOffsetY; ;
 
-                                v33.x = x - addPos.x;
-                                v33.y = y - addPos.y;
-                                v33.z = thisVerts[j].z - addPos.z;
-                                v3.Add(v33);
+                                vertex.x = x - addPos.x;
+                                vertex.y = y - addPos.y;
+                                vertex.z = thisVerts[j].z - addPos.z;
+                                meshVertices.Add(vertex);
                                 if (j < edgeVertIndex)
                                 {
-                                    v4.Add(color);
+                                    meshColors.Add(color);
                                 }
-                                v2.Add(GetCharUV(textInfo, wordInfo.depth, new Vector3(x, y, thisVerts[j].z), j < edgeVertIndex));
+                                meshUVs.Add(GetCharUV(textInfo, wordInfo.depth, new Vector3(x, y, thisVerts[j].z), j < edgeVertIndex));
                             }
 
                             // Face vertex colours were added in the loop above. This loop appends
@@ -393,12 +393,12 @@ namespace PriviZo.FlyingText3D
                             color = CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.outlineFilling, haveWordArt, true, wordInfo.outlineFilling.color);
                             for (int j = edgeVertIndex; j < vertNum; ++j)
                             {
-                                v4.Add(color);
+                                meshColors.Add(color);
                             }
 
                             // The next glyph's triangle offset and the split check both rely on
                             // this running vertex count of the current block.
-                            currentMeshVertCount = v3.Count;
+                            currentMeshVertCount = meshVertices.Count;
                         }
                         else
                         {
@@ -447,13 +447,13 @@ namespace PriviZo.FlyingText3D
 
                 // Flushes the last open block, which the split check inside the loop never
                 // reaches.
-                if (v3 != null && v3.Count > 0)
+                if (meshVertices != null && meshVertices.Count > 0)
                 {
                     MeshInfo thisMeshInfo = new MeshInfo()
                     {
-                        vertices = v3,
-                        uvs = v2,
-                        colors = v4,
+                        vertices = meshVertices,
+                        uvs = meshUVs,
+                        colors = meshColors,
                         mats = thisMat
                     };
                     combineTextInfo.meshInfos.Add(thisMeshInfo);
@@ -826,8 +826,8 @@ namespace PriviZo.FlyingText3D
             // opposite way.
             Vector3 deltaPosition = -(addPos - oldPosition);
 
-            int oldIndex = 0;
-            int oldIndex2 = 0;
+            int oldLineIndex = 0;
+            int oldWordIndex = 0;
             int oldCharMeshIndex = 0;
             int oldCharMeshMeshIdex = -1;
             Mesh oldCharMesh = null;
@@ -852,12 +852,12 @@ namespace PriviZo.FlyingText3D
                     bool isCharater = false;
                     // The old-line cursors persist across new words. Each new word consumes the
                     // next old word, and the search resumes after it.
-                    for (; oldIndex < lineInfos.Count; ++oldIndex)
+                    for (; oldLineIndex < lineInfos.Count; ++oldLineIndex)
                     {
-                        LineInfo oldLineInfo = lineInfos[oldIndex];
-                        for (; oldIndex2 < oldLineInfo.wordInfos.Count; ++oldIndex2)
+                        LineInfo oldLineInfo = lineInfos[oldLineIndex];
+                        for (; oldWordIndex < oldLineInfo.wordInfos.Count; ++oldWordIndex)
                         {
-                            WordInfo oldWordInfo = oldLineInfo.wordInfos[oldIndex2];
+                            WordInfo oldWordInfo = oldLineInfo.wordInfos[oldWordIndex];
                             if (oldWordInfo.charType == CharType.Char)
                             {
                                 if (IsCanCreateMesh(newWordInfo.character))
@@ -915,10 +915,10 @@ namespace PriviZo.FlyingText3D
                         }
                         if (isCharater)
                         {
-                            ++oldIndex2;
+                            ++oldWordIndex;
                             break;
                         }
-                        oldIndex2 = 0;
+                        oldWordIndex = 0;
                     }
                 }
             }
@@ -1309,10 +1309,10 @@ namespace PriviZo.FlyingText3D
                             Rect uv;
                             if (EmojiProxy.TryGetEmojiData(nonChar[i].wordInfo.charInfo.extendStr, out uv))//取数据放在uv =
                             {
-                                var texture2 = ObjectPool<Texture2D>.Get(StringDefine.TEXTURE_EMOJI);
-                                if (texture2 != null)
+                                var emojiTexture = ObjectPool<Texture2D>.Get(StringDefine.TEXTURE_EMOJI);
+                                if (emojiTexture != null)
                                 {
-                                    var realSize = EmojiProxy.ParseEmojiRealSize(uv, texture2);
+                                    var realSize = EmojiProxy.ParseEmojiRealSize(uv, emojiTexture);
                                     List<Vector3> points;
                                     float rotateAngle;
                                     CalcTextureMeshInfo(textInfo, nonChar[i], realSize.x, realSize.y, out points, out rotateAngle);
@@ -1322,7 +1322,7 @@ namespace PriviZo.FlyingText3D
                                     Tools.SetTagLayer(go);
                                     go.name = nonChar[i].wordInfo.extendStr;
                                     var meshRenderer = go.GetComponent<MeshRenderer>();
-                                    meshRenderer.material.SetTexture("_MainTex", texture2);
+                                    meshRenderer.material.SetTexture("_MainTex", emojiTexture);
                                     // For rotated quads the emoji atlas rect is swapped and
                                     // mirrored to match the 90 or 270 degree texture rotation.
                                     if (rotateAngle == 0)
@@ -2104,12 +2104,12 @@ namespace PriviZo.FlyingText3D
         static List<int> GetTrisByGradient(List<MaterialInfo> mats, GradientColor gradient, string matPath, TextObjectInfo textInfo, int lineIndex, Dictionary<GradientColor, LineMaterialInfo> gradientMat)
         {
             LineMaterialInfo info = default(LineMaterialInfo);
-            foreach (var info1 in gradientMat)
+            foreach (var entry in gradientMat)
             {
                 // A cached gradient is reused if it repeats or belongs to the same line.
-                if ((info1.Value.repeat || (!info1.Value.repeat && lineIndex == info1.Value.lineIndex)) && Tools.EqualGradientColor(info1.Key, gradient))
+                if ((entry.Value.repeat || (!entry.Value.repeat && lineIndex == entry.Value.lineIndex)) && Tools.EqualGradientColor(entry.Key, gradient))
                 {
-                    info = info1.Value;
+                    info = entry.Value;
                     break;
                 }
             }
@@ -2165,9 +2165,9 @@ namespace PriviZo.FlyingText3D
         static List<int> GetTrisByTexture(List<MaterialInfo> mats, FillingTexture texture, string matPath, TextObjectInfo textInfo, int lineIndex, Dictionary<FillingTexture, LineMaterialInfo> textureMat)
         {
             LineMaterialInfo info = default(LineMaterialInfo);
-            foreach (var info1 in textureMat)
+            foreach (var entry in textureMat)
             {
-                if ((info1.Value.repeat || (!info1.Value.repeat && lineIndex == info1.Value.lineIndex)) && Tools.EqualTexture(info1.Key, texture))
+                if ((entry.Value.repeat || (!entry.Value.repeat && lineIndex == entry.Value.lineIndex)) && Tools.EqualTexture(entry.Key, texture))
                 {
                     if (_poolLoadingTexture.ContainsKey(matPath))
                     {
@@ -2179,7 +2179,7 @@ namespace PriviZo.FlyingText3D
                             path = texture.path
                         });
                     }
-                    info = info1.Value;
+                    info = entry.Value;
                     break;
                 }
             }
@@ -2296,16 +2296,16 @@ namespace PriviZo.FlyingText3D
                             mat.SetTextureScale("_MainTex", scale);
                             // Offsets by the unused fraction of the last tile, so tiling lines up
                             // with the far edge. Example: scale 2.3 gives an offset of 0.7.
-                            var rot = 1 - (scale.x - Mathf.FloorToInt(scale.x));
-                            mat.SetTextureOffset("_MainTex", new Vector2(rot, 0));
+                            var offsetX = 1 - (scale.x - Mathf.FloorToInt(scale.x));
+                            mat.SetTextureOffset("_MainTex", new Vector2(offsetX, 0));
                         }
                         else
                         {
                             var scaleX = textInfo.realWidth / textInfo.lineInfos[lineIndex].height;
                             mat.SetTextureScale("_MainTex", new Vector2(scaleX, 1));
-                            float xxx = (textInfo.realWidth - lastLineHeight) / textInfo.lineInfos[lineIndex].height;
-                            xxx = 1 - (xxx - Mathf.FloorToInt(xxx));
-                            mat.SetTextureOffset("_MainTex", new Vector2(xxx, 0));
+                            float offsetX = (textInfo.realWidth - lastLineHeight) / textInfo.lineInfos[lineIndex].height;
+                            offsetX = 1 - (offsetX - Mathf.FloorToInt(offsetX));
+                            mat.SetTextureOffset("_MainTex", new Vector2(offsetX, 0));
                         }
                         SetTextureRotate(mat, 90);
                     }
@@ -2320,9 +2320,9 @@ namespace PriviZo.FlyingText3D
                         {
                             var scaleX = textInfo.realWidth / textInfo.lineInfos[lineIndex].height;
                             mat.SetTextureScale("_MainTex", new Vector2(scaleX, 1));
-                            float xxx = lastLineHeight / textInfo.lineInfos[lineIndex].height;
-                            xxx = 1 - (xxx - Mathf.FloorToInt(xxx));
-                            mat.SetTextureOffset("_MainTex", new Vector2(xxx, 0));
+                            float offsetX = lastLineHeight / textInfo.lineInfos[lineIndex].height;
+                            offsetX = 1 - (offsetX - Mathf.FloorToInt(offsetX));
+                            mat.SetTextureOffset("_MainTex", new Vector2(offsetX, 0));
                         }
                         SetTextureRotate(mat, 270);
                     }

@@ -736,35 +736,35 @@ namespace PriviZo.FlyingText3D
 			if (verticalLayout)
 			{
 				// Bar thickness scales with the global font size, e.g. FontSize 36 gives 2 units.
-				float depthOffset1 = 1F * Text3DSetting.FontSize / 18F;
+				float caretThickness = 1F * Text3DSetting.FontSize / 18F;
 				float x = FlyingText.GetFontXMin(wordInfo.wordInfo.fontFamilyName, wordInfo.wordInfo.size);
 				float width = wordInfo.wordInfo.height;
-				float height = depthOffset1 * 0.5f;
+				float height = caretThickness * 0.5f;
 				verticals = new Vector3[]{
 						new Vector3(x, height,frontZAnchor + depthOffset),
 						new Vector3(width,height,frontZAnchor + depthOffset),
 						new Vector3(width,height,backZAnchor - depthOffset),
 						new Vector3(x, height,backZAnchor - depthOffset),
-						new Vector3(x, height - depthOffset1,frontZAnchor + depthOffset),
-						new Vector3(width,height - depthOffset1,frontZAnchor + depthOffset),
-						new Vector3(width,height - depthOffset1,backZAnchor - depthOffset),
-						new Vector3(x, height - depthOffset1,backZAnchor - depthOffset)
+						new Vector3(x, height - caretThickness,frontZAnchor + depthOffset),
+						new Vector3(width,height - caretThickness,frontZAnchor + depthOffset),
+						new Vector3(width,height - caretThickness,backZAnchor - depthOffset),
+						new Vector3(x, height - caretThickness,backZAnchor - depthOffset)
 					};
 			}
 			else
 			{
-				float depthOffset1 = 1F * Text3DSetting.FontSize / 18F;
+				float caretThickness = 1F * Text3DSetting.FontSize / 18F;
 				float height = wordInfo.wordInfo.height;
-				float width = -depthOffset1 * 0.5f;
+				float width = -caretThickness * 0.5f;
 				float lastY = wordInfo.wordInfo.rectFont.yMin;
 				verticals = new Vector3[]{
 						new Vector3(width, lastY, frontZAnchor + depthOffset ),
-						new Vector3(width + depthOffset1,lastY, frontZAnchor + depthOffset),
-						new Vector3(width + depthOffset1,lastY, backZAnchor - depthOffset),
+						new Vector3(width + caretThickness,lastY, frontZAnchor + depthOffset),
+						new Vector3(width + caretThickness,lastY, backZAnchor - depthOffset),
 						new Vector3(width, lastY, backZAnchor - depthOffset),
 						new Vector3(width, lastY + height, frontZAnchor + depthOffset),
-						new Vector3(width + depthOffset1,lastY +height, frontZAnchor + depthOffset),
-						new Vector3(width + depthOffset1,lastY +height, backZAnchor - depthOffset),
+						new Vector3(width + caretThickness,lastY +height, frontZAnchor + depthOffset),
+						new Vector3(width + caretThickness,lastY +height, backZAnchor - depthOffset),
 						new Vector3(width, lastY + height , backZAnchor - depthOffset)				
 				};
 			}
@@ -853,35 +853,35 @@ namespace PriviZo.FlyingText3D
 
 			if (verticalLayout)
 			{
-				float depthOffset1 = 1F * Text3DSetting.FontSize / 18F;
+				float caretThickness = 1F * Text3DSetting.FontSize / 18F;
 				float x = 0;
 				float width = wordInfo.wordLineHeight;
-				float height = depthOffset1 * 0.5f;
+				float height = caretThickness * 0.5f;
 				vertices = new Vector3[]{
 						new Vector3(x, height,verticalZAnchor + backZAnchor),
 						new Vector3(width,height,verticalZAnchor + backZAnchor),
 						new Vector3(width,height,frontZAnchor - backZAnchor),
 						new Vector3(x, height,frontZAnchor - backZAnchor),
-						new Vector3(x, height - depthOffset1,verticalZAnchor + backZAnchor),
-						new Vector3(width,height - depthOffset1,verticalZAnchor + backZAnchor),
-						new Vector3(width,height - depthOffset1,frontZAnchor - backZAnchor),
-						new Vector3(x, height - depthOffset1,frontZAnchor - backZAnchor)
+						new Vector3(x, height - caretThickness,verticalZAnchor + backZAnchor),
+						new Vector3(width,height - caretThickness,verticalZAnchor + backZAnchor),
+						new Vector3(width,height - caretThickness,frontZAnchor - backZAnchor),
+						new Vector3(x, height - caretThickness,frontZAnchor - backZAnchor)
 					};
 			}
 			else
 			{
-				float depthOffset1 = 1F * Text3DSetting.FontSize / 18F;
+				float caretThickness = 1F * Text3DSetting.FontSize / 18F;
 				float height = wordInfo.wordLineHeight;
-				float width = -depthOffset1 * 0.5f;
+				float width = -caretThickness * 0.5f;
 				float lastY = wordInfo.rectFont.yMin;
 				vertices = new Vector3[]{
 						new Vector3(width, lastY, verticalZAnchor + backZAnchor ),
-						new Vector3(width + depthOffset1,lastY, verticalZAnchor + backZAnchor),
-						new Vector3(width + depthOffset1,lastY, frontZAnchor - backZAnchor),
+						new Vector3(width + caretThickness,lastY, verticalZAnchor + backZAnchor),
+						new Vector3(width + caretThickness,lastY, frontZAnchor - backZAnchor),
 						new Vector3(width, lastY, frontZAnchor - backZAnchor),
 						new Vector3(width, lastY + height, verticalZAnchor + backZAnchor),
-						new Vector3(width + depthOffset1,lastY +height, verticalZAnchor + backZAnchor),
-						new Vector3(width + depthOffset1,lastY +height, frontZAnchor - backZAnchor),
+						new Vector3(width + caretThickness,lastY +height, verticalZAnchor + backZAnchor),
+						new Vector3(width + caretThickness,lastY +height, frontZAnchor - backZAnchor),
 						new Vector3(width, lastY + height , frontZAnchor - backZAnchor)				
 				};
 			}

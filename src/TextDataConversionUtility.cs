@@ -176,8 +176,8 @@ namespace PriviZo.FlyingText3D
                 }
             }
 
-            float totalColumnWidth1, totalColumnWidth2, totalColumnInterval;
-            CalcBothEndColumnLineRealWidth(ref attribute, out totalColumnWidth1, out totalColumnWidth2);
+            float firstColumnWidth, lastColumnWidth, totalColumnInterval;
+            CalcBothEndColumnLineRealWidth(ref attribute, out firstColumnWidth, out lastColumnWidth);
             totalColumnInterval = 0;
             if (ColumnLines.Count >= 2)
             {
@@ -186,7 +186,7 @@ namespace PriviZo.FlyingText3D
                 // middle width and 2 intervals.
                 totalColumnInterval = (ColumnLines.Count - 2) * GetLineMaxWidth(ref attribute) + (ColumnLines.Count - 1) * attribute.columnInterval;
             }
-            float realRealWidth = totalColumnWidth1 + totalColumnInterval + totalColumnWidth2;
+            float realRealWidth = firstColumnWidth + totalColumnInterval + lastColumnWidth;
             float _realWidth = 0;
             float _realHeight = 0;
             // For vertical text, the column extent becomes the height and the line stack becomes
@@ -1775,7 +1775,7 @@ namespace PriviZo.FlyingText3D
             {
                 firstColumnLineEmpty = float.MaxValue;
                 lastColumnLineEmpty = float.MaxValue;
-                int num = attribute.columnLines.Count - 1;              
+                int lastColumnIndex = attribute.columnLines.Count - 1;              
                 for (int i = 0; i < attribute.lineInfos.Count; i++)
                 {
                     if (attribute.lineInfos[i].columnIndex == 0)
@@ -1794,7 +1794,7 @@ namespace PriviZo.FlyingText3D
                             }
                         }
                     }
-                    else if (attribute.lineInfos[i].columnIndex == num)
+                    else if (attribute.lineInfos[i].columnIndex == lastColumnIndex)
                     {
                         if (lastColumnLineEmpty > attribute.lineInfos[i].lineRightEmpty + attribute.lineInfos[i].overflowLength)
                         {
@@ -1813,7 +1813,7 @@ namespace PriviZo.FlyingText3D
             lastColumnLineWidth = 0f;
             if (attribute.columnLines.Count > 0)
             {            
-                int num = attribute.columnLines.Count - 1;
+                int lastColumnIndex = attribute.columnLines.Count - 1;
                 for (int i = 0; i < attribute.lineInfos.Count; i++)
                 {
                     if (attribute.lineInfos[i].columnIndex == 0)
@@ -1842,7 +1842,7 @@ namespace PriviZo.FlyingText3D
                             }
                         }
                     }
-                    else if (attribute.lineInfos[i].columnIndex == num)
+                    else if (attribute.lineInfos[i].columnIndex == lastColumnIndex)
                     {
                         if (lastColumnLineWidth < attribute.lineInfos[i].lineLeftEmpty + attribute.lineInfos[i].paddingLeft + attribute.lineInfos[i].width)
                         {

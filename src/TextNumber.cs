@@ -429,24 +429,24 @@ namespace PriviZo.FlyingText3D
             // gives AA, 28 gives BB, 53 gives AAA.
             int cycle = number / capitalChars.Length;
             int charIndex = number % capitalChars.Length;
-            string tmp;
+            string letter;
 
             // A remainder of 0 means the last letter of the previous cycle, so 52 gives ZZ, not a
             // third repeat.
             if (charIndex == 0)
             {
-                tmp = capitalChars[capitalChars.Length - 1];
+                letter = capitalChars[capitalChars.Length - 1];
                 cycle--;
             }
             else
             {
-                tmp = capitalChars[charIndex - 1];
+                letter = capitalChars[charIndex - 1];
             }
 
-            System.Text.StringBuilder builder = new System.Text.StringBuilder(tmp);
+            System.Text.StringBuilder builder = new System.Text.StringBuilder(letter);
             while (cycle-- > 0)
             {
-                builder.Append(tmp);
+                builder.Append(letter);
             }
 
             return builder.ToString();
