@@ -407,12 +407,12 @@ namespace PriviZo.FlyingText3D
                     maxY = vertices[i].y;
                 }
             }
-            float widthCount = maxX - minX;
-            float heightCount = maxY - minY;
+            float width = maxX - minX;
+            float height = maxY - minY;
 
             for (int i = 0; i < vertices.Count; i++)
             {
-                uvs[i] = new Vector2((vertices[i].x - minX) / widthCount, (vertices[i].y - minY) / heightCount);
+                uvs[i] = new Vector2((vertices[i].x - minX) / width, (vertices[i].y - minY) / height);
             }
 
             return uvs;

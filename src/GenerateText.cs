@@ -145,7 +145,7 @@ namespace PriviZo.FlyingText3D
                 List<Vector2> meshUVs = null;
                 List<Color32> meshColors = null;
                 List<MaterialInfo> thisMat = null;
-                List<NonCharInfo> noAsciiTexts = null;
+                List<NonCharInfo> nonCharInfos = null;
                 // Starts at 65536 so the first glyph with vertices always fails the 65000 check
                 // and opens a fresh set of vertex, UV, colour and material lists; the lists stay
                 // null until then.
@@ -177,11 +177,11 @@ namespace PriviZo.FlyingText3D
                                 break;
                             case CharType.Formula:
                             case CharType.Emoji:
-                                if (noAsciiTexts == null)
+                                if (nonCharInfos == null)
                                 {
-                                    noAsciiTexts = new List<NonCharInfo>();
+                                    nonCharInfos = new List<NonCharInfo>();
                                 }
-                                noAsciiTexts.Add(new NonCharInfo() { wordInfo = wordInfo, line = lineInfo });
+                                nonCharInfos.Add(new NonCharInfo() { wordInfo = wordInfo, line = lineInfo });
                                 continue;
                             default:
                                 break;
@@ -526,7 +526,7 @@ namespace PriviZo.FlyingText3D
 
                                 if (wordInfo.isUnderline || wordInfo.isStrike || wordInfo.isShadow || wordInfo.hasHyperlink)
                                 {
-                                    Vector3[] verticals;
+                                    Vector3[] vertices;
                                     int[] triangles;
                                     Color32[] colors;
                                     if (wordInfo.isUnderline || wordInfo.hasHyperlink)
@@ -536,21 +536,21 @@ namespace PriviZo.FlyingText3D
                                         bool underlineIsSup = IsUnserLineHaveSup(combineTextInfo,richtextInfosIndex, wordInfo);
                                         int[] edgeTriangles;
                                         int[] wordArtTriangles;
-                                        DealUnderStrikeline(textInfo, richTextInfo, true, underlineIsSup, out verticals, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
+                                        DealUnderStrikeline(textInfo, richTextInfo, true, underlineIsSup, out vertices, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
                                         // These vertex counts are stored per word so that
                                         // UpdateObjectCombine can later shift the same number of
                                         // effect vertices.
-                                        wordInfo.richEffectVerticeCount[RichTextTagType.Underline] = verticals.Length;
-                                        DealRichTextEffect(textInfo, addPos, ref richtextCombineTextInfo, richTextInfo, verticals, triangles, edgeTriangles, wordArtTriangles, colors, true);
+                                        wordInfo.richEffectVerticeCount[RichTextTagType.Underline] = vertices.Length;
+                                        DealRichTextEffect(textInfo, addPos, ref richtextCombineTextInfo, richTextInfo, vertices, triangles, edgeTriangles, wordArtTriangles, colors, true);
                                     }
 
                                     if (wordInfo.isStrike)
                                     {
                                         int[] edgeTriangles;
                                         int[] wordArtTriangles;
-                                        DealUnderStrikeline(textInfo, richTextInfo, false, false, out verticals, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
-                                        wordInfo.richEffectVerticeCount[RichTextTagType.Strike] = verticals.Length;
-                                        DealRichTextEffect(textInfo, addPos, ref richtextCombineTextInfo, richTextInfo, verticals, triangles, edgeTriangles, wordArtTriangles, colors, true);
+                                        DealUnderStrikeline(textInfo, richTextInfo, false, false, out vertices, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
+                                        wordInfo.richEffectVerticeCount[RichTextTagType.Strike] = vertices.Length;
+                                        DealRichTextEffect(textInfo, addPos, ref richtextCombineTextInfo, richTextInfo, vertices, triangles, edgeTriangles, wordArtTriangles, colors, true);
                                     }
 
                                     if (wordInfo.isShadow && IsCanCreateMesh(wordInfo.character))
@@ -607,10 +607,10 @@ namespace PriviZo.FlyingText3D
                     textInfo.textNumberObj.transform.SetParent(textTransform, false);
                 }
 
-                var noCharObject = CreateNonChar(textInfo, noAsciiTexts);
-                if (noCharObject != null)
+                var nonCharObject = CreateNonChar(textInfo, nonCharInfos);
+                if (nonCharObject != null)
                 {
-                    noCharObject.transform.SetParent(textTransform, false);
+                    nonCharObject.transform.SetParent(textTransform, false);
                 }
 
                 if (addComponent)
@@ -828,19 +828,19 @@ namespace PriviZo.FlyingText3D
 
             int oldLineIndex = 0;
             int oldWordIndex = 0;
-            int oldCharMeshIndex = 0;
-            int oldCharMeshMeshIdex = -1;
+            int oldCharVertIndex = 0;
+            int oldCharMeshIndex = -1;
             Mesh oldCharMesh = null;
             Vector3[] oldCharMeshVerts = null;
             Vector2[] oldCharMeshUV = null;
             int oldEffectVertIndex = 0;
-            int oldEffectMeshIdex = -1;
+            int oldEffectMeshIndex = -1;
             Mesh oldEffectMesh = null;
             Vector3[] oldEffectVerts = null;
             Vector2[] oldEffectUV = null;
 
             Transform nonCharTransform = goParent.transform.Find(TextRoot).Find(NonCharRoot);
-            int unAsciiIndex = 0;
+            int nonCharIndex = 0;
             for (int i = 0; i < textInfo.lineInfos.Count; ++i)
             {
                 LineInfo newLineInfo = textInfo.lineInfos[i];
@@ -849,7 +849,7 @@ namespace PriviZo.FlyingText3D
                 for (int j = 0; j < newLineInfo.wordInfos.Count; ++j)
                 {
                     WordInfo newWordInfo = newLineInfo.wordInfos[j];
-                    bool isCharater = false;
+                    bool paired = false;
                     // The old-line cursors persist across new words. Each new word consumes the
                     // next old word, and the search resumes after it.
                     for (; oldLineIndex < lineInfos.Count; ++oldLineIndex)
@@ -862,7 +862,7 @@ namespace PriviZo.FlyingText3D
                             {
                                 if (IsCanCreateMesh(newWordInfo.character))
                                 {
-                                    OffsetMeshVerticesPosition(textInfo, textInfo.wordMeshObjectInfo, newWordInfo, oldWordInfo, newWordInfo.glyphData.verticeCount, IsSeperateEdge(textInfo, newWordInfo) ? newWordInfo.glyphData.edgeVerticeStartIndex : newWordInfo.glyphData.verticeCount, addPos, deltaPosition, ref oldCharMeshIndex, ref oldCharMeshMeshIdex, ref oldCharMesh, ref oldCharMeshVerts, ref oldCharMeshUV);
+                                    OffsetMeshVerticesPosition(textInfo, textInfo.wordMeshObjectInfo, newWordInfo, oldWordInfo, newWordInfo.glyphData.verticeCount, IsSeperateEdge(textInfo, newWordInfo) ? newWordInfo.glyphData.edgeVerticeStartIndex : newWordInfo.glyphData.verticeCount, addPos, deltaPosition, ref oldCharVertIndex, ref oldCharMeshIndex, ref oldCharMesh, ref oldCharMeshVerts, ref oldCharMeshUV);
                                 }
                                 // Effect vertices are shifted only when old and new words share an
                                 // index. The stored effect vertex counts are carried over to the
@@ -874,22 +874,22 @@ namespace PriviZo.FlyingText3D
                                     {
                                         int vertCount;
                                         newWordInfo.richEffectVerticeCount.TryGetValue(RichTextTagType.Underline, out vertCount);
-                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, addPos, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
+                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, addPos, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIndex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
                                     }
 
                                     if (newWordInfo.isStrike)
                                     {
                                         int vertCount;
                                         newWordInfo.richEffectVerticeCount.TryGetValue(RichTextTagType.Strike, out vertCount);
-                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, addPos, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
+                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, addPos, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIndex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
                                     }
                                     if (newWordInfo.isShadow && IsCanCreateMesh(newWordInfo.character))
                                     {
                                         int vertCount;
                                         newWordInfo.richEffectVerticeCount.TryGetValue(RichTextTagType.Shadow, out vertCount);
-                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, Vector3.zero, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
+                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, Vector3.zero, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIndex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
                                     }
-                                    isCharater = true;
+                                    paired = true;
                                     break;
                                 }
                             }
@@ -899,7 +899,7 @@ namespace PriviZo.FlyingText3D
                                 {
                                     // Formula and emoji objects sit under NonCharRoot in creation
                                     // order, so the n-th non-char word maps to the n-th child.
-                                    Transform child = nonCharTransform.GetChild(unAsciiIndex++);
+                                    Transform child = nonCharTransform.GetChild(nonCharIndex++);
                                     MeshFilter meshFilter = child.GetComponent<MeshFilter>();
                                     Vector3[] nonCharverts = meshFilter.mesh.vertices;
                                     Vector3 delta = new Vector3(newWordInfo.positionX - oldWordInfo.positionX, newWordInfo.positionY - oldWordInfo.positionY, 0) + deltaPosition;
@@ -909,11 +909,11 @@ namespace PriviZo.FlyingText3D
                                     }
                                     meshFilter.mesh.vertices = nonCharverts;
                                 }
-                                isCharater = true;
+                                paired = true;
                                 break;
                             }
                         }
-                        if (isCharater)
+                        if (paired)
                         {
                             ++oldWordIndex;
                             break;
@@ -1207,14 +1207,14 @@ namespace PriviZo.FlyingText3D
                             richInfo.vertStartIndex = 0;
                             richInfo.lineIndex = 0;
                             CombineTextInfo ctinfo = default(CombineTextInfo);
-                            Vector3[] verticals;
+                            Vector3[] vertices;
                             int[] triangles;
                             int[] edgeTriangles;
                             int[] wordArtTriangles;
                             Color32[] colors;
-                            DealUnderStrikeline(textInfo, richInfo, false, false, out verticals, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
-                            richInfo.wordInfo.richEffectVerticeCount[RichTextTagType.Strike] = verticals.Length;
-                            DealRichTextEffect(textInfo, textInfo.addPos, ref ctinfo, richInfo, verticals, triangles, edgeTriangles, wordArtTriangles, colors, true);
+                            DealUnderStrikeline(textInfo, richInfo, false, false, out vertices, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
+                            richInfo.wordInfo.richEffectVerticeCount[RichTextTagType.Strike] = vertices.Length;
+                            DealRichTextEffect(textInfo, textInfo.addPos, ref ctinfo, richInfo, vertices, triangles, edgeTriangles, wordArtTriangles, colors, true);
                             ReuseMesh(null, ctinfo);
                             CreateGameObjectAndSetMesh(textNumber.transform, textInfo, ctinfo, textInfo.richEffectMaterial, "TextNumberPaddingLine");
                         }
@@ -1274,11 +1274,11 @@ namespace PriviZo.FlyingText3D
 
         static GameObject  CreateNonChar(TextObjectInfo textInfo, List<NonCharInfo> nonChar)
         {
-            GameObject noChar = null;
+            GameObject nonCharObject = null;
             if (nonChar != null && nonChar.Count > 0)
             {
-                noChar = new GameObject(NonCharRoot);
-                Tools.SetTagLayer(noChar);
+                nonCharObject = new GameObject(NonCharRoot);
+                Tools.SetTagLayer(nonCharObject);
                 for (int i = 0; i < nonChar.Count; ++i)
                 {
                     switch (nonChar[i].wordInfo.charType)
@@ -1302,7 +1302,7 @@ namespace PriviZo.FlyingText3D
                                 go.name = nonChar[i].wordInfo.extendStr;
                                 var meshRenderer = go.GetComponent<MeshRenderer>();
                                 meshRenderer.material.SetTexture("_MainTex", texture);
-                                go.transform.SetParent(noChar.transform, false);
+                                go.transform.SetParent(nonCharObject.transform, false);
                             }
                             break;
                         case CharType.Emoji:
@@ -1340,14 +1340,14 @@ namespace PriviZo.FlyingText3D
                                         meshRenderer.material.SetTextureScale("_MainTex", new UnityEngine.Vector2(uv.height, uv.width));
                                         meshRenderer.material.SetTextureOffset("_MainTex", new UnityEngine.Vector2(1 - uv.y - uv.height, uv.x));
                                     }
-                                    go.transform.SetParent(noChar.transform, false);
+                                    go.transform.SetParent(nonCharObject.transform, false);
                                 }
                             }
                             break;
                     }
                 }
             }
-            return noChar;
+            return nonCharObject;
         }
 
         /// <summary>
@@ -1472,7 +1472,7 @@ namespace PriviZo.FlyingText3D
         /// new block starts when 65000 vertices would be exceeded or, with splitWord, for every
         /// non-empty block.
         /// </summary>
-        static void DealRichTextEffect(TextObjectInfo textInfo, Vector3 addPos, ref CombineTextInfo combineTextInfo, RichTextInfo richTextInfo, Vector3[] verticals, int[] triangles, int[] edgeTriangles, int[] wordArtTriangles, Color32[] colors, bool addPosition)
+        static void DealRichTextEffect(TextObjectInfo textInfo, Vector3 addPos, ref CombineTextInfo combineTextInfo, RichTextInfo richTextInfo, Vector3[] vertices, int[] triangles, int[] edgeTriangles, int[] wordArtTriangles, Color32[] colors, bool addPosition)
         {
             if (combineTextInfo.meshInfos == null)
             {
@@ -1489,7 +1489,7 @@ namespace PriviZo.FlyingText3D
             }
             int currentMeshInfosIndex = combineTextInfo.meshInfos.Count - 1;
             int currentMeshVertCount = combineTextInfo.meshInfos[currentMeshInfosIndex].vertices.Count;
-            if ((currentMeshVertCount + verticals.Length) > 65000 || (currentMeshVertCount != 0 && textInfo.splitWord))
+            if ((currentMeshVertCount + vertices.Length) > 65000 || (currentMeshVertCount != 0 && textInfo.splitWord))
             {
                 MeshInfo thisMeshInfo = new MeshInfo()
                 {
@@ -1512,31 +1512,31 @@ namespace PriviZo.FlyingText3D
             textHeight = textHeight == 0 ? 1 : 1 / textHeight;
 
             Vector2[] uv = null;
-            if (verticals != null)
+            if (vertices != null)
             {
-                uv = new Vector2[verticals.Length];
-                for (int i = 0; i < verticals.Length; ++i)
+                uv = new Vector2[vertices.Length];
+                for (int i = 0; i < vertices.Length; ++i)
                 {
                     // Underline and strike pieces are built relative to their word and are placed
                     // here. Shadow pieces already carry final positions.
                     if (addPosition)
                     {
-                        verticals[i].x += richTextInfo.wordInfo.positionX;
-                        verticals[i].y += richTextInfo.wordInfo.positionY;
-                        uv[i].x = verticals[i].x / textInfo.realWidth;
-                        uv[i].y = verticals[i].y / textInfo.realHeight;
-                        verticals[i] -= addPos;
+                        vertices[i].x += richTextInfo.wordInfo.positionX;
+                        vertices[i].y += richTextInfo.wordInfo.positionY;
+                        uv[i].x = vertices[i].x / textInfo.realWidth;
+                        uv[i].y = vertices[i].y / textInfo.realHeight;
+                        vertices[i] -= addPos;
                     }
                     else
                     {
-                        uv[i].x = verticals[i].x * textWidth;
-                        uv[i].y = verticals[i].y * textHeight;
+                        uv[i].x = vertices[i].x * textWidth;
+                        uv[i].y = vertices[i].y * textHeight;
                     }
                 }
             }
 
             var haveWordArt = wordArtTriangles != null;
-            combineTextInfo.meshInfos[currentMeshInfosIndex].vertices.AddRange(verticals);
+            combineTextInfo.meshInfos[currentMeshInfosIndex].vertices.AddRange(vertices);
             if (uv != null) combineTextInfo.meshInfos[currentMeshInfosIndex].uvs.AddRange(uv);
             if (colors != null) combineTextInfo.meshInfos[currentMeshInfosIndex].colors.AddRange(colors);
 
@@ -1577,7 +1577,7 @@ namespace PriviZo.FlyingText3D
         }
 
 
-        static void DealUnderStrikeline(TextObjectInfo textInfo, RichTextInfo richTextInfo, bool isUnderline, bool underlineIsSup, out Vector3[] verticals, out int[] triangles, out int[] edgeTriangles, out int[] wordArtTriangles, out Color32[] colors)
+        static void DealUnderStrikeline(TextObjectInfo textInfo, RichTextInfo richTextInfo, bool isUnderline, bool underlineIsSup, out Vector3[] vertices, out int[] triangles, out int[] edgeTriangles, out int[] wordArtTriangles, out Color32[] colors)
         {
             // Gathers the word and line metrics RichTextEffect needs. The line's tallest character
             // sets where the line sits.
@@ -1593,8 +1593,8 @@ namespace PriviZo.FlyingText3D
 
             // Hyperlinked words take the link colour for their line, and others take the fill
             // colour.
-            Color32 oldColor = richTextInfo.wordInfo.hasHyperlink ? (richTextInfo.wordInfo.hyperlinkInfo.isClicked ? CharHyperlinkInfo.ClickedColor : CharHyperlinkInfo.NormalColor) : richTextInfo.wordInfo.charInfo.richInfo.textFilling.color;
-            RichTextEffect.UnderStrikeLine(usw, isUnderline, underlineIsSup, oldColor, textInfo.textDirection, textInfo.zAnchor, out verticals, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
+            Color32 lineColor = richTextInfo.wordInfo.hasHyperlink ? (richTextInfo.wordInfo.hyperlinkInfo.isClicked ? CharHyperlinkInfo.ClickedColor : CharHyperlinkInfo.NormalColor) : richTextInfo.wordInfo.charInfo.richInfo.textFilling.color;
+            RichTextEffect.UnderStrikeLine(usw, isUnderline, underlineIsSup, lineColor, textInfo.textDirection, textInfo.zAnchor, out vertices, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
         }
 
         /// <summary>

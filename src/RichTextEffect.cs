@@ -399,7 +399,7 @@ namespace PriviZo.FlyingText3D
 				}
 			}
 
-			Vector3[] verticals = null;
+			Vector3[] lineVertices = null;
 
 			if (isVertical)
 			{
@@ -430,7 +430,7 @@ namespace PriviZo.FlyingText3D
 				offsetY += supOffsetY;
 
 				float width = wordInfo.height;
-				verticals = new Vector3[]{
+				lineVertices = new Vector3[]{
 						new Vector3(offsetY, x, frontZAnchor + depthOffset),
 						new Vector3(offsetY + underlineHeight, x, frontZAnchor + depthOffset),
 						new Vector3(offsetY + underlineHeight, x, backZAnchor - depthOffset),
@@ -451,7 +451,7 @@ namespace PriviZo.FlyingText3D
 				offsetY += supOffsetY;
 
 				float width = wordInfo.width;
-				verticals = new Vector3[]{
+				lineVertices = new Vector3[]{
 						new Vector3(x, offsetY, frontZAnchor + depthOffset),
 						new Vector3(width, offsetY, frontZAnchor + depthOffset),
 						new Vector3(width, offsetY, backZAnchor - depthOffset),
@@ -486,16 +486,16 @@ namespace PriviZo.FlyingText3D
 			Mesh meshBody = wordInfo.mesh;
 			// The bar is appended after the existing vertices, so its indices must be shifted by
 			// the old vertex count, as done below.
-			Vector3[] vertices = new Vector3[meshBody.vertices.Length + verticals.Length];
+			Vector3[] vertices = new Vector3[meshBody.vertices.Length + lineVertices.Length];
 			int[] triangles = new int[meshBody.triangles.Length + underlineTriangles.Length];
-			Color32[] colors = new Color32[meshBody.vertices.Length + verticals.Length];
-			Vector2[] uv0 = new Vector2[meshBody.uv.Length + verticals.Length];
+			Color32[] colors = new Color32[meshBody.vertices.Length + lineVertices.Length];
+			Vector2[] uv0 = new Vector2[meshBody.uv.Length + lineVertices.Length];
 
 			meshBody.vertices.CopyTo(vertices, 0);
-			verticals.CopyTo(vertices, meshBody.vertices.Length);
+			lineVertices.CopyTo(vertices, meshBody.vertices.Length);
 
 			meshBody.colors32.CopyTo(colors, 0);
-			int len = meshBody.vertices.Length + verticals.Length;
+			int len = meshBody.vertices.Length + lineVertices.Length;
 			for (int i = meshBody.vertices.Length; i < len; ++i)
 				colors[i] = lineColor;
 
@@ -504,13 +504,13 @@ namespace PriviZo.FlyingText3D
 			for (int i = meshBody.triangles.Length, j = 0; i < len; ++i, ++j)
 				triangles[i] = underlineTriangles[j] + meshBody.vertices.Length;
 
-			Vector2[] uvs = new Vector2[verticals.Length];
-			for (int i = 0; i < verticals.Length; ++i)
+			Vector2[] uvs = new Vector2[lineVertices.Length];
+			for (int i = 0; i < lineVertices.Length; ++i)
 			{
 				// The bar's UVs are simply its own x/y positions, which gives it texture
 				// coordinates without needing a layout.
-				uvs[i].x = verticals[i].x;
-				uvs[i].y = verticals[i].y;
+				uvs[i].x = lineVertices[i].x;
+				uvs[i].y = lineVertices[i].y;
 			}
 
 			meshBody.uv.CopyTo(uv0, 0);
@@ -731,7 +731,7 @@ namespace PriviZo.FlyingText3D
 					break;
 			}
 
-			Vector3[] verticals = null;
+			Vector3[] lineVertices = null;
 
 			if (verticalLayout)
 			{
@@ -740,7 +740,7 @@ namespace PriviZo.FlyingText3D
 				float x = FlyingText.GetFontXMin(wordInfo.wordInfo.fontFamilyName, wordInfo.wordInfo.size);
 				float width = wordInfo.wordInfo.height;
 				float height = caretThickness * 0.5f;
-				verticals = new Vector3[]{
+				lineVertices = new Vector3[]{
 						new Vector3(x, height,frontZAnchor + depthOffset),
 						new Vector3(width,height,frontZAnchor + depthOffset),
 						new Vector3(width,height,backZAnchor - depthOffset),
@@ -757,7 +757,7 @@ namespace PriviZo.FlyingText3D
 				float height = wordInfo.wordInfo.height;
 				float width = -caretThickness * 0.5f;
 				float lastY = wordInfo.wordInfo.rectFont.yMin;
-				verticals = new Vector3[]{
+				lineVertices = new Vector3[]{
 						new Vector3(width, lastY, frontZAnchor + depthOffset ),
 						new Vector3(width + caretThickness,lastY, frontZAnchor + depthOffset),
 						new Vector3(width + caretThickness,lastY, backZAnchor - depthOffset),
@@ -787,15 +787,15 @@ namespace PriviZo.FlyingText3D
 
 			Mesh meshBody = wordInfo.mesh;
 
-			Vector3[] vertices = new Vector3[meshBody.vertices.Length + verticals.Length];
+			Vector3[] vertices = new Vector3[meshBody.vertices.Length + lineVertices.Length];
 			int[] triangles = new int[meshBody.triangles.Length + lineTriangles.Length];
-			Color32[] colors = new Color32[meshBody.vertices.Length + verticals.Length];
-			Vector2[] uv0 = new Vector2[meshBody.uv.Length + verticals.Length];
+			Color32[] colors = new Color32[meshBody.vertices.Length + lineVertices.Length];
+			Vector2[] uv0 = new Vector2[meshBody.uv.Length + lineVertices.Length];
 
 			meshBody.vertices.CopyTo(vertices, 0);
-			verticals.CopyTo(vertices, meshBody.vertices.Length);
+			lineVertices.CopyTo(vertices, meshBody.vertices.Length);
 			meshBody.colors32.CopyTo(colors, 0);
-			int len = meshBody.vertices.Length + verticals.Length;
+			int len = meshBody.vertices.Length + lineVertices.Length;
 			for (int i = meshBody.vertices.Length; i < len; ++i)
 				colors[i] = lineColor;
 
@@ -804,11 +804,11 @@ namespace PriviZo.FlyingText3D
 			for (int i = meshBody.triangles.Length, j = 0; i < len; ++i, ++j)
 				triangles[i] = lineTriangles[j] + meshBody.vertices.Length;
 
-			Vector2[] uvs = new Vector2[verticals.Length];
-			for (int i = 0; i < verticals.Length; ++i)
+			Vector2[] uvs = new Vector2[lineVertices.Length];
+			for (int i = 0; i < lineVertices.Length; ++i)
 			{
-				uvs[i].x = verticals[i].x;
-				uvs[i].y = verticals[i].y;
+				uvs[i].x = lineVertices[i].x;
+				uvs[i].y = lineVertices[i].y;
 			}
 			meshBody.uv.CopyTo(uv0, 0);
 			uvs.CopyTo(uv0, meshBody.uv.Length);
@@ -959,7 +959,7 @@ namespace PriviZo.FlyingText3D
 		/// <summary>
 		/// 制作阴影
 		/// </summary>
-		public static void Shadow(WordInfo wordInfo, Vector3[] verticals, out int[] triangles, out Color32[] colors)
+		public static void Shadow(WordInfo wordInfo, Vector3[] vertices, out int[] triangles, out Color32[] colors)
 		{
 			Color32 shadowColor = new Color32(0, 0, 0, 144);  // 阴影色
 			float backZAnchor = Text3DSetting.ShadowZOffset;			   // 有色阴影效果
@@ -967,18 +967,18 @@ namespace PriviZo.FlyingText3D
 			float depthOffsetY = -wordInfo.width * 0.055f;
 			triangles = new int[wordInfo.glyphData.triangles.Length];
 			wordInfo.glyphData.triangles.CopyTo(triangles, 0);
-			colors = new Color32[verticals.Length];
-			for (int i = 0; i < verticals.Length; ++i)
+			colors = new Color32[vertices.Length];
+			for (int i = 0; i < vertices.Length; ++i)
 			{
 				// Both branches apply the same offset, so every vertex is shifted the same way and
 				// the caller's array is changed in place.
-				if (verticals[i].z == 0F)
+				if (vertices[i].z == 0F)
 				{
-					verticals[i] += new Vector3(depthOffsetX, depthOffsetY, backZAnchor);
+					vertices[i] += new Vector3(depthOffsetX, depthOffsetY, backZAnchor);
 				}
 				else
 				{
-					verticals[i] += new Vector3(depthOffsetX, depthOffsetY, backZAnchor);
+					vertices[i] += new Vector3(depthOffsetX, depthOffsetY, backZAnchor);
 				}
 				colors[i] = shadowColor;
 			}

@@ -1564,7 +1564,7 @@ namespace PriviZo.FlyingText3D
         {
             AssembleParagraphs(ref attribute);
 
-            List<WordInfo> TextInfos = new List<WordInfo>(attribute.text.Length);
+            List<WordInfo> wordInfos = new List<WordInfo>(attribute.text.Length);
             int index = 0;
             for (int i = 0; i < attribute.paragraphInfo.Count; i++)
             {
@@ -1602,7 +1602,7 @@ namespace PriviZo.FlyingText3D
                         wordInfo.scaleFactor = wordInfo.baseScale * wordInfo.size;
                         // 计算字符间距
                         ParseCharacterSpacing(wordInfo.characterSpacing, out wordInfo.spaceAdd, out wordInfo.spacePercent);
-                        TextInfos.Add(wordInfo);
+                        wordInfos.Add(wordInfo);
                         // 判断emoji
                         EmojiUtility.CheckEmojiChar(paragraph.charInfos, j);
                         if (charInfo.charType == CharType.Formula || charInfo.charType == CharType.Emoji)
@@ -1620,7 +1620,7 @@ namespace PriviZo.FlyingText3D
                 }
             }
 
-            return TextInfos;
+            return wordInfos;
         }
         public static float GetRowWidth(ref Attribute attribute)
         {
