@@ -186,7 +186,7 @@ namespace PriviZo.FlyingText3D
                             default:
                                 break;
                         }
-                        haveEdge = IsSeperateEdge(textInfo, wordInfo);
+                        haveEdge = IsSeparateEdge(textInfo, wordInfo);
                         haveWordArt = wordInfo.wordArtType != WordArtType.None;
                         glyphData = wordInfo.glyphData;
                         verCount = glyphData.verticeCount;
@@ -434,7 +434,7 @@ namespace PriviZo.FlyingText3D
                             }
                             if (isEmpty == false)
                             {
-                                combineTextInfo.richTextInfos.Add(new RichTextInfo { meshIdex = meshCount, vertStartIndex = vertBegin, wordInfo = wordInfo, lineIndex = i });
+                                combineTextInfo.richTextInfos.Add(new RichTextInfo { meshIndex = meshCount, vertStartIndex = vertBegin, wordInfo = wordInfo, lineIndex = i });
                             }
                         }
 
@@ -479,7 +479,7 @@ namespace PriviZo.FlyingText3D
                         for (; richtextInfosIndex < combineTextInfo.richTextInfos.Count; ++richtextInfosIndex)
                         {
                             RichTextInfo richTextInfo = combineTextInfo.richTextInfos[richtextInfosIndex];
-                            if (richTextInfo.meshIdex == i)
+                            if (richTextInfo.meshIndex == i)
                             {
                                 WordInfo wordInfo = richTextInfo.wordInfo;
                                 bool isNoGlyph = wordInfo.glyphData.verticeCount <= 0;
@@ -533,7 +533,7 @@ namespace PriviZo.FlyingText3D
                                     {
                                         // Decides whether this underline sits at superscript
                                         // height, based on neighbouring underlined words.
-                                        bool underlineIsSup = IsUnserLineHaveSup(combineTextInfo,richtextInfosIndex, wordInfo);
+                                        bool underlineIsSup = IsUnderLineHaveSup(combineTextInfo,richtextInfosIndex, wordInfo);
                                         int[] edgeTriangles;
                                         int[] wordArtTriangles;
                                         DealUnderStrikeline(textInfo, richTextInfo, true, underlineIsSup, out vertices, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
@@ -579,7 +579,7 @@ namespace PriviZo.FlyingText3D
                                     }
                                 }
                             }
-                            else if (richTextInfo.meshIdex > i)
+                            else if (richTextInfo.meshIndex > i)
                             {
                                 break;
                             }
@@ -665,13 +665,13 @@ namespace PriviZo.FlyingText3D
         }
 
         /// <summary>
-        /// Locates a word inside a built block: meshIdex is the block and vertStartIndex is its
+        /// Locates a word inside a built block: meshIndex is the block and vertStartIndex is its
         /// first vertex.
         /// </summary>
         struct RichTextInfo
         {
             public WordInfo wordInfo;
-            public int meshIdex;
+            public int meshIndex;
             public int vertStartIndex;
             public int lineIndex;
         }
@@ -862,7 +862,7 @@ namespace PriviZo.FlyingText3D
                             {
                                 if (IsCanCreateMesh(newWordInfo.character))
                                 {
-                                    OffsetMeshVerticesPosition(textInfo, textInfo.wordMeshObjectInfo, newWordInfo, oldWordInfo, newWordInfo.glyphData.verticeCount, IsSeperateEdge(textInfo, newWordInfo) ? newWordInfo.glyphData.edgeVerticeStartIndex : newWordInfo.glyphData.verticeCount, addPos, deltaPosition, ref oldCharVertIndex, ref oldCharMeshIndex, ref oldCharMesh, ref oldCharMeshVerts, ref oldCharMeshUV);
+                                    OffsetMeshVerticesPosition(textInfo, textInfo.wordMeshObjectInfo, newWordInfo, oldWordInfo, newWordInfo.glyphData.verticeCount, IsSeparateEdge(textInfo, newWordInfo) ? newWordInfo.glyphData.edgeVerticeStartIndex : newWordInfo.glyphData.verticeCount, addPos, deltaPosition, ref oldCharVertIndex, ref oldCharMeshIndex, ref oldCharMesh, ref oldCharMeshVerts, ref oldCharMeshUV);
                                 }
                                 // Effect vertices are shifted only when old and new words share an
                                 // index. The stored effect vertex counts are carried over to the
@@ -1203,7 +1203,7 @@ namespace PriviZo.FlyingText3D
                                     richInfo.wordInfo.width = paddingLeft;
                                     break;
                             }
-                            richInfo.meshIdex = 0;
+                            richInfo.meshIndex = 0;
                             richInfo.vertStartIndex = 0;
                             richInfo.lineIndex = 0;
                             CombineTextInfo ctinfo = default(CombineTextInfo);
@@ -1819,13 +1819,13 @@ namespace PriviZo.FlyingText3D
             }
         }
 
-        static void RotateAngle(WordInfo wordInfo, Vector3[] thisVerts, float angle, Vector3 anchoPos, Vector3 offset)
+        static void RotateAngle(WordInfo wordInfo, Vector3[] thisVerts, float angle, Vector3 anchorPos, Vector3 offset)
         {
             // Rotates around -z, so positive angles turn clockwise as seen from the usual camera.
-            Quaternion vert_rotation = Quaternion.AngleAxis(angle, Vector3.back);
+            Quaternion rotation = Quaternion.AngleAxis(angle, Vector3.back);
             for (int i = 0; i < thisVerts.Length; ++i)
             {
-                thisVerts[i] = vert_rotation * (thisVerts[i] - anchoPos) + offset;
+                thisVerts[i] = rotation * (thisVerts[i] - anchorPos) + offset;
             }
         }
 
@@ -1882,7 +1882,7 @@ namespace PriviZo.FlyingText3D
         /// by consecutive index in both directions, are also underlined superscripts. An underlined
         /// normal word next to it lowers it, and a gap or a subscript ends the scan.
         /// </summary>
-        static bool IsUnserLineHaveSup(CombineTextInfo combineTextInfo, int richtextInfosIndex,WordInfo wordInfo)
+        static bool IsUnderLineHaveSup(CombineTextInfo combineTextInfo, int richtextInfosIndex,WordInfo wordInfo)
         {
             bool underlineIsSup = wordInfo.isSup;
             int  wordInfosIndex = wordInfo.index;
@@ -2492,7 +2492,7 @@ namespace PriviZo.FlyingText3D
             }
         }
 
-        static bool IsSeperateEdge(TextObjectInfo textInfo, WordInfo wordInfo)
+        static bool IsSeparateEdge(TextObjectInfo textInfo, WordInfo wordInfo)
         {
             // The edge gets its own triangles and material when an outline is expanded, when
             // separateEdge is set, or when word art is used.

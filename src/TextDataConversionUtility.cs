@@ -297,8 +297,8 @@ namespace PriviZo.FlyingText3D
                 {
                     case TextDirection.Horizontal:
                         {
-                            float verticalOffet = (attribute.GetTextBoxWidth() - attribute.realWidth) * 0.5f;
-                            if (verticalOffet > 0)
+                            float verticalOffset = (attribute.GetTextBoxWidth() - attribute.realWidth) * 0.5f;
+                            if (verticalOffset > 0)
                             {
                                 LineInfo lineInfo = null;
                                 for (int i = 0; i < attribute.lineInfos.Count; i++)
@@ -310,25 +310,25 @@ namespace PriviZo.FlyingText3D
                                         case Justify.Left:
                                         case Justify.Block:
                                             {
-                                                lineInfo.positionX += verticalOffet;
-                                                lineInfo.lineLeftEmpty += verticalOffet;
+                                                lineInfo.positionX += verticalOffset;
+                                                lineInfo.lineLeftEmpty += verticalOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionX += verticalOffet;
+                                                    wordInfo.positionX += verticalOffset;
                                                 }
                                                 break;
                                             }
                                         case Justify.Right:
                                             {
-                                                lineInfo.positionX -= verticalOffet;
-                                                lineInfo.lineLeftEmpty -= verticalOffet;
+                                                lineInfo.positionX -= verticalOffset;
+                                                lineInfo.lineLeftEmpty -= verticalOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionX -= verticalOffet;
+                                                    wordInfo.positionX -= verticalOffset;
                                                 }
                                                 break;
                                             }
@@ -345,8 +345,8 @@ namespace PriviZo.FlyingText3D
                     case TextDirection.Rotate90:
                     case TextDirection.Accumulation:
                         {
-                            float horOffet = (attribute.GetTextBoxHeight() - attribute.realHeight) * 0.5f;
-                            if (horOffet > 0)
+                            float horOffset = (attribute.GetTextBoxHeight() - attribute.realHeight) * 0.5f;
+                            if (horOffset > 0)
                             {
                                 LineInfo lineInfo = null;
                                 for (int i = 0; i < attribute.lineInfos.Count; i++)
@@ -358,25 +358,25 @@ namespace PriviZo.FlyingText3D
                                         case Justify.Left:
                                         case Justify.Block:
                                             {
-                                                lineInfo.positionY -= horOffet;
-                                                lineInfo.lineLeftEmpty += horOffet;
+                                                lineInfo.positionY -= horOffset;
+                                                lineInfo.lineLeftEmpty += horOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionY -= horOffet;
+                                                    wordInfo.positionY -= horOffset;
                                                 }
                                                 break;
                                             }
                                         case Justify.Right:
                                             {
-                                                lineInfo.positionY += horOffet;
-                                                lineInfo.lineLeftEmpty -= horOffet;
+                                                lineInfo.positionY += horOffset;
+                                                lineInfo.lineLeftEmpty -= horOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionY += horOffet;
+                                                    wordInfo.positionY += horOffset;
                                                 }
                                                 break;
                                             }
@@ -391,8 +391,8 @@ namespace PriviZo.FlyingText3D
                         break;
                     case TextDirection.Rotate270:
                         {
-                            float horOffet = (attribute.GetTextBoxHeight() - attribute.realHeight) * 0.5f;
-                            if (horOffet > 0)
+                            float horOffset = (attribute.GetTextBoxHeight() - attribute.realHeight) * 0.5f;
+                            if (horOffset > 0)
                             {
                                 LineInfo lineInfo = null;
                                 for (int i = 0; i < attribute.lineInfos.Count; i++)
@@ -404,25 +404,25 @@ namespace PriviZo.FlyingText3D
                                         case Justify.Left:
                                         case Justify.Block:
                                             {
-                                                lineInfo.positionY += horOffet;
-                                                lineInfo.lineLeftEmpty += horOffet;
+                                                lineInfo.positionY += horOffset;
+                                                lineInfo.lineLeftEmpty += horOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionY += horOffet;
+                                                    wordInfo.positionY += horOffset;
                                                 }
                                                 break;
                                             }
                                         case Justify.Right:
                                             {
-                                                lineInfo.positionY -= horOffet;
-                                                lineInfo.lineLeftEmpty -= horOffet;
+                                                lineInfo.positionY -= horOffset;
+                                                lineInfo.lineLeftEmpty -= horOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionY -= horOffet;
+                                                    wordInfo.positionY -= horOffset;
                                                 }
                                                 break;
                                             }
@@ -752,7 +752,7 @@ namespace PriviZo.FlyingText3D
                             break;
                         case TextDirection.Rotate90:
                         case TextDirection.Rotate270:
-                            if (ReadRoateWord(ref attribute, paddingLeft, lineMaxWidth, lineSpacing, fixedLineSpacing, currentWordInfo, thisFont, _lineReadedWordCount, ref lineWidth, ref lineHeight, ref maxLineHeightChar))
+                            if (ReadRotateWord(ref attribute, paddingLeft, lineMaxWidth, lineSpacing, fixedLineSpacing, currentWordInfo, thisFont, _lineReadedWordCount, ref lineWidth, ref lineHeight, ref maxLineHeightChar))
                             {
                                 changeLine = true;
                             }
@@ -911,7 +911,7 @@ namespace PriviZo.FlyingText3D
             // deltaWidth is the room left after the line's indent. Every alignment is computed
             // against it.
             float deltaWidth = textLineWidth - lineInfo.paddingLeft;
-            float stretchDetalX = 0;
+            float stretchDeltaX = 0;
             bool overflow = false;
 
             if (justify == Justify.Left)
@@ -986,22 +986,22 @@ namespace PriviZo.FlyingText3D
                     lastIndex++;
                 if (wordInfos.Count - lastIndex > 0)
                 {
-                    stretchDetalX = (deltaWidth - lineWidth) / (wordInfos.Count - lastIndex);
+                    stretchDeltaX = (deltaWidth - lineWidth) / (wordInfos.Count - lastIndex);
                     lineInfo.width = deltaWidth;
                     lineInfo.lineLeftEmpty = 0;
                     lineInfo.lineRightEmpty = 0;
                 }
                 else
                 {
-                    stretchDetalX = (deltaWidth - lineWidth) * 0.5f;
+                    stretchDeltaX = (deltaWidth - lineWidth) * 0.5f;
                     isStretch = true;
                     lineInfo.lineRightEmpty = lineInfo.lineLeftEmpty = (deltaWidth - lineWidth) * 0.5f;
                 }
                 // Negative spare width means the line is wider than the room. The gap stays 0 and
                 // the line is marked as overflowing.
-                if (stretchDetalX < 0)
+                if (stretchDeltaX < 0)
                 {
-                    stretchDetalX = 0;
+                    stretchDeltaX = 0;
                     overflow = true;
                 }
             }
@@ -1026,13 +1026,13 @@ namespace PriviZo.FlyingText3D
                             lastIndex++;
                         if (wordInfos.Count - lastIndex > 0)
                         {
-                            stretchDetalX = (deltaWidth - lineWidth) / (wordInfos.Count - lastIndex);
+                            stretchDeltaX = (deltaWidth - lineWidth) / (wordInfos.Count - lastIndex);
                             lineInfo.width = deltaWidth;
                             lineInfo.lineLeftEmpty = 0;
                             lineInfo.lineRightEmpty = 0;
-                            if (stretchDetalX < 0)
+                            if (stretchDeltaX < 0)
                             {
-                                stretchDetalX = 0;
+                                stretchDeltaX = 0;
                                 overflow = true;
                             }
                         }
@@ -1057,7 +1057,7 @@ namespace PriviZo.FlyingText3D
             {
                 case TextDirection.Horizontal:
                     WorldPositionX += lineInfo.paddingLeft + linePositionXOffset;
-                    lineInfo.positionX = WorldPositionX + (isStretch ? stretchDetalX : 0);                  
+                    lineInfo.positionX = WorldPositionX + (isStretch ? stretchDeltaX : 0);                  
                     break;
                 case TextDirection.Vertical:
                 case TextDirection.Rotate90:
@@ -1065,11 +1065,11 @@ namespace PriviZo.FlyingText3D
                     // Vertical lines grow downward, so the indent and column offset are
                     // subtracted. Rotate270 adds the indent instead, see below.
                     WorldPositionX -= lineInfo.paddingLeft + linePositionXOffset;
-                    lineInfo.positionY = WorldPositionX - (isStretch ? stretchDetalX : 0);                 
+                    lineInfo.positionY = WorldPositionX - (isStretch ? stretchDeltaX : 0);                 
                     break;
                 case TextDirection.Rotate270:
                     WorldPositionX -= -lineInfo.paddingLeft + linePositionXOffset;
-                    lineInfo.positionY = WorldPositionX + (isStretch ? stretchDetalX : 0);                   
+                    lineInfo.positionY = WorldPositionX + (isStretch ? stretchDeltaX : 0);                   
                     break;
             }
 
@@ -1095,11 +1095,11 @@ namespace PriviZo.FlyingText3D
 
                             if (isStretch)
                             {
-                                currentInfo.positionX = WorldPositionX + stretchDetalX;
+                                currentInfo.positionX = WorldPositionX + stretchDeltaX;
                             }
                             else
                             {
-                                currentInfo.positionX = WorldPositionX + (i - (isWarpWord ? 1 : 0)) * stretchDetalX;
+                                currentInfo.positionX = WorldPositionX + (i - (isWarpWord ? 1 : 0)) * stretchDeltaX;
                             }
                             currentInfo.positionY = linePositionY;
                             WorldPositionX += currentInfo.width;
@@ -1107,11 +1107,11 @@ namespace PriviZo.FlyingText3D
                         case TextDirection.Vertical:
                             if (isStretch)
                             {
-                                WorldPositionX -= currentInfo.width + stretchDetalX;
+                                WorldPositionX -= currentInfo.width + stretchDeltaX;
                             }
                             else
                             {
-                                float tempX = i == 0 || isWarpWord ? 0 : stretchDetalX; 
+                                float tempX = i == 0 || isWarpWord ? 0 : stretchDeltaX; 
                                 WorldPositionX -= currentInfo.width +tempX;
                             }
                             currentWorldPositionY = currentInfo.rectFont.yMin;
@@ -1132,11 +1132,11 @@ namespace PriviZo.FlyingText3D
                         case TextDirection.Rotate90:
                             if (isStretch)
                             {
-                                WorldPositionX -= currentInfo.width + stretchDetalX;
+                                WorldPositionX -= currentInfo.width + stretchDeltaX;
                             }
                             else
                             {
-                                float tempX = i == 0 || isWarpWord ? 0 : stretchDetalX; 
+                                float tempX = i == 0 || isWarpWord ? 0 : stretchDeltaX; 
                                 WorldPositionX -= currentInfo.width + tempX;
                             }
                             currentWorldPositionY = currentInfo.rectFont.yMin;
@@ -1147,14 +1147,14 @@ namespace PriviZo.FlyingText3D
                             if (isStretch)
                             {
                                 currentInfo.positionY = WorldPositionX;                        
-                                WorldPositionX += stretchDetalX;
+                                WorldPositionX += stretchDeltaX;
                                 currentInfo.positionY = WorldPositionX;
                             }
                             else
                             {
                                 currentInfo.positionY = WorldPositionX;
                                 // For Rotate270, no gap is added before a trailing newline.
-                                float tempX = i + 2 == wordInfos.Count ? wordInfos[i + 1].character != '\n' ? stretchDetalX : 0 : stretchDetalX;
+                                float tempX = i + 2 == wordInfos.Count ? wordInfos[i + 1].character != '\n' ? stretchDeltaX : 0 : stretchDeltaX;
                                 WorldPositionX += currentInfo.width + tempX;
                             }
                             currentWorldPositionY = currentInfo.rectFont.yMin;
@@ -1164,11 +1164,11 @@ namespace PriviZo.FlyingText3D
                         case TextDirection.Accumulation:
                             if (isStretch)
                             {
-                                WorldPositionX -= currentInfo.width + stretchDetalX;
+                                WorldPositionX -= currentInfo.width + stretchDeltaX;
                             }
                             else
                             {
-                                float tempX = i == 0 || isWarpWord ? 0 : stretchDetalX;                               
+                                float tempX = i == 0 || isWarpWord ? 0 : stretchDeltaX;                               
                                 WorldPositionX -= currentInfo.width + tempX;
                             }
                             currentInfo.positionX = linePositionY;
@@ -1180,7 +1180,7 @@ namespace PriviZo.FlyingText3D
                     // a trailing newline, get none.
                     if (haveWarpChar && i + 2 < wordInfos.Count || !haveWarpChar && i + 1 < wordInfos.Count)
                     {
-                        currentInfo.padding = stretchDetalX;
+                        currentInfo.padding = stretchDeltaX;
                     }
                 }
             }
@@ -1288,7 +1288,7 @@ namespace PriviZo.FlyingText3D
             return changeLine;
         }
 
-        private static bool ReadRoateWord(ref Attribute attribute, float linePaddingLeft, float lineMaxWidth, float lineSpacing, bool fixedLineSpacing, WordInfo wordInfo, SharpFontInfo thisFont, int readedWordCount, ref float lineWidth, ref float lineHeight, ref WordInfo maxLineHeightChar)
+        private static bool ReadRotateWord(ref Attribute attribute, float linePaddingLeft, float lineMaxWidth, float lineSpacing, bool fixedLineSpacing, WordInfo wordInfo, SharpFontInfo thisFont, int readedWordCount, ref float lineWidth, ref float lineHeight, ref WordInfo maxLineHeightChar)
         {
             float tempHeight = CalcWordRect(attribute.textDirection, lineSpacing, fixedLineSpacing, wordInfo, thisFont);
 
@@ -1675,8 +1675,8 @@ namespace PriviZo.FlyingText3D
             float minHeight = float.MaxValue;
             float totalHeight = 0;
             int lineCount = 0;
-            int maxColumCount = attribute.columnCount;
-            bool isBlreakWhile = true;
+            int maxColumnCount = attribute.columnCount;
+            bool allFit = true;
             for (int i = 0; i < attribute.lineInfos.Count; )
             {
                 totalHeight += attribute.lineInfos[i].height;
@@ -1689,9 +1689,9 @@ namespace PriviZo.FlyingText3D
                 // again as the first line of the next column.
                 if (totalHeight > height)
                 {
-                    if (--maxColumCount <= 0)
+                    if (--maxColumnCount <= 0)
                     {
-                        isBlreakWhile = false;
+                        allFit = false;
                         break;
                     }
 
@@ -1718,10 +1718,10 @@ namespace PriviZo.FlyingText3D
             totalHeight += GetWrapHeight(ref attribute);
             if (totalHeight > height)
             {
-                isBlreakWhile = false;
+                allFit = false;
             } 
 
-            if (isBlreakWhile)
+            if (allFit)
             {             
                 rowCount.Add(lineCount);
                 if (totalHeight > realHeight)

@@ -585,7 +585,7 @@ namespace PriviZo.FlyingText3D.ItemText
                 TransModel.localRotation = Quaternion.Euler(LocalRotation);
                 TransModel.localScale = LocalScale;
                 // Colliders are moved onto the holder, so hit tests land on TransModel.
-                CopyTextOjbectCollider(textObject);
+                CopyTextObjectCollider(textObject);
                 // Takes the measured size and depth from the generated object. Width and Height
                 // still clamp to MinSize.
                 Depth = info.depth;
@@ -627,7 +627,7 @@ namespace PriviZo.FlyingText3D.ItemText
             {
                 textObjectGo.transform.SetParent(transModel, false);
                 textObjectInfo = textObjectGo.GetComponent<TextObjectInfo>();
-                CopyTextOjbectCollider(textObjectGo);
+                CopyTextObjectCollider(textObjectGo);
             }
 
             // The border is adjusted only when the caller asks for it and adaption is not None.
@@ -646,7 +646,7 @@ namespace PriviZo.FlyingText3D.ItemText
             Resources.UnloadUnusedAssets();
         }
 
-        private void CopyTextOjbectCollider(GameObject textObject)
+        private void CopyTextObjectCollider(GameObject textObject)
         {
             // Pairs colliders by index. The i-th source collider overwrites the i-th holder
             // collider, and new ones are added when needed. Extra holder colliders are left
