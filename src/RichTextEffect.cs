@@ -1117,15 +1117,15 @@ namespace PriviZo.FlyingText3D
 			wordArtTriangles = null;
 			// Triangle ranges are laid out as base, then word-art, then edge; a start index past
 			// an earlier one shows that the section is present.
-			bool isText = newMesh.wordArtTriangleStartIndex > newMesh.triangleStartIndex;
-			bool isOutline = (!isText && newMesh.edgeTriangleStartIndex > newMesh.triangleStartIndex)
-				|| (isText && newMesh.edgeTriangleStartIndex > newMesh.wordArtTriangleStartIndex);
+			bool haveWordArt = newMesh.wordArtTriangleStartIndex > newMesh.triangleStartIndex;
+			bool isOutline = (!haveWordArt && newMesh.edgeTriangleStartIndex > newMesh.triangleStartIndex)
+				|| (haveWordArt && newMesh.edgeTriangleStartIndex > newMesh.wordArtTriangleStartIndex);
 
 			int endIndex = newMesh.triangles.Length;
-			if (isText) endIndex = newMesh.wordArtTriangleStartIndex;
+			if (haveWordArt) endIndex = newMesh.wordArtTriangleStartIndex;
 			else if (isOutline) endIndex = newMesh.edgeTriangleStartIndex;
 			triangles = ReadTriangles(newMesh, newMesh.triangleStartIndex, endIndex);
-			if (isText)
+			if (haveWordArt)
 			{
 				endIndex = newMesh.triangles.Length;
 				if (isOutline) endIndex = newMesh.edgeTriangleStartIndex;
@@ -1139,7 +1139,7 @@ namespace PriviZo.FlyingText3D
 			backupVertices = vertices.Clone() as Vector3[];
 			SharpFontMeshInfo.SetDepth(wordInfo.depth, vertices, backupVertices, newMesh, isOutline, wordInfo.outlineFilling.expand > 0);
 			SharpFontMeshInfo.ScaleVertices(wordInfo.size, vertices, backupVertices);
-			Color32 textColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.textFilling, isText, true, wordInfo.textFilling.color);
+			Color32 textColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.textFilling, haveWordArt, true, wordInfo.textFilling.color);
 			colors = new Color32[vertices.Length];
 			if (isOutline)
 			{
@@ -1150,7 +1150,7 @@ namespace PriviZo.FlyingText3D
 					colors[i] = textColor;
 				}
 
-				Color32 outlineColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.outlineFilling, isText, true, wordInfo.outlineFilling.color);
+				Color32 outlineColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.outlineFilling, haveWordArt, true, wordInfo.outlineFilling.color);
 				for (int i = newMesh.edgeVerticeStartIndex; i < colors.Length; ++i)
 				{
 					colors[i] = outlineColor;

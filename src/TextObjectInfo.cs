@@ -561,7 +561,7 @@ namespace PriviZo.FlyingText3D {
                     // When the parent holds several BoxColliders, the last one returned is taken
                     // as the text box; the earlier ones play no part in the hit test.
                     BoxCollider mainBoxCollider = boxColliders[boxColliders.Length - 1];
-                    Vector3 BClPos = mainBoxCollider.bounds.center;
+                    Vector3 boxCenter = mainBoxCollider.bounds.center;
                     Vector3 size = mainBoxCollider.size;
                     Vector3 lossyScale = textTransfrom.lossyScale;
                     Vector3 scaledSize = size;
@@ -576,9 +576,9 @@ namespace PriviZo.FlyingText3D {
                     // the left and bottom padding. The other two use +up, inset by the top
                     // padding. The names stay as they are, so go by the signs rather than the
                     // names.
-                    Vector3 topLeftPos = -right * (halfSize.x - padding.left * lossyScale.x) - up * (halfSize.y - padding.bottom * lossyScale.y) + BClPos;   //计算包围框四个角的坐标
-                    Vector3 buttonLeft = -right * (halfSize.x - padding.left * lossyScale.x) + up * (halfSize.y - padding.top * lossyScale.y) + BClPos;
-                    Vector3 buttonRight = right * (halfSize.x - padding.right * lossyScale.x) + up * (halfSize.y - padding.top * lossyScale.y) + BClPos;
+                    Vector3 topLeftPos = -right * (halfSize.x - padding.left * lossyScale.x) - up * (halfSize.y - padding.bottom * lossyScale.y) + boxCenter;   //计算包围框四个角的坐标
+                    Vector3 buttonLeft = -right * (halfSize.x - padding.left * lossyScale.x) + up * (halfSize.y - padding.top * lossyScale.y) + boxCenter;
+                    Vector3 buttonRight = right * (halfSize.x - padding.right * lossyScale.x) + up * (halfSize.y - padding.top * lossyScale.y) + boxCenter;
 
                     Ray ray = Text3DSetting.TextCamera.ScreenPointToRay(screenPosition); //获得鼠标摄像机->鼠标位置的射线
                     Vector3 mousePoint;
