@@ -141,18 +141,18 @@ namespace PriviZo.FlyingText3D
                     richTextInfos = new List<RichTextInfo>()
                 };
 
-                List<Vector3> v3 = null;
-                List<Vector2> v2 = null;
-                List<Color32> v4 = null;
+                List<Vector3> meshVertices = null;
+                List<Vector2> meshUVs = null;
+                List<Color32> meshColors = null;
                 List<MaterialInfo> thisMat = null;
-                List<NonCharInfo> noAsciiTexts = null;
+                List<NonCharInfo> nonCharInfos = null;
                 // Starts at 65536 so the first glyph with vertices always fails the 65000 check
                 // and opens a fresh set of vertex, UV, colour and material lists; the lists stay
                 // null until then.
                 int currentMeshVertCount = 65536;
                 int[] tris;
                 Vector3[] thisVerts = null;
-                Vector3 v33 = Vector3.zero;
+                Vector3 vertex = Vector3.zero;
                 List<int> thisTris;
                 float curLinePos = 0;
                 bool haveEdge = false;
@@ -161,8 +161,6 @@ namespace PriviZo.FlyingText3D
                 int meshCount;
                 int vertBegin;
                 bool haveWordArt;
-                string matName;
-                Material mat;
                 Color32 color;
 
                 for (int i = 0; i < textInfo.lineInfos.Count; ++i)
@@ -179,16 +177,16 @@ namespace PriviZo.FlyingText3D
                                 break;
                             case CharType.Formula:
                             case CharType.Emoji:
-                                if (noAsciiTexts == null)
+                                if (nonCharInfos == null)
                                 {
-                                    noAsciiTexts = new List<NonCharInfo>();
+                                    nonCharInfos = new List<NonCharInfo>();
                                 }
-                                noAsciiTexts.Add(new NonCharInfo() { wordInfo = wordInfo, line = lineInfo });
+                                nonCharInfos.Add(new NonCharInfo() { wordInfo = wordInfo, line = lineInfo });
                                 continue;
                             default:
                                 break;
                         }
-                        haveEdge = IsSeperateEdge(textInfo, wordInfo);
+                        haveEdge = IsSeparateEdge(textInfo, wordInfo);
                         haveWordArt = wordInfo.wordArtType != WordArtType.None;
                         glyphData = wordInfo.glyphData;
                         verCount = glyphData.verticeCount;
@@ -200,21 +198,21 @@ namespace PriviZo.FlyingText3D
                         {
                             // A block is only kept if it holds vertices. Glyphs with no vertices
                             // can trigger a split without leaving empty meshes behind.
-                            if (v3 != null && v3.Count > 0)
+                            if (meshVertices != null && meshVertices.Count > 0)
                             {
                                 MeshInfo thisMeshInfo = new MeshInfo()
                                 {
-                                    vertices = v3,
-                                    uvs = v2,
-                                    colors = v4,
+                                    vertices = meshVertices,
+                                    uvs = meshUVs,
+                                    colors = meshColors,
                                     mats = thisMat
                                 };
                                 combineTextInfo.meshInfos.Add(thisMeshInfo);
                             }
                             currentMeshVertCount = 0;
-                            v3 = new List<Vector3>();
-                            v2 = new List<Vector2>();
-                            v4 = new List<Color32>();
+                            meshVertices = new List<Vector3>();
+                            meshUVs = new List<Vector2>();
+                            meshColors = new List<Color32>();
                             thisMat = new List<MaterialInfo>();
                         }
                         // Records which block and which first vertex this word landed in. The
@@ -357,13 +355,13 @@ namespace PriviZo.FlyingText3D
                                 }
                             }
                             //解决上下标渲染大小问题！
-                            float wordSizeScale = wordInfo.isSub || wordInfo.isSup ? 0.618f : 1f;
+                            float wordSizeScale = wordInfo.isSub || wordInfo.isSup ? RichTextEffect.subSupScale : 1f;
                             // In Accumulation layout each glyph is centred across a slot 1.25
                             // times the tallest glyph's font height. Example: height 10 and glyph
                             // width 6 give (12.5 - 6) * 0.5 = 3.25.
                             if (textInfo.textDirection == TextDirection.Accumulation)
                             {                                
-                                curLinePos = (lineInfo.maxLineHeightChar.rectFont.height * 1.25f - wordInfo.glyphData.width * wordInfo.scaleFactor) * 0.5f;
+                                curLinePos = (lineInfo.maxLineHeightChar.rectFont.height * FlyingText.AccumulationScale - wordInfo.glyphData.width * wordInfo.scaleFactor) * 0.5f;
                             }
                             // Without a separate edge, every vertex counts as a face vertex and
                             // gets the fill colour and planar UVs.
@@ -372,19 +370,19 @@ namespace PriviZo.FlyingText3D
                             for (int j = 0; j < verCount; ++j)
                             {
 
-                                //更新v3 顶点
+                                //更新meshVertices 顶点
                                 float x = (thisVerts[j].x * wordSizeScale) + wordInfo.positionX +  curLinePos  + wordInfo.meshOffset.x;
                                 float y = (thisVerts[j].y * wordSizeScale) + wordInfo.positionY + wordInfo.meshOffset.y + wordInfo.verticalTextMeshOffsetY; ;
 
-                                v33.x = x - addPos.x;
-                                v33.y = y - addPos.y;
-                                v33.z = thisVerts[j].z - addPos.z;
-                                v3.Add(v33);
+                                vertex.x = x - addPos.x;
+                                vertex.y = y - addPos.y;
+                                vertex.z = thisVerts[j].z - addPos.z;
+                                meshVertices.Add(vertex);
                                 if (j < edgeVertIndex)
                                 {
-                                    v4.Add(color);
+                                    meshColors.Add(color);
                                 }
-                                v2.Add(GetCharUV(textInfo, wordInfo.depth, new Vector3(x, y, thisVerts[j].z), j < edgeVertIndex));
+                                meshUVs.Add(GetCharUV(textInfo, wordInfo.depth, new Vector3(x, y, thisVerts[j].z), j < edgeVertIndex));
                             }
 
                             // Face vertex colours were added in the loop above. This loop appends
@@ -395,12 +393,12 @@ namespace PriviZo.FlyingText3D
                             color = CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.outlineFilling, haveWordArt, true, wordInfo.outlineFilling.color);
                             for (int j = edgeVertIndex; j < vertNum; ++j)
                             {
-                                v4.Add(color);
+                                meshColors.Add(color);
                             }
 
                             // The next glyph's triangle offset and the split check both rely on
                             // this running vertex count of the current block.
-                            currentMeshVertCount = v3.Count;
+                            currentMeshVertCount = meshVertices.Count;
                         }
                         else
                         {
@@ -436,7 +434,7 @@ namespace PriviZo.FlyingText3D
                             }
                             if (isEmpty == false)
                             {
-                                combineTextInfo.richTextInfos.Add(new RichTextInfo { meshIdex = meshCount, vertStartIndex = vertBegin, wordInfo = wordInfo, lineIndex = i });
+                                combineTextInfo.richTextInfos.Add(new RichTextInfo { meshIndex = meshCount, vertStartIndex = vertBegin, wordInfo = wordInfo, lineIndex = i });
                             }
                         }
 
@@ -449,13 +447,13 @@ namespace PriviZo.FlyingText3D
 
                 // Flushes the last open block, which the split check inside the loop never
                 // reaches.
-                if (v3 != null && v3.Count > 0)
+                if (meshVertices != null && meshVertices.Count > 0)
                 {
                     MeshInfo thisMeshInfo = new MeshInfo()
                     {
-                        vertices = v3,
-                        uvs = v2,
-                        colors = v4,
+                        vertices = meshVertices,
+                        uvs = meshUVs,
+                        colors = meshColors,
                         mats = thisMat
                     };
                     combineTextInfo.meshInfos.Add(thisMeshInfo);
@@ -481,7 +479,7 @@ namespace PriviZo.FlyingText3D
                         for (; richtextInfosIndex < combineTextInfo.richTextInfos.Count; ++richtextInfosIndex)
                         {
                             RichTextInfo richTextInfo = combineTextInfo.richTextInfos[richtextInfosIndex];
-                            if (richTextInfo.meshIdex == i)
+                            if (richTextInfo.meshIndex == i)
                             {
                                 WordInfo wordInfo = richTextInfo.wordInfo;
                                 bool isNoGlyph = wordInfo.glyphData.verticeCount <= 0;
@@ -528,31 +526,31 @@ namespace PriviZo.FlyingText3D
 
                                 if (wordInfo.isUnderline || wordInfo.isStrike || wordInfo.isShadow || wordInfo.hasHyperlink)
                                 {
-                                    Vector3[] verticals;
+                                    Vector3[] vertices;
                                     int[] triangles;
                                     Color32[] colors;
                                     if (wordInfo.isUnderline || wordInfo.hasHyperlink)
                                     {
                                         // Decides whether this underline sits at superscript
                                         // height, based on neighbouring underlined words.
-                                        bool underlineIsSup = IsUnserLineHaveSup(combineTextInfo,richtextInfosIndex, wordInfo);
+                                        bool underlineIsSup = IsUnderLineHaveSup(combineTextInfo,richtextInfosIndex, wordInfo);
                                         int[] edgeTriangles;
                                         int[] wordArtTriangles;
-                                        DealUnderStrikeline(textInfo, richTextInfo, true, underlineIsSup, out verticals, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
+                                        DealUnderStrikeline(textInfo, richTextInfo, true, underlineIsSup, out vertices, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
                                         // These vertex counts are stored per word so that
                                         // UpdateObjectCombine can later shift the same number of
                                         // effect vertices.
-                                        wordInfo.richEffectVerticeCount[RichTextTagType.Underline] = verticals.Length;
-                                        DealRichTextEffect(textInfo, addPos, ref richtextCombineTextInfo, richTextInfo, verticals, triangles, edgeTriangles, wordArtTriangles, colors, true);
+                                        wordInfo.richEffectVerticeCount[RichTextTagType.Underline] = vertices.Length;
+                                        DealRichTextEffect(textInfo, addPos, ref richtextCombineTextInfo, richTextInfo, vertices, triangles, edgeTriangles, wordArtTriangles, colors, true);
                                     }
 
                                     if (wordInfo.isStrike)
                                     {
                                         int[] edgeTriangles;
                                         int[] wordArtTriangles;
-                                        DealUnderStrikeline(textInfo, richTextInfo, false, false, out verticals, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
-                                        wordInfo.richEffectVerticeCount[RichTextTagType.Strike] = verticals.Length;
-                                        DealRichTextEffect(textInfo, addPos, ref richtextCombineTextInfo, richTextInfo, verticals, triangles, edgeTriangles, wordArtTriangles, colors, true);
+                                        DealUnderStrikeline(textInfo, richTextInfo, false, false, out vertices, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
+                                        wordInfo.richEffectVerticeCount[RichTextTagType.Strike] = vertices.Length;
+                                        DealRichTextEffect(textInfo, addPos, ref richtextCombineTextInfo, richTextInfo, vertices, triangles, edgeTriangles, wordArtTriangles, colors, true);
                                     }
 
                                     if (wordInfo.isShadow && IsCanCreateMesh(wordInfo.character))
@@ -581,7 +579,7 @@ namespace PriviZo.FlyingText3D
                                     }
                                 }
                             }
-                            else if (richTextInfo.meshIdex > i)
+                            else if (richTextInfo.meshIndex > i)
                             {
                                 break;
                             }
@@ -609,10 +607,10 @@ namespace PriviZo.FlyingText3D
                     textInfo.textNumberObj.transform.SetParent(textTransform, false);
                 }
 
-                var noCharObject = CreateNonChar(textInfo, noAsciiTexts);
-                if (noCharObject != null)
+                var nonCharObject = CreateNonChar(textInfo, nonCharInfos);
+                if (nonCharObject != null)
                 {
-                    noCharObject.transform.SetParent(textTransform, false);
+                    nonCharObject.transform.SetParent(textTransform, false);
                 }
 
                 if (addComponent)
@@ -667,13 +665,13 @@ namespace PriviZo.FlyingText3D
         }
 
         /// <summary>
-        /// Locates a word inside a built block: meshIdex is the block and vertStartIndex is its
+        /// Locates a word inside a built block: meshIndex is the block and vertStartIndex is its
         /// first vertex.
         /// </summary>
         struct RichTextInfo
         {
             public WordInfo wordInfo;
-            public int meshIdex;
+            public int meshIndex;
             public int vertStartIndex;
             public int lineIndex;
         }
@@ -828,21 +826,21 @@ namespace PriviZo.FlyingText3D
             // opposite way.
             Vector3 deltaPosition = -(addPos - oldPosition);
 
-            int oldIndex = 0;
-            int oldIndex2 = 0;
-            int oldCharMeshIndex = 0;
-            int oldCharMeshMeshIdex = -1;
+            int oldLineIndex = 0;
+            int oldWordIndex = 0;
+            int oldCharVertIndex = 0;
+            int oldCharMeshIndex = -1;
             Mesh oldCharMesh = null;
             Vector3[] oldCharMeshVerts = null;
             Vector2[] oldCharMeshUV = null;
             int oldEffectVertIndex = 0;
-            int oldEffectMeshIdex = -1;
+            int oldEffectMeshIndex = -1;
             Mesh oldEffectMesh = null;
             Vector3[] oldEffectVerts = null;
             Vector2[] oldEffectUV = null;
 
             Transform nonCharTransform = goParent.transform.Find(TextRoot).Find(NonCharRoot);
-            int unAsciiIndex = 0;
+            int nonCharIndex = 0;
             for (int i = 0; i < textInfo.lineInfos.Count; ++i)
             {
                 LineInfo newLineInfo = textInfo.lineInfos[i];
@@ -851,20 +849,20 @@ namespace PriviZo.FlyingText3D
                 for (int j = 0; j < newLineInfo.wordInfos.Count; ++j)
                 {
                     WordInfo newWordInfo = newLineInfo.wordInfos[j];
-                    bool isCharater = false;
+                    bool paired = false;
                     // The old-line cursors persist across new words. Each new word consumes the
                     // next old word, and the search resumes after it.
-                    for (; oldIndex < lineInfos.Count; ++oldIndex)
+                    for (; oldLineIndex < lineInfos.Count; ++oldLineIndex)
                     {
-                        LineInfo oldLineInfo = lineInfos[oldIndex];
-                        for (; oldIndex2 < oldLineInfo.wordInfos.Count; ++oldIndex2)
+                        LineInfo oldLineInfo = lineInfos[oldLineIndex];
+                        for (; oldWordIndex < oldLineInfo.wordInfos.Count; ++oldWordIndex)
                         {
-                            WordInfo oldWordInfo = oldLineInfo.wordInfos[oldIndex2];
+                            WordInfo oldWordInfo = oldLineInfo.wordInfos[oldWordIndex];
                             if (oldWordInfo.charType == CharType.Char)
                             {
                                 if (IsCanCreateMesh(newWordInfo.character))
                                 {
-                                    OffsetMeshVerticesPosition(textInfo, textInfo.wordMeshObjectInfo, newWordInfo, oldWordInfo, newWordInfo.glyphData.verticeCount, IsSeperateEdge(textInfo, newWordInfo) ? newWordInfo.glyphData.edgeVerticeStartIndex : newWordInfo.glyphData.verticeCount, addPos, deltaPosition, ref oldCharMeshIndex, ref oldCharMeshMeshIdex, ref oldCharMesh, ref oldCharMeshVerts, ref oldCharMeshUV);
+                                    OffsetMeshVerticesPosition(textInfo, textInfo.wordMeshObjectInfo, newWordInfo, oldWordInfo, newWordInfo.glyphData.verticeCount, IsSeparateEdge(textInfo, newWordInfo) ? newWordInfo.glyphData.edgeVerticeStartIndex : newWordInfo.glyphData.verticeCount, addPos, deltaPosition, ref oldCharVertIndex, ref oldCharMeshIndex, ref oldCharMesh, ref oldCharMeshVerts, ref oldCharMeshUV);
                                 }
                                 // Effect vertices are shifted only when old and new words share an
                                 // index. The stored effect vertex counts are carried over to the
@@ -876,22 +874,22 @@ namespace PriviZo.FlyingText3D
                                     {
                                         int vertCount;
                                         newWordInfo.richEffectVerticeCount.TryGetValue(RichTextTagType.Underline, out vertCount);
-                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, addPos, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
+                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, addPos, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIndex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
                                     }
 
                                     if (newWordInfo.isStrike)
                                     {
                                         int vertCount;
                                         newWordInfo.richEffectVerticeCount.TryGetValue(RichTextTagType.Strike, out vertCount);
-                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, addPos, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
+                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, addPos, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIndex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
                                     }
                                     if (newWordInfo.isShadow && IsCanCreateMesh(newWordInfo.character))
                                     {
                                         int vertCount;
                                         newWordInfo.richEffectVerticeCount.TryGetValue(RichTextTagType.Shadow, out vertCount);
-                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, Vector3.zero, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIdex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
+                                        OffsetMeshVerticesPosition(textInfo, textInfo.richEffectMeshObjectInfo, newWordInfo, oldWordInfo, vertCount, vertCount, Vector3.zero, deltaPosition, ref oldEffectVertIndex, ref oldEffectMeshIndex, ref oldEffectMesh, ref oldEffectVerts, ref oldEffectUV);
                                     }
-                                    isCharater = true;
+                                    paired = true;
                                     break;
                                 }
                             }
@@ -901,7 +899,7 @@ namespace PriviZo.FlyingText3D
                                 {
                                     // Formula and emoji objects sit under NonCharRoot in creation
                                     // order, so the n-th non-char word maps to the n-th child.
-                                    Transform child = nonCharTransform.GetChild(unAsciiIndex++);
+                                    Transform child = nonCharTransform.GetChild(nonCharIndex++);
                                     MeshFilter meshFilter = child.GetComponent<MeshFilter>();
                                     Vector3[] nonCharverts = meshFilter.mesh.vertices;
                                     Vector3 delta = new Vector3(newWordInfo.positionX - oldWordInfo.positionX, newWordInfo.positionY - oldWordInfo.positionY, 0) + deltaPosition;
@@ -911,16 +909,16 @@ namespace PriviZo.FlyingText3D
                                     }
                                     meshFilter.mesh.vertices = nonCharverts;
                                 }
-                                isCharater = true;
+                                paired = true;
                                 break;
                             }
                         }
-                        if (isCharater)
+                        if (paired)
                         {
-                            ++oldIndex2;
+                            ++oldWordIndex;
                             break;
                         }
-                        oldIndex2 = 0;
+                        oldWordIndex = 0;
                     }
                 }
             }
@@ -1205,18 +1203,18 @@ namespace PriviZo.FlyingText3D
                                     richInfo.wordInfo.width = paddingLeft;
                                     break;
                             }
-                            richInfo.meshIdex = 0;
+                            richInfo.meshIndex = 0;
                             richInfo.vertStartIndex = 0;
                             richInfo.lineIndex = 0;
                             CombineTextInfo ctinfo = default(CombineTextInfo);
-                            Vector3[] verticals;
+                            Vector3[] vertices;
                             int[] triangles;
                             int[] edgeTriangles;
                             int[] wordArtTriangles;
                             Color32[] colors;
-                            DealUnderStrikeline(textInfo, richInfo, false, false, out verticals, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
-                            richInfo.wordInfo.richEffectVerticeCount[RichTextTagType.Strike] = verticals.Length;
-                            DealRichTextEffect(textInfo, textInfo.addPos, ref ctinfo, richInfo, verticals, triangles, edgeTriangles, wordArtTriangles, colors, true);
+                            DealUnderStrikeline(textInfo, richInfo, false, false, out vertices, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
+                            richInfo.wordInfo.richEffectVerticeCount[RichTextTagType.Strike] = vertices.Length;
+                            DealRichTextEffect(textInfo, textInfo.addPos, ref ctinfo, richInfo, vertices, triangles, edgeTriangles, wordArtTriangles, colors, true);
                             ReuseMesh(null, ctinfo);
                             CreateGameObjectAndSetMesh(textNumber.transform, textInfo, ctinfo, textInfo.richEffectMaterial, "TextNumberPaddingLine");
                         }
@@ -1276,11 +1274,11 @@ namespace PriviZo.FlyingText3D
 
         static GameObject  CreateNonChar(TextObjectInfo textInfo, List<NonCharInfo> nonChar)
         {
-            GameObject noChar = null;
+            GameObject nonCharObject = null;
             if (nonChar != null && nonChar.Count > 0)
             {
-                noChar = new GameObject(NonCharRoot);
-                Tools.SetTagLayer(noChar);
+                nonCharObject = new GameObject(NonCharRoot);
+                Tools.SetTagLayer(nonCharObject);
                 for (int i = 0; i < nonChar.Count; ++i)
                 {
                     switch (nonChar[i].wordInfo.charType)
@@ -1304,17 +1302,17 @@ namespace PriviZo.FlyingText3D
                                 go.name = nonChar[i].wordInfo.extendStr;
                                 var meshRenderer = go.GetComponent<MeshRenderer>();
                                 meshRenderer.material.SetTexture("_MainTex", texture);
-                                go.transform.SetParent(noChar.transform, false);
+                                go.transform.SetParent(nonCharObject.transform, false);
                             }
                             break;
                         case CharType.Emoji:
                             Rect uv;
                             if (EmojiProxy.TryGetEmojiData(nonChar[i].wordInfo.charInfo.extendStr, out uv))//取数据放在uv =
                             {
-                                var texture2 = ObjectPool<Texture2D>.Get(StringDefine.TEXTURE_EMOJI);
-                                if (texture2 != null)
+                                var emojiTexture = ObjectPool<Texture2D>.Get(StringDefine.TEXTURE_EMOJI);
+                                if (emojiTexture != null)
                                 {
-                                    var realSize = EmojiProxy.ParseEmojiRealSize(uv, texture2);
+                                    var realSize = EmojiProxy.ParseEmojiRealSize(uv, emojiTexture);
                                     List<Vector3> points;
                                     float rotateAngle;
                                     CalcTextureMeshInfo(textInfo, nonChar[i], realSize.x, realSize.y, out points, out rotateAngle);
@@ -1324,7 +1322,7 @@ namespace PriviZo.FlyingText3D
                                     Tools.SetTagLayer(go);
                                     go.name = nonChar[i].wordInfo.extendStr;
                                     var meshRenderer = go.GetComponent<MeshRenderer>();
-                                    meshRenderer.material.SetTexture("_MainTex", texture2);
+                                    meshRenderer.material.SetTexture("_MainTex", emojiTexture);
                                     // For rotated quads the emoji atlas rect is swapped and
                                     // mirrored to match the 90 or 270 degree texture rotation.
                                     if (rotateAngle == 0)
@@ -1342,14 +1340,14 @@ namespace PriviZo.FlyingText3D
                                         meshRenderer.material.SetTextureScale("_MainTex", new UnityEngine.Vector2(uv.height, uv.width));
                                         meshRenderer.material.SetTextureOffset("_MainTex", new UnityEngine.Vector2(1 - uv.y - uv.height, uv.x));
                                     }
-                                    go.transform.SetParent(noChar.transform, false);
+                                    go.transform.SetParent(nonCharObject.transform, false);
                                 }
                             }
                             break;
                     }
                 }
             }
-            return noChar;
+            return nonCharObject;
         }
 
         /// <summary>
@@ -1391,7 +1389,7 @@ namespace PriviZo.FlyingText3D
                         {
                             // Centres the image in the Accumulation slot with the same 1.25 factor
                             // used for glyphs.
-                            deltaX = (nonChar.wordInfo.rectFont.height * 1.25f - nonChar.wordInfo.height) * 0.5f;
+                            deltaX = (nonChar.wordInfo.rectFont.height * FlyingText.AccumulationScale - nonChar.wordInfo.height) * 0.5f;
                         }
                         float deltaY = nonChar.wordInfo.rectFont.yMin;
                         points.Add(new Vector3(nonChar.wordInfo.positionX + nonChar.wordInfo.meshOffset.x - textInfo.addPos.x + deltaX, textureWidth + nonChar.wordInfo.positionY + nonChar.wordInfo.meshOffset.y - textInfo.addPos.y + deltaY, -textInfo.addPos.z + yDelta));
@@ -1474,7 +1472,7 @@ namespace PriviZo.FlyingText3D
         /// new block starts when 65000 vertices would be exceeded or, with splitWord, for every
         /// non-empty block.
         /// </summary>
-        static void DealRichTextEffect(TextObjectInfo textInfo, Vector3 addPos, ref CombineTextInfo combineTextInfo, RichTextInfo richTextInfo, Vector3[] verticals, int[] triangles, int[] edgeTriangles, int[] wordArtTriangles, Color32[] colors, bool addPosition)
+        static void DealRichTextEffect(TextObjectInfo textInfo, Vector3 addPos, ref CombineTextInfo combineTextInfo, RichTextInfo richTextInfo, Vector3[] vertices, int[] triangles, int[] edgeTriangles, int[] wordArtTriangles, Color32[] colors, bool addPosition)
         {
             if (combineTextInfo.meshInfos == null)
             {
@@ -1491,7 +1489,7 @@ namespace PriviZo.FlyingText3D
             }
             int currentMeshInfosIndex = combineTextInfo.meshInfos.Count - 1;
             int currentMeshVertCount = combineTextInfo.meshInfos[currentMeshInfosIndex].vertices.Count;
-            if ((currentMeshVertCount + verticals.Length) > 65000 || (currentMeshVertCount != 0 && textInfo.splitWord))
+            if ((currentMeshVertCount + vertices.Length) > 65000 || (currentMeshVertCount != 0 && textInfo.splitWord))
             {
                 MeshInfo thisMeshInfo = new MeshInfo()
                 {
@@ -1514,31 +1512,31 @@ namespace PriviZo.FlyingText3D
             textHeight = textHeight == 0 ? 1 : 1 / textHeight;
 
             Vector2[] uv = null;
-            if (verticals != null)
+            if (vertices != null)
             {
-                uv = new Vector2[verticals.Length];
-                for (int i = 0; i < verticals.Length; ++i)
+                uv = new Vector2[vertices.Length];
+                for (int i = 0; i < vertices.Length; ++i)
                 {
                     // Underline and strike pieces are built relative to their word and are placed
                     // here. Shadow pieces already carry final positions.
                     if (addPosition)
                     {
-                        verticals[i].x += richTextInfo.wordInfo.positionX;
-                        verticals[i].y += richTextInfo.wordInfo.positionY;
-                        uv[i].x = verticals[i].x / textInfo.realWidth;
-                        uv[i].y = verticals[i].y / textInfo.realHeight;
-                        verticals[i] -= addPos;
+                        vertices[i].x += richTextInfo.wordInfo.positionX;
+                        vertices[i].y += richTextInfo.wordInfo.positionY;
+                        uv[i].x = vertices[i].x / textInfo.realWidth;
+                        uv[i].y = vertices[i].y / textInfo.realHeight;
+                        vertices[i] -= addPos;
                     }
                     else
                     {
-                        uv[i].x = verticals[i].x * textWidth;
-                        uv[i].y = verticals[i].y * textHeight;
+                        uv[i].x = vertices[i].x * textWidth;
+                        uv[i].y = vertices[i].y * textHeight;
                     }
                 }
             }
 
             var haveWordArt = wordArtTriangles != null;
-            combineTextInfo.meshInfos[currentMeshInfosIndex].vertices.AddRange(verticals);
+            combineTextInfo.meshInfos[currentMeshInfosIndex].vertices.AddRange(vertices);
             if (uv != null) combineTextInfo.meshInfos[currentMeshInfosIndex].uvs.AddRange(uv);
             if (colors != null) combineTextInfo.meshInfos[currentMeshInfosIndex].colors.AddRange(colors);
 
@@ -1579,7 +1577,7 @@ namespace PriviZo.FlyingText3D
         }
 
 
-        static void DealUnderStrikeline(TextObjectInfo textInfo, RichTextInfo richTextInfo, bool isUnderline, bool underlineIsSup, out Vector3[] verticals, out int[] triangles, out int[] edgeTriangles, out int[] wordArtTriangles, out Color32[] colors)
+        static void DealUnderStrikeline(TextObjectInfo textInfo, RichTextInfo richTextInfo, bool isUnderline, bool underlineIsSup, out Vector3[] vertices, out int[] triangles, out int[] edgeTriangles, out int[] wordArtTriangles, out Color32[] colors)
         {
             // Gathers the word and line metrics RichTextEffect needs. The line's tallest character
             // sets where the line sits.
@@ -1595,8 +1593,8 @@ namespace PriviZo.FlyingText3D
 
             // Hyperlinked words take the link colour for their line, and others take the fill
             // colour.
-            Color32 oldColor = richTextInfo.wordInfo.hasHyperlink ? (richTextInfo.wordInfo.hyperlinkInfo.isClicked ? CharHyperlinkInfo.ClickedColor : CharHyperlinkInfo.NormalColor) : richTextInfo.wordInfo.charInfo.richInfo.textFilling.color;
-            RichTextEffect.UnderStrikeLine(usw, isUnderline, underlineIsSup, oldColor, textInfo.textDirection, textInfo.zAnchor, out verticals, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
+            Color32 lineColor = richTextInfo.wordInfo.hasHyperlink ? (richTextInfo.wordInfo.hyperlinkInfo.isClicked ? CharHyperlinkInfo.ClickedColor : CharHyperlinkInfo.NormalColor) : richTextInfo.wordInfo.charInfo.richInfo.textFilling.color;
+            RichTextEffect.UnderStrikeLine(usw, isUnderline, underlineIsSup, lineColor, textInfo.textDirection, textInfo.zAnchor, out vertices, out triangles, out edgeTriangles, out wordArtTriangles, out colors);
         }
 
         /// <summary>
@@ -1821,13 +1819,13 @@ namespace PriviZo.FlyingText3D
             }
         }
 
-        static void RotateAngle(WordInfo wordInfo, Vector3[] thisVerts, float angle, Vector3 anchoPos, Vector3 offset)
+        static void RotateAngle(WordInfo wordInfo, Vector3[] thisVerts, float angle, Vector3 anchorPos, Vector3 offset)
         {
             // Rotates around -z, so positive angles turn clockwise as seen from the usual camera.
-            Quaternion vert_rotation = Quaternion.AngleAxis(angle, Vector3.back);
+            Quaternion rotation = Quaternion.AngleAxis(angle, Vector3.back);
             for (int i = 0; i < thisVerts.Length; ++i)
             {
-                thisVerts[i] = vert_rotation * (thisVerts[i] - anchoPos) + offset;
+                thisVerts[i] = rotation * (thisVerts[i] - anchorPos) + offset;
             }
         }
 
@@ -1884,7 +1882,7 @@ namespace PriviZo.FlyingText3D
         /// by consecutive index in both directions, are also underlined superscripts. An underlined
         /// normal word next to it lowers it, and a gap or a subscript ends the scan.
         /// </summary>
-        static bool IsUnserLineHaveSup(CombineTextInfo combineTextInfo, int richtextInfosIndex,WordInfo wordInfo)
+        static bool IsUnderLineHaveSup(CombineTextInfo combineTextInfo, int richtextInfosIndex,WordInfo wordInfo)
         {
             bool underlineIsSup = wordInfo.isSup;
             int  wordInfosIndex = wordInfo.index;
@@ -2106,12 +2104,12 @@ namespace PriviZo.FlyingText3D
         static List<int> GetTrisByGradient(List<MaterialInfo> mats, GradientColor gradient, string matPath, TextObjectInfo textInfo, int lineIndex, Dictionary<GradientColor, LineMaterialInfo> gradientMat)
         {
             LineMaterialInfo info = default(LineMaterialInfo);
-            foreach (var info1 in gradientMat)
+            foreach (var entry in gradientMat)
             {
                 // A cached gradient is reused if it repeats or belongs to the same line.
-                if ((info1.Value.repeat || (!info1.Value.repeat && lineIndex == info1.Value.lineIndex)) && Tools.EqualGradientColor(info1.Key, gradient))
+                if ((entry.Value.repeat || (!entry.Value.repeat && lineIndex == entry.Value.lineIndex)) && Tools.EqualGradientColor(entry.Key, gradient))
                 {
-                    info = info1.Value;
+                    info = entry.Value;
                     break;
                 }
             }
@@ -2167,9 +2165,9 @@ namespace PriviZo.FlyingText3D
         static List<int> GetTrisByTexture(List<MaterialInfo> mats, FillingTexture texture, string matPath, TextObjectInfo textInfo, int lineIndex, Dictionary<FillingTexture, LineMaterialInfo> textureMat)
         {
             LineMaterialInfo info = default(LineMaterialInfo);
-            foreach (var info1 in textureMat)
+            foreach (var entry in textureMat)
             {
-                if ((info1.Value.repeat || (!info1.Value.repeat && lineIndex == info1.Value.lineIndex)) && Tools.EqualTexture(info1.Key, texture))
+                if ((entry.Value.repeat || (!entry.Value.repeat && lineIndex == entry.Value.lineIndex)) && Tools.EqualTexture(entry.Key, texture))
                 {
                     if (_poolLoadingTexture.ContainsKey(matPath))
                     {
@@ -2181,7 +2179,7 @@ namespace PriviZo.FlyingText3D
                             path = texture.path
                         });
                     }
-                    info = info1.Value;
+                    info = entry.Value;
                     break;
                 }
             }
@@ -2298,16 +2296,16 @@ namespace PriviZo.FlyingText3D
                             mat.SetTextureScale("_MainTex", scale);
                             // Offsets by the unused fraction of the last tile, so tiling lines up
                             // with the far edge. Example: scale 2.3 gives an offset of 0.7.
-                            var rot = 1 - (scale.x - Mathf.FloorToInt(scale.x));
-                            mat.SetTextureOffset("_MainTex", new Vector2(rot, 0));
+                            var offsetX = 1 - (scale.x - Mathf.FloorToInt(scale.x));
+                            mat.SetTextureOffset("_MainTex", new Vector2(offsetX, 0));
                         }
                         else
                         {
                             var scaleX = textInfo.realWidth / textInfo.lineInfos[lineIndex].height;
                             mat.SetTextureScale("_MainTex", new Vector2(scaleX, 1));
-                            float xxx = (textInfo.realWidth - lastLineHeight) / textInfo.lineInfos[lineIndex].height;
-                            xxx = 1 - (xxx - Mathf.FloorToInt(xxx));
-                            mat.SetTextureOffset("_MainTex", new Vector2(xxx, 0));
+                            float offsetX = (textInfo.realWidth - lastLineHeight) / textInfo.lineInfos[lineIndex].height;
+                            offsetX = 1 - (offsetX - Mathf.FloorToInt(offsetX));
+                            mat.SetTextureOffset("_MainTex", new Vector2(offsetX, 0));
                         }
                         SetTextureRotate(mat, 90);
                     }
@@ -2322,9 +2320,9 @@ namespace PriviZo.FlyingText3D
                         {
                             var scaleX = textInfo.realWidth / textInfo.lineInfos[lineIndex].height;
                             mat.SetTextureScale("_MainTex", new Vector2(scaleX, 1));
-                            float xxx = lastLineHeight / textInfo.lineInfos[lineIndex].height;
-                            xxx = 1 - (xxx - Mathf.FloorToInt(xxx));
-                            mat.SetTextureOffset("_MainTex", new Vector2(xxx, 0));
+                            float offsetX = lastLineHeight / textInfo.lineInfos[lineIndex].height;
+                            offsetX = 1 - (offsetX - Mathf.FloorToInt(offsetX));
+                            mat.SetTextureOffset("_MainTex", new Vector2(offsetX, 0));
                         }
                         SetTextureRotate(mat, 270);
                     }
@@ -2494,7 +2492,7 @@ namespace PriviZo.FlyingText3D
             }
         }
 
-        static bool IsSeperateEdge(TextObjectInfo textInfo, WordInfo wordInfo)
+        static bool IsSeparateEdge(TextObjectInfo textInfo, WordInfo wordInfo)
         {
             // The edge gets its own triangles and material when an outline is expanded, when
             // separateEdge is set, or when word art is used.

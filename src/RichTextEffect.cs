@@ -399,7 +399,7 @@ namespace PriviZo.FlyingText3D
 				}
 			}
 
-			Vector3[] verticals = null;
+			Vector3[] lineVertices = null;
 
 			if (isVertical)
 			{
@@ -430,7 +430,7 @@ namespace PriviZo.FlyingText3D
 				offsetY += supOffsetY;
 
 				float width = wordInfo.height;
-				verticals = new Vector3[]{
+				lineVertices = new Vector3[]{
 						new Vector3(offsetY, x, frontZAnchor + depthOffset),
 						new Vector3(offsetY + underlineHeight, x, frontZAnchor + depthOffset),
 						new Vector3(offsetY + underlineHeight, x, backZAnchor - depthOffset),
@@ -451,7 +451,7 @@ namespace PriviZo.FlyingText3D
 				offsetY += supOffsetY;
 
 				float width = wordInfo.width;
-				verticals = new Vector3[]{
+				lineVertices = new Vector3[]{
 						new Vector3(x, offsetY, frontZAnchor + depthOffset),
 						new Vector3(width, offsetY, frontZAnchor + depthOffset),
 						new Vector3(width, offsetY, backZAnchor - depthOffset),
@@ -486,16 +486,16 @@ namespace PriviZo.FlyingText3D
 			Mesh meshBody = wordInfo.mesh;
 			// The bar is appended after the existing vertices, so its indices must be shifted by
 			// the old vertex count, as done below.
-			Vector3[] vertices = new Vector3[meshBody.vertices.Length + verticals.Length];
+			Vector3[] vertices = new Vector3[meshBody.vertices.Length + lineVertices.Length];
 			int[] triangles = new int[meshBody.triangles.Length + underlineTriangles.Length];
-			Color32[] colors = new Color32[meshBody.vertices.Length + verticals.Length];
-			Vector2[] uv0 = new Vector2[meshBody.uv.Length + verticals.Length];
+			Color32[] colors = new Color32[meshBody.vertices.Length + lineVertices.Length];
+			Vector2[] uv0 = new Vector2[meshBody.uv.Length + lineVertices.Length];
 
 			meshBody.vertices.CopyTo(vertices, 0);
-			verticals.CopyTo(vertices, meshBody.vertices.Length);
+			lineVertices.CopyTo(vertices, meshBody.vertices.Length);
 
 			meshBody.colors32.CopyTo(colors, 0);
-			int len = meshBody.vertices.Length + verticals.Length;
+			int len = meshBody.vertices.Length + lineVertices.Length;
 			for (int i = meshBody.vertices.Length; i < len; ++i)
 				colors[i] = lineColor;
 
@@ -504,13 +504,13 @@ namespace PriviZo.FlyingText3D
 			for (int i = meshBody.triangles.Length, j = 0; i < len; ++i, ++j)
 				triangles[i] = underlineTriangles[j] + meshBody.vertices.Length;
 
-			Vector2[] uvs = new Vector2[verticals.Length];
-			for (int i = 0; i < verticals.Length; ++i)
+			Vector2[] uvs = new Vector2[lineVertices.Length];
+			for (int i = 0; i < lineVertices.Length; ++i)
 			{
 				// The bar's UVs are simply its own x/y positions, which gives it texture
 				// coordinates without needing a layout.
-				uvs[i].x = verticals[i].x;
-				uvs[i].y = verticals[i].y;
+				uvs[i].x = lineVertices[i].x;
+				uvs[i].y = lineVertices[i].y;
 			}
 
 			meshBody.uv.CopyTo(uv0, 0);
@@ -634,7 +634,7 @@ namespace PriviZo.FlyingText3D
 						{
 							// Accumulation centres the strikethrough on the glyph: half the space
 							// left over in the widest glyph's box of 1.25 × rectFont.height.
-							float characterToCenterOffsetX = (wordInfo.maxLineWordInfo.rectFont.height * 1.25f - wordInfo.wordInfo.glyphData.width * wordInfo.wordInfo.scaleFactor) * 0.5f;  // 顶点从权利到中心点的偏移量 
+							float characterToCenterOffsetX = (wordInfo.maxLineWordInfo.rectFont.height * FlyingText.AccumulationScale - wordInfo.wordInfo.glyphData.width * wordInfo.wordInfo.scaleFactor) * 0.5f;  // 顶点从权利到中心点的偏移量 
 							float offsetFixAccumulate = wordInfo.wordInfo.size * 0.12f;								// 修正值
 
 							offsetY = wordInfo.wordInfo.glyphData.xMin * wordInfo.wordInfo.scaleFactor + characterToCenterOffsetX
@@ -643,7 +643,7 @@ namespace PriviZo.FlyingText3D
 								+ offsetFixAccumulate * 2;                             // 下划线的长度/高度
 
 							float lastY = wordInfo.wordInfo.rectFont.yMin;
-							x = wordInfo.height / 1.25f * (0.5F + underlineWidthPercent * 0.5F) + lastY + supOffsetY;
+							x = wordInfo.height / FlyingText.AccumulationScale * (0.5F + underlineWidthPercent * 0.5F) + lastY + supOffsetY;
 						}
 
 						break;
@@ -731,40 +731,40 @@ namespace PriviZo.FlyingText3D
 					break;
 			}
 
-			Vector3[] verticals = null;
+			Vector3[] lineVertices = null;
 
 			if (verticalLayout)
 			{
 				// Bar thickness scales with the global font size, e.g. FontSize 36 gives 2 units.
-				float depthOffset1 = 1F * Text3DSetting.FontSize / 18F;
+				float caretThickness = 1F * Text3DSetting.FontSize / 18F;
 				float x = FlyingText.GetFontXMin(wordInfo.wordInfo.fontFamilyName, wordInfo.wordInfo.size);
 				float width = wordInfo.wordInfo.height;
-				float height = depthOffset1 * 0.5f;
-				verticals = new Vector3[]{
+				float height = caretThickness * 0.5f;
+				lineVertices = new Vector3[]{
 						new Vector3(x, height,frontZAnchor + depthOffset),
 						new Vector3(width,height,frontZAnchor + depthOffset),
 						new Vector3(width,height,backZAnchor - depthOffset),
 						new Vector3(x, height,backZAnchor - depthOffset),
-						new Vector3(x, height - depthOffset1,frontZAnchor + depthOffset),
-						new Vector3(width,height - depthOffset1,frontZAnchor + depthOffset),
-						new Vector3(width,height - depthOffset1,backZAnchor - depthOffset),
-						new Vector3(x, height - depthOffset1,backZAnchor - depthOffset)
+						new Vector3(x, height - caretThickness,frontZAnchor + depthOffset),
+						new Vector3(width,height - caretThickness,frontZAnchor + depthOffset),
+						new Vector3(width,height - caretThickness,backZAnchor - depthOffset),
+						new Vector3(x, height - caretThickness,backZAnchor - depthOffset)
 					};
 			}
 			else
 			{
-				float depthOffset1 = 1F * Text3DSetting.FontSize / 18F;
+				float caretThickness = 1F * Text3DSetting.FontSize / 18F;
 				float height = wordInfo.wordInfo.height;
-				float width = -depthOffset1 * 0.5f;
+				float width = -caretThickness * 0.5f;
 				float lastY = wordInfo.wordInfo.rectFont.yMin;
-				verticals = new Vector3[]{
+				lineVertices = new Vector3[]{
 						new Vector3(width, lastY, frontZAnchor + depthOffset ),
-						new Vector3(width + depthOffset1,lastY, frontZAnchor + depthOffset),
-						new Vector3(width + depthOffset1,lastY, backZAnchor - depthOffset),
+						new Vector3(width + caretThickness,lastY, frontZAnchor + depthOffset),
+						new Vector3(width + caretThickness,lastY, backZAnchor - depthOffset),
 						new Vector3(width, lastY, backZAnchor - depthOffset),
 						new Vector3(width, lastY + height, frontZAnchor + depthOffset),
-						new Vector3(width + depthOffset1,lastY +height, frontZAnchor + depthOffset),
-						new Vector3(width + depthOffset1,lastY +height, backZAnchor - depthOffset),
+						new Vector3(width + caretThickness,lastY +height, frontZAnchor + depthOffset),
+						new Vector3(width + caretThickness,lastY +height, backZAnchor - depthOffset),
 						new Vector3(width, lastY + height , backZAnchor - depthOffset)				
 				};
 			}
@@ -787,15 +787,15 @@ namespace PriviZo.FlyingText3D
 
 			Mesh meshBody = wordInfo.mesh;
 
-			Vector3[] vertices = new Vector3[meshBody.vertices.Length + verticals.Length];
+			Vector3[] vertices = new Vector3[meshBody.vertices.Length + lineVertices.Length];
 			int[] triangles = new int[meshBody.triangles.Length + lineTriangles.Length];
-			Color32[] colors = new Color32[meshBody.vertices.Length + verticals.Length];
-			Vector2[] uv0 = new Vector2[meshBody.uv.Length + verticals.Length];
+			Color32[] colors = new Color32[meshBody.vertices.Length + lineVertices.Length];
+			Vector2[] uv0 = new Vector2[meshBody.uv.Length + lineVertices.Length];
 
 			meshBody.vertices.CopyTo(vertices, 0);
-			verticals.CopyTo(vertices, meshBody.vertices.Length);
+			lineVertices.CopyTo(vertices, meshBody.vertices.Length);
 			meshBody.colors32.CopyTo(colors, 0);
-			int len = meshBody.vertices.Length + verticals.Length;
+			int len = meshBody.vertices.Length + lineVertices.Length;
 			for (int i = meshBody.vertices.Length; i < len; ++i)
 				colors[i] = lineColor;
 
@@ -804,11 +804,11 @@ namespace PriviZo.FlyingText3D
 			for (int i = meshBody.triangles.Length, j = 0; i < len; ++i, ++j)
 				triangles[i] = lineTriangles[j] + meshBody.vertices.Length;
 
-			Vector2[] uvs = new Vector2[verticals.Length];
-			for (int i = 0; i < verticals.Length; ++i)
+			Vector2[] uvs = new Vector2[lineVertices.Length];
+			for (int i = 0; i < lineVertices.Length; ++i)
 			{
-				uvs[i].x = verticals[i].x;
-				uvs[i].y = verticals[i].y;
+				uvs[i].x = lineVertices[i].x;
+				uvs[i].y = lineVertices[i].y;
 			}
 			meshBody.uv.CopyTo(uv0, 0);
 			uvs.CopyTo(uv0, meshBody.uv.Length);
@@ -853,35 +853,35 @@ namespace PriviZo.FlyingText3D
 
 			if (verticalLayout)
 			{
-				float depthOffset1 = 1F * Text3DSetting.FontSize / 18F;
+				float caretThickness = 1F * Text3DSetting.FontSize / 18F;
 				float x = 0;
 				float width = wordInfo.wordLineHeight;
-				float height = depthOffset1 * 0.5f;
+				float height = caretThickness * 0.5f;
 				vertices = new Vector3[]{
 						new Vector3(x, height,verticalZAnchor + backZAnchor),
 						new Vector3(width,height,verticalZAnchor + backZAnchor),
 						new Vector3(width,height,frontZAnchor - backZAnchor),
 						new Vector3(x, height,frontZAnchor - backZAnchor),
-						new Vector3(x, height - depthOffset1,verticalZAnchor + backZAnchor),
-						new Vector3(width,height - depthOffset1,verticalZAnchor + backZAnchor),
-						new Vector3(width,height - depthOffset1,frontZAnchor - backZAnchor),
-						new Vector3(x, height - depthOffset1,frontZAnchor - backZAnchor)
+						new Vector3(x, height - caretThickness,verticalZAnchor + backZAnchor),
+						new Vector3(width,height - caretThickness,verticalZAnchor + backZAnchor),
+						new Vector3(width,height - caretThickness,frontZAnchor - backZAnchor),
+						new Vector3(x, height - caretThickness,frontZAnchor - backZAnchor)
 					};
 			}
 			else
 			{
-				float depthOffset1 = 1F * Text3DSetting.FontSize / 18F;
+				float caretThickness = 1F * Text3DSetting.FontSize / 18F;
 				float height = wordInfo.wordLineHeight;
-				float width = -depthOffset1 * 0.5f;
+				float width = -caretThickness * 0.5f;
 				float lastY = wordInfo.rectFont.yMin;
 				vertices = new Vector3[]{
 						new Vector3(width, lastY, verticalZAnchor + backZAnchor ),
-						new Vector3(width + depthOffset1,lastY, verticalZAnchor + backZAnchor),
-						new Vector3(width + depthOffset1,lastY, frontZAnchor - backZAnchor),
+						new Vector3(width + caretThickness,lastY, verticalZAnchor + backZAnchor),
+						new Vector3(width + caretThickness,lastY, frontZAnchor - backZAnchor),
 						new Vector3(width, lastY, frontZAnchor - backZAnchor),
 						new Vector3(width, lastY + height, verticalZAnchor + backZAnchor),
-						new Vector3(width + depthOffset1,lastY +height, verticalZAnchor + backZAnchor),
-						new Vector3(width + depthOffset1,lastY +height, frontZAnchor - backZAnchor),
+						new Vector3(width + caretThickness,lastY +height, verticalZAnchor + backZAnchor),
+						new Vector3(width + caretThickness,lastY +height, frontZAnchor - backZAnchor),
 						new Vector3(width, lastY + height , frontZAnchor - backZAnchor)				
 				};
 			}
@@ -959,7 +959,7 @@ namespace PriviZo.FlyingText3D
 		/// <summary>
 		/// 制作阴影
 		/// </summary>
-		public static void Shadow(WordInfo wordInfo, Vector3[] verticals, out int[] triangles, out Color32[] colors)
+		public static void Shadow(WordInfo wordInfo, Vector3[] vertices, out int[] triangles, out Color32[] colors)
 		{
 			Color32 shadowColor = new Color32(0, 0, 0, 144);  // 阴影色
 			float backZAnchor = Text3DSetting.ShadowZOffset;			   // 有色阴影效果
@@ -967,18 +967,18 @@ namespace PriviZo.FlyingText3D
 			float depthOffsetY = -wordInfo.width * 0.055f;
 			triangles = new int[wordInfo.glyphData.triangles.Length];
 			wordInfo.glyphData.triangles.CopyTo(triangles, 0);
-			colors = new Color32[verticals.Length];
-			for (int i = 0; i < verticals.Length; ++i)
+			colors = new Color32[vertices.Length];
+			for (int i = 0; i < vertices.Length; ++i)
 			{
 				// Both branches apply the same offset, so every vertex is shifted the same way and
 				// the caller's array is changed in place.
-				if (verticals[i].z == 0F)
+				if (vertices[i].z == 0F)
 				{
-					verticals[i] += new Vector3(depthOffsetX, depthOffsetY, backZAnchor);
+					vertices[i] += new Vector3(depthOffsetX, depthOffsetY, backZAnchor);
 				}
 				else
 				{
-					verticals[i] += new Vector3(depthOffsetX, depthOffsetY, backZAnchor);
+					vertices[i] += new Vector3(depthOffsetX, depthOffsetY, backZAnchor);
 				}
 				colors[i] = shadowColor;
 			}
@@ -1117,15 +1117,15 @@ namespace PriviZo.FlyingText3D
 			wordArtTriangles = null;
 			// Triangle ranges are laid out as base, then word-art, then edge; a start index past
 			// an earlier one shows that the section is present.
-			bool isText = newMesh.wordArtTriangleStartIndex > newMesh.triangleStartIndex;
-			bool isOutline = (!isText && newMesh.edgeTriangleStartIndex > newMesh.triangleStartIndex)
-				|| (isText && newMesh.edgeTriangleStartIndex > newMesh.wordArtTriangleStartIndex);
+			bool haveWordArt = newMesh.wordArtTriangleStartIndex > newMesh.triangleStartIndex;
+			bool isOutline = (!haveWordArt && newMesh.edgeTriangleStartIndex > newMesh.triangleStartIndex)
+				|| (haveWordArt && newMesh.edgeTriangleStartIndex > newMesh.wordArtTriangleStartIndex);
 
 			int endIndex = newMesh.triangles.Length;
-			if (isText) endIndex = newMesh.wordArtTriangleStartIndex;
+			if (haveWordArt) endIndex = newMesh.wordArtTriangleStartIndex;
 			else if (isOutline) endIndex = newMesh.edgeTriangleStartIndex;
 			triangles = ReadTriangles(newMesh, newMesh.triangleStartIndex, endIndex);
-			if (isText)
+			if (haveWordArt)
 			{
 				endIndex = newMesh.triangles.Length;
 				if (isOutline) endIndex = newMesh.edgeTriangleStartIndex;
@@ -1139,7 +1139,7 @@ namespace PriviZo.FlyingText3D
 			backupVertices = vertices.Clone() as Vector3[];
 			SharpFontMeshInfo.SetDepth(wordInfo.depth, vertices, backupVertices, newMesh, isOutline, wordInfo.outlineFilling.expand > 0);
 			SharpFontMeshInfo.ScaleVertices(wordInfo.size, vertices, backupVertices);
-			Color32 textColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.textFilling, isText, true, wordInfo.textFilling.color);
+			Color32 textColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.textFilling, haveWordArt, true, wordInfo.textFilling.color);
 			colors = new Color32[vertices.Length];
 			if (isOutline)
 			{
@@ -1150,7 +1150,7 @@ namespace PriviZo.FlyingText3D
 					colors[i] = textColor;
 				}
 
-				Color32 outlineColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.outlineFilling, isText, true, wordInfo.outlineFilling.color);
+				Color32 outlineColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.outlineFilling, haveWordArt, true, wordInfo.outlineFilling.color);
 				for (int i = newMesh.edgeVerticeStartIndex; i < colors.Length; ++i)
 				{
 					colors[i] = outlineColor;

@@ -145,7 +145,7 @@ namespace PriviZo.FlyingText3D
                     case TextDirection.Rotate90:
                     case TextDirection.Accumulation:
                         // Each vertical line steps left by its height. Rotate270 steps right, see
-                        // 138.
+                        // below.
                         currentInfo.positionX = linePositionX - currentInfo.height;
                         prevLinePositionY = currentInfo.positionX + currentInfo.paddingBottom;                       
                         break;
@@ -176,8 +176,8 @@ namespace PriviZo.FlyingText3D
                 }
             }
 
-            float totalColumnWidth1, totalColumnWidth2, totalColumnInterval;
-            CalcBothEndColumnLineRealWidth(ref attribute, out totalColumnWidth1, out totalColumnWidth2);
+            float firstColumnWidth, lastColumnWidth, totalColumnInterval;
+            CalcBothEndColumnLineRealWidth(ref attribute, out firstColumnWidth, out lastColumnWidth);
             totalColumnInterval = 0;
             if (ColumnLines.Count >= 2)
             {
@@ -186,7 +186,7 @@ namespace PriviZo.FlyingText3D
                 // middle width and 2 intervals.
                 totalColumnInterval = (ColumnLines.Count - 2) * GetLineMaxWidth(ref attribute) + (ColumnLines.Count - 1) * attribute.columnInterval;
             }
-            float realRealWidth = totalColumnWidth1 + totalColumnInterval + totalColumnWidth2;
+            float realRealWidth = firstColumnWidth + totalColumnInterval + lastColumnWidth;
             float _realWidth = 0;
             float _realHeight = 0;
             // For vertical text, the column extent becomes the height and the line stack becomes
@@ -297,8 +297,8 @@ namespace PriviZo.FlyingText3D
                 {
                     case TextDirection.Horizontal:
                         {
-                            float verticalOffet = (attribute.GetTextBoxWidth() - attribute.realWidth) * 0.5f;
-                            if (verticalOffet > 0)
+                            float verticalOffset = (attribute.GetTextBoxWidth() - attribute.realWidth) * 0.5f;
+                            if (verticalOffset > 0)
                             {
                                 LineInfo lineInfo = null;
                                 for (int i = 0; i < attribute.lineInfos.Count; i++)
@@ -310,25 +310,25 @@ namespace PriviZo.FlyingText3D
                                         case Justify.Left:
                                         case Justify.Block:
                                             {
-                                                lineInfo.positionX += verticalOffet;
-                                                lineInfo.lineLeftEmpty += verticalOffet;
+                                                lineInfo.positionX += verticalOffset;
+                                                lineInfo.lineLeftEmpty += verticalOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionX += verticalOffet;
+                                                    wordInfo.positionX += verticalOffset;
                                                 }
                                                 break;
                                             }
                                         case Justify.Right:
                                             {
-                                                lineInfo.positionX -= verticalOffet;
-                                                lineInfo.lineLeftEmpty -= verticalOffet;
+                                                lineInfo.positionX -= verticalOffset;
+                                                lineInfo.lineLeftEmpty -= verticalOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionX -= verticalOffet;
+                                                    wordInfo.positionX -= verticalOffset;
                                                 }
                                                 break;
                                             }
@@ -345,8 +345,8 @@ namespace PriviZo.FlyingText3D
                     case TextDirection.Rotate90:
                     case TextDirection.Accumulation:
                         {
-                            float horOffet = (attribute.GetTextBoxHeight() - attribute.realHeight) * 0.5f;
-                            if (horOffet > 0)
+                            float horOffset = (attribute.GetTextBoxHeight() - attribute.realHeight) * 0.5f;
+                            if (horOffset > 0)
                             {
                                 LineInfo lineInfo = null;
                                 for (int i = 0; i < attribute.lineInfos.Count; i++)
@@ -358,25 +358,25 @@ namespace PriviZo.FlyingText3D
                                         case Justify.Left:
                                         case Justify.Block:
                                             {
-                                                lineInfo.positionY -= horOffet;
-                                                lineInfo.lineLeftEmpty += horOffet;
+                                                lineInfo.positionY -= horOffset;
+                                                lineInfo.lineLeftEmpty += horOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionY -= horOffet;
+                                                    wordInfo.positionY -= horOffset;
                                                 }
                                                 break;
                                             }
                                         case Justify.Right:
                                             {
-                                                lineInfo.positionY += horOffet;
-                                                lineInfo.lineLeftEmpty -= horOffet;
+                                                lineInfo.positionY += horOffset;
+                                                lineInfo.lineLeftEmpty -= horOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionY += horOffet;
+                                                    wordInfo.positionY += horOffset;
                                                 }
                                                 break;
                                             }
@@ -391,8 +391,8 @@ namespace PriviZo.FlyingText3D
                         break;
                     case TextDirection.Rotate270:
                         {
-                            float horOffet = (attribute.GetTextBoxHeight() - attribute.realHeight) * 0.5f;
-                            if (horOffet > 0)
+                            float horOffset = (attribute.GetTextBoxHeight() - attribute.realHeight) * 0.5f;
+                            if (horOffset > 0)
                             {
                                 LineInfo lineInfo = null;
                                 for (int i = 0; i < attribute.lineInfos.Count; i++)
@@ -404,25 +404,25 @@ namespace PriviZo.FlyingText3D
                                         case Justify.Left:
                                         case Justify.Block:
                                             {
-                                                lineInfo.positionY += horOffet;
-                                                lineInfo.lineLeftEmpty += horOffet;
+                                                lineInfo.positionY += horOffset;
+                                                lineInfo.lineLeftEmpty += horOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionY += horOffet;
+                                                    wordInfo.positionY += horOffset;
                                                 }
                                                 break;
                                             }
                                         case Justify.Right:
                                             {
-                                                lineInfo.positionY -= horOffet;
-                                                lineInfo.lineLeftEmpty -= horOffet;
+                                                lineInfo.positionY -= horOffset;
+                                                lineInfo.lineLeftEmpty -= horOffset;
 
                                                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                                                 {
                                                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                                                    wordInfo.positionY -= horOffet;
+                                                    wordInfo.positionY -= horOffset;
                                                 }
                                                 break;
                                             }
@@ -525,7 +525,7 @@ namespace PriviZo.FlyingText3D
                                         float scaleFactorFromSize = baseScale * numberWordInfo.size;
                                         // Stacked text uses 1.25 times the line height per digit,
                                         // matching the stacked char width.
-                                        thisNumberWidth += (numberFontInfo.lineHeight + spaceAdd / baseScale) * (scaleFactorFromSize * spacePercent) * 1.25f;
+                                        thisNumberWidth += (numberFontInfo.lineHeight + spaceAdd / baseScale) * (scaleFactorFromSize * spacePercent) * FlyingText.AccumulationScale;
                                     }
                                 }
                                 break;
@@ -691,7 +691,7 @@ namespace PriviZo.FlyingText3D
                     }
                     // Accumulation lines are 1.25 times the font line height, matching
                     // CalcWordRect.
-                    currentWordInfo.wordLineHeight = thisFont.lineHeight * currentWordInfo.scaleFactor * (attribute.textDirection == TextDirection.Accumulation ? 1.25f : 1f);
+                    currentWordInfo.wordLineHeight = thisFont.lineHeight * currentWordInfo.scaleFactor * (attribute.textDirection == TextDirection.Accumulation ? FlyingText.AccumulationScale : 1f);
                     // A line holding only a newline takes its height from the newline, so empty
                     // lines keep their spacing.
                     if (WordInfos.Count == 0)
@@ -752,7 +752,7 @@ namespace PriviZo.FlyingText3D
                             break;
                         case TextDirection.Rotate90:
                         case TextDirection.Rotate270:
-                            if (ReadRoateWord(ref attribute, paddingLeft, lineMaxWidth, lineSpacing, fixedLineSpacing, currentWordInfo, thisFont, _lineReadedWordCount, ref lineWidth, ref lineHeight, ref maxLineHeightChar))
+                            if (ReadRotateWord(ref attribute, paddingLeft, lineMaxWidth, lineSpacing, fixedLineSpacing, currentWordInfo, thisFont, _lineReadedWordCount, ref lineWidth, ref lineHeight, ref maxLineHeightChar))
                             {
                                 changeLine = true;
                             }
@@ -808,7 +808,7 @@ namespace PriviZo.FlyingText3D
                     }
                 }               
                 // Every path that ends with break skips this increment. lineStartIndex then points
-                // at the char that starts the next line. The empty-line case at 711 increments it
+                // at the char that starts the next line. The empty-line case above increments it
                 // itself.
                 lineStartIndex++;
             }
@@ -911,7 +911,7 @@ namespace PriviZo.FlyingText3D
             // deltaWidth is the room left after the line's indent. Every alignment is computed
             // against it.
             float deltaWidth = textLineWidth - lineInfo.paddingLeft;
-            float stretchDetalX = 0;
+            float stretchDeltaX = 0;
             bool overflow = false;
 
             if (justify == Justify.Left)
@@ -986,22 +986,22 @@ namespace PriviZo.FlyingText3D
                     lastIndex++;
                 if (wordInfos.Count - lastIndex > 0)
                 {
-                    stretchDetalX = (deltaWidth - lineWidth) / (wordInfos.Count - lastIndex);
+                    stretchDeltaX = (deltaWidth - lineWidth) / (wordInfos.Count - lastIndex);
                     lineInfo.width = deltaWidth;
                     lineInfo.lineLeftEmpty = 0;
                     lineInfo.lineRightEmpty = 0;
                 }
                 else
                 {
-                    stretchDetalX = (deltaWidth - lineWidth) * 0.5f;
+                    stretchDeltaX = (deltaWidth - lineWidth) * 0.5f;
                     isStretch = true;
                     lineInfo.lineRightEmpty = lineInfo.lineLeftEmpty = (deltaWidth - lineWidth) * 0.5f;
                 }
                 // Negative spare width means the line is wider than the room. The gap stays 0 and
                 // the line is marked as overflowing.
-                if (stretchDetalX < 0)
+                if (stretchDeltaX < 0)
                 {
-                    stretchDetalX = 0;
+                    stretchDeltaX = 0;
                     overflow = true;
                 }
             }
@@ -1026,13 +1026,13 @@ namespace PriviZo.FlyingText3D
                             lastIndex++;
                         if (wordInfos.Count - lastIndex > 0)
                         {
-                            stretchDetalX = (deltaWidth - lineWidth) / (wordInfos.Count - lastIndex);
+                            stretchDeltaX = (deltaWidth - lineWidth) / (wordInfos.Count - lastIndex);
                             lineInfo.width = deltaWidth;
                             lineInfo.lineLeftEmpty = 0;
                             lineInfo.lineRightEmpty = 0;
-                            if (stretchDetalX < 0)
+                            if (stretchDeltaX < 0)
                             {
-                                stretchDetalX = 0;
+                                stretchDeltaX = 0;
                                 overflow = true;
                             }
                         }
@@ -1057,19 +1057,19 @@ namespace PriviZo.FlyingText3D
             {
                 case TextDirection.Horizontal:
                     WorldPositionX += lineInfo.paddingLeft + linePositionXOffset;
-                    lineInfo.positionX = WorldPositionX + (isStretch ? stretchDetalX : 0);                  
+                    lineInfo.positionX = WorldPositionX + (isStretch ? stretchDeltaX : 0);                  
                     break;
                 case TextDirection.Vertical:
                 case TextDirection.Rotate90:
                 case TextDirection.Accumulation:
                     // Vertical lines grow downward, so the indent and column offset are
-                    // subtracted. Rotate270 adds the indent instead, see 980.
+                    // subtracted. Rotate270 adds the indent instead, see below.
                     WorldPositionX -= lineInfo.paddingLeft + linePositionXOffset;
-                    lineInfo.positionY = WorldPositionX - (isStretch ? stretchDetalX : 0);                 
+                    lineInfo.positionY = WorldPositionX - (isStretch ? stretchDeltaX : 0);                 
                     break;
                 case TextDirection.Rotate270:
                     WorldPositionX -= -lineInfo.paddingLeft + linePositionXOffset;
-                    lineInfo.positionY = WorldPositionX + (isStretch ? stretchDetalX : 0);                   
+                    lineInfo.positionY = WorldPositionX + (isStretch ? stretchDeltaX : 0);                   
                     break;
             }
 
@@ -1095,11 +1095,11 @@ namespace PriviZo.FlyingText3D
 
                             if (isStretch)
                             {
-                                currentInfo.positionX = WorldPositionX + stretchDetalX;
+                                currentInfo.positionX = WorldPositionX + stretchDeltaX;
                             }
                             else
                             {
-                                currentInfo.positionX = WorldPositionX + (i - (isWarpWord ? 1 : 0)) * stretchDetalX;
+                                currentInfo.positionX = WorldPositionX + (i - (isWarpWord ? 1 : 0)) * stretchDeltaX;
                             }
                             currentInfo.positionY = linePositionY;
                             WorldPositionX += currentInfo.width;
@@ -1107,11 +1107,11 @@ namespace PriviZo.FlyingText3D
                         case TextDirection.Vertical:
                             if (isStretch)
                             {
-                                WorldPositionX -= currentInfo.width + stretchDetalX;
+                                WorldPositionX -= currentInfo.width + stretchDeltaX;
                             }
                             else
                             {
-                                float tempX = i == 0 || isWarpWord ? 0 : stretchDetalX; 
+                                float tempX = i == 0 || isWarpWord ? 0 : stretchDeltaX; 
                                 WorldPositionX -= currentInfo.width +tempX;
                             }
                             currentWorldPositionY = currentInfo.rectFont.yMin;
@@ -1132,11 +1132,11 @@ namespace PriviZo.FlyingText3D
                         case TextDirection.Rotate90:
                             if (isStretch)
                             {
-                                WorldPositionX -= currentInfo.width + stretchDetalX;
+                                WorldPositionX -= currentInfo.width + stretchDeltaX;
                             }
                             else
                             {
-                                float tempX = i == 0 || isWarpWord ? 0 : stretchDetalX; 
+                                float tempX = i == 0 || isWarpWord ? 0 : stretchDeltaX; 
                                 WorldPositionX -= currentInfo.width + tempX;
                             }
                             currentWorldPositionY = currentInfo.rectFont.yMin;
@@ -1147,14 +1147,14 @@ namespace PriviZo.FlyingText3D
                             if (isStretch)
                             {
                                 currentInfo.positionY = WorldPositionX;                        
-                                WorldPositionX += stretchDetalX;
+                                WorldPositionX += stretchDeltaX;
                                 currentInfo.positionY = WorldPositionX;
                             }
                             else
                             {
                                 currentInfo.positionY = WorldPositionX;
                                 // For Rotate270, no gap is added before a trailing newline.
-                                float tempX = i + 2 == wordInfos.Count ? wordInfos[i + 1].character != '\n' ? stretchDetalX : 0 : stretchDetalX;
+                                float tempX = i + 2 == wordInfos.Count ? wordInfos[i + 1].character != '\n' ? stretchDeltaX : 0 : stretchDeltaX;
                                 WorldPositionX += currentInfo.width + tempX;
                             }
                             currentWorldPositionY = currentInfo.rectFont.yMin;
@@ -1164,11 +1164,11 @@ namespace PriviZo.FlyingText3D
                         case TextDirection.Accumulation:
                             if (isStretch)
                             {
-                                WorldPositionX -= currentInfo.width + stretchDetalX;
+                                WorldPositionX -= currentInfo.width + stretchDeltaX;
                             }
                             else
                             {
-                                float tempX = i == 0 || isWarpWord ? 0 : stretchDetalX;                               
+                                float tempX = i == 0 || isWarpWord ? 0 : stretchDeltaX;                               
                                 WorldPositionX -= currentInfo.width + tempX;
                             }
                             currentInfo.positionX = linePositionY;
@@ -1180,7 +1180,7 @@ namespace PriviZo.FlyingText3D
                     // a trailing newline, get none.
                     if (haveWarpChar && i + 2 < wordInfos.Count || !haveWarpChar && i + 1 < wordInfos.Count)
                     {
-                        currentInfo.padding = stretchDetalX;
+                        currentInfo.padding = stretchDeltaX;
                     }
                 }
             }
@@ -1288,7 +1288,7 @@ namespace PriviZo.FlyingText3D
             return changeLine;
         }
 
-        private static bool ReadRoateWord(ref Attribute attribute, float linePaddingLeft, float lineMaxWidth, float lineSpacing, bool fixedLineSpacing, WordInfo wordInfo, SharpFontInfo thisFont, int readedWordCount, ref float lineWidth, ref float lineHeight, ref WordInfo maxLineHeightChar)
+        private static bool ReadRotateWord(ref Attribute attribute, float linePaddingLeft, float lineMaxWidth, float lineSpacing, bool fixedLineSpacing, WordInfo wordInfo, SharpFontInfo thisFont, int readedWordCount, ref float lineWidth, ref float lineHeight, ref WordInfo maxLineHeightChar)
         {
             float tempHeight = CalcWordRect(attribute.textDirection, lineSpacing, fixedLineSpacing, wordInfo, thisFont);
 
@@ -1413,7 +1413,7 @@ namespace PriviZo.FlyingText3D
                             if (wordInfo.isSub || wordInfo.isSup)
                             {
                                 // Subscript and superscript take 0.618 of the normal width.
-                                wordInfo.width *= 0.618f;
+                                wordInfo.width *= RichTextEffect.subSupScale;
                             }
                             break;
                         case CharType.Formula:
@@ -1443,7 +1443,7 @@ namespace PriviZo.FlyingText3D
                             }
                             if (wordInfo.isSub || wordInfo.isSup)
                             {
-                                wordInfo.width *= 0.618f;
+                                wordInfo.width *= RichTextEffect.subSupScale;
                             }
                             break;
                         case CharType.Formula:
@@ -1464,7 +1464,7 @@ namespace PriviZo.FlyingText3D
                             wordInfo.wordLineHeight = thisFont.lineHeight * wordInfo.scaleFactor;
                             if (wordInfo.isSub || wordInfo.isSup)
                             {
-                                wordInfo.width *= 0.618f;
+                                wordInfo.width *= RichTextEffect.subSupScale;
                             }
                             break;
                         case CharType.Formula:
@@ -1481,21 +1481,21 @@ namespace PriviZo.FlyingText3D
                         case CharType.Char:
                             // The stacked line height comes from the font bounding box height
                             // times 1.25, not from lineHeight.
-                            tempHeight = wordInfo.height = fixedLineSpacing ? lineSpacing : wordInfo.rectFont.height * 1.25f * lineSpacing;
+                            tempHeight = wordInfo.height = fixedLineSpacing ? lineSpacing : wordInfo.rectFont.height * FlyingText.AccumulationScale * lineSpacing;
                             // In stacked text, each char advances by 1.25 times the font line
                             // height, whatever its glyph width.
-                            wordInfo.width = (thisFont.lineHeight * 1.25f + wordInfo.spaceAdd / wordInfo.baseScale) * (wordInfo.scaleFactor * wordInfo.spacePercent);
-                            wordInfo.wordLineHeight = wordInfo.rectFont.height * 1.25f;
+                            wordInfo.width = (thisFont.lineHeight * FlyingText.AccumulationScale + wordInfo.spaceAdd / wordInfo.baseScale) * (wordInfo.scaleFactor * wordInfo.spacePercent);
+                            wordInfo.wordLineHeight = wordInfo.rectFont.height * FlyingText.AccumulationScale;
                             if (wordInfo.isSub || wordInfo.isSup)
                             {
-                                wordInfo.width *= 0.618f;
+                                wordInfo.width *= RichTextEffect.subSupScale;
                             }
                             break;
                         case CharType.Formula:
-                            tempHeight = CalcFormulaWordRect(lineSpacing, fixedLineSpacing, wordInfo, thisFont, tempHeight, 1.25f);
+                            tempHeight = CalcFormulaWordRect(lineSpacing, fixedLineSpacing, wordInfo, thisFont, tempHeight, FlyingText.AccumulationScale);
                             break;
                         case CharType.Emoji:
-                            tempHeight = CalcEmojiWordRect(lineSpacing, fixedLineSpacing, wordInfo,thisFont, tempHeight, 1.25f);
+                            tempHeight = CalcEmojiWordRect(lineSpacing, fixedLineSpacing, wordInfo,thisFont, tempHeight, FlyingText.AccumulationScale);
                             break;
                     }
                     break;
@@ -1516,10 +1516,10 @@ namespace PriviZo.FlyingText3D
                 // The font bounding box is mapped onto the image, so an image sits on the same
                 // baseline as the text. For example, with fontXMin -100, fontXMax 900 and a 50 px
                 // texture, xMin is -5 and xMax is 45.
-                wordInfo.rectFont.xMin = (float)thisFont.fontXMin / (float)(Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * texture.width;
-                wordInfo.rectFont.xMax = (float)thisFont.fontXMax / (float)(Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * texture.width;
-                wordInfo.rectFont.yMin = (float)thisFont.fontYMin / (float)thisFont.lineHeight * texture.height;
-                wordInfo.rectFont.yMax = (float)thisFont.fontYMax / (float)thisFont.lineHeight * texture.height;
+                wordInfo.rectFont.xMin = (float)thisFont.fontXMin / (Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * texture.width;
+                wordInfo.rectFont.xMax = (float)thisFont.fontXMax / (Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * texture.width;
+                wordInfo.rectFont.yMin = (float)thisFont.fontYMin / thisFont.lineHeight * texture.height;
+                wordInfo.rectFont.yMax = (float)thisFont.fontYMax / thisFont.lineHeight * texture.height;
                 wordInfo.glyphData.yMin = thisFont.fontYMin * wordInfo.baseScale;
             }
 
@@ -1537,10 +1537,10 @@ namespace PriviZo.FlyingText3D
                 tempHeight = wordInfo.wordLineHeight = wordInfo.height = emojiSize.y * scale;
                 tempHeight = fixedLineSpacing ? lineSpacing : wordInfo.height * lineSpacing * scale;
                 wordInfo.rectFont = new Rect(0, 0, emojiSize.x, emojiSize.y);
-                wordInfo.rectFont.xMin = (float)thisFont.fontXMin / (float)(Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * emojiSize.x;
-                wordInfo.rectFont.xMax = (float)thisFont.fontXMax / (float)(Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * emojiSize.x;
-                wordInfo.rectFont.yMin = (float)thisFont.fontYMin / (float)thisFont.lineHeight * emojiSize.y;
-                wordInfo.rectFont.yMax = (float)thisFont.fontYMax / (float)thisFont.lineHeight * emojiSize.y;
+                wordInfo.rectFont.xMin = (float)thisFont.fontXMin / (Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * emojiSize.x;
+                wordInfo.rectFont.xMax = (float)thisFont.fontXMax / (Mathf.Abs(thisFont.fontXMin) + thisFont.fontXMax) * emojiSize.x;
+                wordInfo.rectFont.yMin = (float)thisFont.fontYMin / thisFont.lineHeight * emojiSize.y;
+                wordInfo.rectFont.yMax = (float)thisFont.fontYMax / thisFont.lineHeight * emojiSize.y;
                 wordInfo.glyphData.yMin = thisFont.fontYMin * wordInfo.baseScale;
             }
 
@@ -1564,7 +1564,7 @@ namespace PriviZo.FlyingText3D
         {
             AssembleParagraphs(ref attribute);
 
-            List<WordInfo> TextInfos = new List<WordInfo>(attribute.text.Length);
+            List<WordInfo> wordInfos = new List<WordInfo>(attribute.text.Length);
             int index = 0;
             for (int i = 0; i < attribute.paragraphInfo.Count; i++)
             {
@@ -1602,7 +1602,7 @@ namespace PriviZo.FlyingText3D
                         wordInfo.scaleFactor = wordInfo.baseScale * wordInfo.size;
                         // 计算字符间距
                         ParseCharacterSpacing(wordInfo.characterSpacing, out wordInfo.spaceAdd, out wordInfo.spacePercent);
-                        TextInfos.Add(wordInfo);
+                        wordInfos.Add(wordInfo);
                         // 判断emoji
                         EmojiUtility.CheckEmojiChar(paragraph.charInfos, j);
                         if (charInfo.charType == CharType.Formula || charInfo.charType == CharType.Emoji)
@@ -1620,7 +1620,7 @@ namespace PriviZo.FlyingText3D
                 }
             }
 
-            return TextInfos;
+            return wordInfos;
         }
         public static float GetRowWidth(ref Attribute attribute)
         {
@@ -1675,8 +1675,8 @@ namespace PriviZo.FlyingText3D
             float minHeight = float.MaxValue;
             float totalHeight = 0;
             int lineCount = 0;
-            int maxColumCount = attribute.columnCount;
-            bool isBlreakWhile = true;
+            int maxColumnCount = attribute.columnCount;
+            bool allFit = true;
             for (int i = 0; i < attribute.lineInfos.Count; )
             {
                 totalHeight += attribute.lineInfos[i].height;
@@ -1689,9 +1689,9 @@ namespace PriviZo.FlyingText3D
                 // again as the first line of the next column.
                 if (totalHeight > height)
                 {
-                    if (--maxColumCount <= 0)
+                    if (--maxColumnCount <= 0)
                     {
-                        isBlreakWhile = false;
+                        allFit = false;
                         break;
                     }
 
@@ -1718,10 +1718,10 @@ namespace PriviZo.FlyingText3D
             totalHeight += GetWrapHeight(ref attribute);
             if (totalHeight > height)
             {
-                isBlreakWhile = false;
+                allFit = false;
             } 
 
-            if (isBlreakWhile)
+            if (allFit)
             {             
                 rowCount.Add(lineCount);
                 if (totalHeight > realHeight)
@@ -1775,7 +1775,7 @@ namespace PriviZo.FlyingText3D
             {
                 firstColumnLineEmpty = float.MaxValue;
                 lastColumnLineEmpty = float.MaxValue;
-                int num = attribute.columnLines.Count - 1;              
+                int lastColumnIndex = attribute.columnLines.Count - 1;              
                 for (int i = 0; i < attribute.lineInfos.Count; i++)
                 {
                     if (attribute.lineInfos[i].columnIndex == 0)
@@ -1794,7 +1794,7 @@ namespace PriviZo.FlyingText3D
                             }
                         }
                     }
-                    else if (attribute.lineInfos[i].columnIndex == num)
+                    else if (attribute.lineInfos[i].columnIndex == lastColumnIndex)
                     {
                         if (lastColumnLineEmpty > attribute.lineInfos[i].lineRightEmpty + attribute.lineInfos[i].overflowLength)
                         {
@@ -1813,7 +1813,7 @@ namespace PriviZo.FlyingText3D
             lastColumnLineWidth = 0f;
             if (attribute.columnLines.Count > 0)
             {            
-                int num = attribute.columnLines.Count - 1;
+                int lastColumnIndex = attribute.columnLines.Count - 1;
                 for (int i = 0; i < attribute.lineInfos.Count; i++)
                 {
                     if (attribute.lineInfos[i].columnIndex == 0)
@@ -1842,7 +1842,7 @@ namespace PriviZo.FlyingText3D
                             }
                         }
                     }
-                    else if (attribute.lineInfos[i].columnIndex == num)
+                    else if (attribute.lineInfos[i].columnIndex == lastColumnIndex)
                     {
                         if (lastColumnLineWidth < attribute.lineInfos[i].lineLeftEmpty + attribute.lineInfos[i].paddingLeft + attribute.lineInfos[i].width)
                         {
