@@ -2949,7 +2949,7 @@ public class FlyingText3DInput : MonoBehaviour {
                                     float caretHeight = AnalysisUtility.ParseChar(wordInfo.character).rectFont.height;
                                     // The caret moves sideways by an eighth of the glyph height.
                                     // Example: height 40 gives (50 - 40) * 0.5 = 5.
-                                    float caretOffset = (caretHeight * 1.25f - caretHeight) * 0.5f;
+                                    float caretOffset = (caretHeight * FlyingText.AccumulationScale - caretHeight) * 0.5f;
                                     m_caretPosition.x += caretOffset;
                                     break;
                                 case TextDirection.Rotate270:
@@ -2984,7 +2984,7 @@ public class FlyingText3DInput : MonoBehaviour {
                                 m_caretPosition.y += (wordInfo.positionY - wordInfo.padding);
                                 m_caretPosition.y += wordInfo.rectFont.yMin;
                                 float curCaretHeight = AnalysisUtility.ParseChar(wordInfo.character).rectFont.height;
-                                float curCaretOffset = (curCaretHeight * 1.25f - curCaretHeight) * 0.5f;
+                                float curCaretOffset = (curCaretHeight * FlyingText.AccumulationScale - curCaretHeight) * 0.5f;
                                 m_caretPosition.x += curCaretOffset;
                                 break;
                             case TextDirection.Rotate270:
